@@ -1,0 +1,22 @@
+using System;
+using IxdeTo.PokerWorld.Chests;
+
+/// <summary>
+/// Static delegates that every calendar part shares. Subscribers must remove their handlers,
+/// because these fields outlive any scene object.
+/// </summary>
+public class CalendarEvents
+{
+	public static Action<CalendarDay, CalendarDayState> OnCalendarDayStateChanged;
+	public static Action<CalendarDay> OnCalendarDayObjectiveUpdated;
+	public static Action<CalendarDay> OnCalendarDayObjectiveCompleted;
+	public static Action<CalendarDay> OnCalendarDayClaimed;
+
+	public static Action OnCalendarActivatedDuringIntro;
+	public static Action OnRemoteImagesNotLoadedCorrectly;
+	public static Action OnFinalDayProgressUpdated;
+	public static Action<Chest> OnCalendarCompleted;
+	public static Action OnAllClaimableDaysClaimed;
+	public static Action OnRemoteSettingsLoaded;
+	public static Action OnCalendarActiveNoInternet;
+}

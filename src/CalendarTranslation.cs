@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class CalendarTranslation {
+
+    public string title;
+    public List<string> specialNames;
+}

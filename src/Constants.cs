@@ -1,0 +1,6 @@
+using UnityEngine;
+using Gigantic.Types;
+
+public class Constants
+{
+}

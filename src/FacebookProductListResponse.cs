@@ -1,0 +1,4 @@
+public class FacebookProductListResponse
+{
+    public FacebookProduct[] data;
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class GameObjectDisabler : MonoBehaviour
+{
+    public GameObject[] lines;
+    public GameObject[] spots;
+    public GameObject[] world;
+    public GameObject[] lights;
+    public GameObject[] ui;
+    bool disabled;
+
+    public void ToggleUI()
+    {
+        Toggle(ui);
+    }
+
+    public void ToggleWorld()
+    {
+        Toggle(world);
+    }
+
+    public void ToggleSpots()
+    {
+        Toggle(spots);
+    }
+
+    public void ToggleLines()
+    {
+        Toggle(lines);
+    }
+
+    public void ToggleLights()
+    {
+        Toggle(lights);
+    }
+
+    /// <summary>
+    /// The whole group follows the state of element 0: if it is active, all are turned off,
+    /// otherwise all are turned on. An empty array throws.
+    /// </summary>
+    public void Toggle(GameObject[] toDisable)
+    {
+        disabled = toDisable[0].activeInHierarchy;
+        for (int i = 0; i < toDisable.Length; i++)
+        {
+            toDisable[i].SetActive(!disabled);
+        }
+    }
+}

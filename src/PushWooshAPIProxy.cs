@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class PushWooshAPIProxy : MonoBehaviour
+{
+	void Start()
+	{		
+	}
+
+	void Update()
+	{
+	}
+ }
