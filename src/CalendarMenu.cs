@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using IxdeTo.PokerWorld.Items;
-using IxdeTo.PokerWorld.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using IxdeTo.PokerWorld.Chests;
 using IxdeTo.PokerWorld.Items;
 using System;
-using Gigantic.Types;
 
 [System.Serializable]
 public class CalendarTranslations{

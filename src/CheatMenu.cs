@@ -1,12 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using IxdeTo.PokerWorld.Bundles;
-using Stores;
 using UnityEngine;
-using UnityEngine._ARManagers.UnityPurchasing.SharedBundles;
-using UnityEngine._ARManagers.UnityPurchasing.SharedBundles.Zones;
 using UnityEngine.UI;
-using Triple;
 using UnityEngine.SceneManagement;
 
 public class CheatMenu : MonoBehaviour

@@ -6,7 +6,6 @@ using IxdeTo.PokerWorld.Chests;
 using IxdeTo.PokerWorld.Chests.Spines;
 using IxdeTo.PokerWorld.Items;
 using UnityEngine;
-using Triple;
 
 public class ChestPopupMenu : BaseMenu
 {

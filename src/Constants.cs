@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gigantic.Types;
 
 public class Constants
 {

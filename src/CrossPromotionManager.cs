@@ -47,7 +47,7 @@ public class CrossPromotionManager : Singleton<CrossPromotionManager> {
 	/// comes from the last trophy click, not from the spot passed here.
 	/// </summary>
 	private void OnCometReachedTarget(Comet comet, Spot spot) {
-		if (m_LastSpotType != SpotType.Regular) {
+		if (m_LastSpotType != SpotType.Normal) {
 			return;
 		}
 

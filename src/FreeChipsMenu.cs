@@ -1,5 +1,3 @@
-using com.bralaren.common;
-using com.evratra.Poker;
 using DG.Tweening;
 using System.Collections;
 using UnityEngine;

@@ -1,5 +1,3 @@
-using com.bralaren.common;
-using com.bralaren.handlers;
 using DG.Tweening;
 using System;
 using System.Collections;

@@ -1,4 +1,3 @@
-using PokerIO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

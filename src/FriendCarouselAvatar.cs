@@ -1,4 +1,3 @@
-using PokerIO;
 using UnityEngine;
 using UnityEngine.UI;
 

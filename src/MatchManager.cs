@@ -343,13 +343,13 @@ public class MatchManager : Singleton<MatchManager>, ITournamentManager
         if (spot.matchInfo.buyinTickets == 0 && NotEnoughChips(spot))
         {
             PersonalMessageManager.Instance.EnqueueMessage(
-                new PersonalMessageParams(ui.PersonalMessageType.Buddy,
+                new PersonalMessageParams(PersonalMessageType.Buddy,
                                           "NOT_ENOUGH_CHIPS_MESSAGE",
                                           body: null,
                                           button1Name: "GET_MORE",
-                                          button1Action: PersonalMessageManager.Instance.ButtonActions[ui.PersonalMessageButtonAction.OpenShopOnChips],
+                                          button1Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.OpenShopOnChips],
                                           button2Name: "NO_THANKS",
-                                          button2Action: PersonalMessageManager.Instance.ButtonActions[ui.PersonalMessageButtonAction.CloseMessage],
+                                          button2Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessage],
                                           imageName: string.Empty,
                                           messageBeginActions: null,
                                           messageEndActions: null));
@@ -361,25 +361,25 @@ public class MatchManager : Singleton<MatchManager>, ITournamentManager
         {
             if (NotoriousList.Instance.IsChallengeAvailable())
                 PersonalMessageManager.Instance.EnqueueMessage(
-                    new PersonalMessageParams(ui.PersonalMessageType.Buddy,
+                    new PersonalMessageParams(PersonalMessageType.Buddy,
                                           "NOT_ENOUGH_TICKETS_MESSAGE_2",
                                           body: null,
                                           button1Name: "CHALLENGE",
-                                          button1Action: PersonalMessageManager.Instance.ButtonActions[ui.PersonalMessageButtonAction.OpenNotoriousMenu],
+                                          button1Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.OpenNotoriousMenu],
                                           button2Name: "NO_THANKS",
-                                          button2Action: PersonalMessageManager.Instance.ButtonActions[ui.PersonalMessageButtonAction.CloseMessage],
+                                          button2Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessage],
                                           imageName: string.Empty,
                                           messageBeginActions: null,
                                           messageEndActions: null));
             else
                 PersonalMessageManager.Instance.EnqueueMessage(
-                    new PersonalMessageParams(ui.PersonalMessageType.Buddy,
+                    new PersonalMessageParams(PersonalMessageType.Buddy,
                                           "NOT_ENOUGH_TICKETS_MESSAGE",
                                           body: null,
                                           button1Name: "GET_MORE",
-                                          button1Action: PersonalMessageManager.Instance.ButtonActions[ui.PersonalMessageButtonAction.OpenShopOnTickets],
+                                          button1Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.OpenShopOnTickets],
                                           button2Name: "NO_THANKS",
-                                          button2Action: PersonalMessageManager.Instance.ButtonActions[ui.PersonalMessageButtonAction.CloseMessage],
+                                          button2Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessage],
                                           imageName: string.Empty,
                                           messageBeginActions: null,
                                           messageEndActions: null));

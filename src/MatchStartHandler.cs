@@ -29,7 +29,7 @@ public class MatchStartHandler
         }
         else
         {
-            MenuManager.Instance.Show<SpinNGoPrizeMenu>();
+            MenuManager.Instance.Show<SpinNGoPrizeMenu>(this);
         }
     }
 
@@ -89,10 +89,10 @@ public class MatchStartHandler
                     {
                         case SpotType.MainSpot:
                         case SpotType.Normal:
-                            GameEvents.Sink(SinkType.BUYIN_TOURNAMENT, Optimove.Models.ShopProductCurrencyType.TICKET, _matchInfo.buyinTickets);
+                            GameEvents.Sink(SinkType.BUYIN_TOURNAMENT, ShopProductCurrencyType.TICKET, _matchInfo.buyinTickets);
                             break;
                         case SpotType.NotoriousSpot:
-                            GameEvents.Sink(SinkType.BUYIN_WORLD_TOP10, Optimove.Models.ShopProductCurrencyType.TICKET, _matchInfo.buyinTickets);
+                            GameEvents.Sink(SinkType.BUYIN_WORLD_TOP10, ShopProductCurrencyType.TICKET, _matchInfo.buyinTickets);
                             break;
                     }
                     
@@ -109,10 +109,10 @@ public class MatchStartHandler
                         {
                             case SpotType.MainSpot:
                             case SpotType.Normal:
-                                GameEvents.Sink(SinkType.BUYIN_TOURNAMENT, Optimove.Models.ShopProductCurrencyType.CHIPS, (int)_matchInfo.buyinChips);
+                                GameEvents.Sink(SinkType.BUYIN_TOURNAMENT, ShopProductCurrencyType.CHIPS, (int)_matchInfo.buyinChips);
                                 break;
                             case SpotType.NotoriousSpot:
-                                GameEvents.Sink(SinkType.BUYIN_WORLD_TOP10, Optimove.Models.ShopProductCurrencyType.CHIPS, (int)_matchInfo.buyinChips);
+                                GameEvents.Sink(SinkType.BUYIN_WORLD_TOP10, ShopProductCurrencyType.CHIPS, (int)_matchInfo.buyinChips);
                                 break;
                         }
                     }

@@ -141,7 +141,7 @@ public class OfferManager : MonoBehaviour
             for (int i = 0; i < spots.Count; i++)
             {
                 Spot spotInfo = spots[i];
-                bool hasAccessToGame = spotInfo.state.Equals(SpotState.UNLOCKED);
+                bool hasAccessToGame = spotInfo.state.Equals(SpotState.Unlocked);
 
                 // Only unlocked spots with a chip-only buy-in the player cannot afford count; one
                 // such spot is enough.
@@ -183,7 +183,7 @@ public class OfferManager : MonoBehaviour
             for (int i = 0; i < spots.Count; i++)
             {
                 Spot spotInfo = spots[i];
-                bool hasAccessToGame = spotInfo.state.Equals(SpotState.UNLOCKED);
+                bool hasAccessToGame = spotInfo.state.Equals(SpotState.Unlocked);
 
                 // finishedAtPosition below 1 means the spot has no finishing result yet.
                 if (hasAccessToGame && spotInfo.data.finishedAtPosition < 1 && spotInfo.matchInfo.buyinTickets > PlayerManager.Instance.UserTickets)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using StateMachine;
 using System.Collections.Generic;
 using IxdeTo.PokerWorld.Items;
 using System.Linq;

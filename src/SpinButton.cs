@@ -1,7 +1,5 @@
 using DG.Tweening;
-using IxdeTo.Backend;
 using IxdeTo.PokerWorld.Items;
-using IxdeTo.PokerWorld.Menus;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

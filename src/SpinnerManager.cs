@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-using TeenPatti;
-using Utils.Types;
-using Utils.Time;
 
 public class SpinnerData
 {

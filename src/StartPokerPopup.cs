@@ -79,7 +79,7 @@ public class StartPokerPopup : BaseMenu {
 		SoundManager.Instance.PlaySound(audioTrophyGold, 0.30f, -1.0f, 1.0f, false);
 
 		// Only MAIN spots show second and third prizes and the divider lines.
-		if (spot.spotType == SpotType.MAIN) {
+		if (spot.spotType == SpotType.MainSpot) {
 			lines.DOFade(1.0f, 0.33f).SetDelay(0.33f);
 			
 			silverTrophy.gameObject.SetActive(true);

@@ -1,5 +1,4 @@
 using System;
-using LevelDesign;
 using UnityEngine;
 
 /// <summary>

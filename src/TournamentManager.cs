@@ -105,7 +105,7 @@ public class TournamentManager : Singleton<TournamentManager>
         {
             if(spot.name == "ATLANTICCITY")
             {
-                if(spot.state == SpotState.LOCKED)
+                if(spot.state == SpotState.Locked)
                 {
                     if (!Singleton<SaveAndLoadProxy>.Instance.HasKey(SAVE_KEY_COMPLETE_MAIN_SPOT_WITHOUT_GOLD))
                     {
@@ -115,7 +115,7 @@ public class TournamentManager : Singleton<TournamentManager>
             }
             else if (spot.name == "LASVEGAS")
             {
-                if (spot.state == SpotState.LOCKED)
+                if (spot.state == SpotState.Locked)
                 {
                     if (!Singleton<SaveAndLoadProxy>.Instance.HasKey(SAVE_KEY_SHOWN_LAS_VEGAS_BUDDY_MESSAGE))
                     {

@@ -37,7 +37,7 @@ public class UnityAdsAPIProxy : IAPIProxy
 
 	public void Start()
 	{
-		if (GameManager.Instance.buildPlatform == BuildPlatform.Android)
+		if (GameManager.Instance.buildPlatform == BuildPlatform.GooglePlay)
 		{
 			Advertisement.Initialize( GameConfig.UNITY_ADS_GAMEID_ANDROID );
 		}

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace IxdeTo.PokerWorld
-{
     /// <summary>
     /// Static event hub. Subscribers attach to the public delegate fields, and producers call the
     /// matching static method so they need no null check.
@@ -71,7 +69,7 @@ namespace IxdeTo.PokerWorld
         public static System.Action OnOutOfObjectives = null;
         public static System.Action<InventoryItem> OnItemAdded = null;
         public static System.Action<InventoryItem> OnItemRemoved = null;
-        public static System.Action<Chests.Chest, string> OnChestOpened = null;
+        public static System.Action<IxdeTo.PokerWorld.Chests.Chest, string> OnChestOpened = null;
         public static System.Action<List<int>> OnBlackjackEndRound = null;
         public static System.Action<string> OnGameActionDone = null;
         public static System.Action<string> OnButtonClicked = null;
@@ -500,4 +498,3 @@ namespace IxdeTo.PokerWorld
         public delegate void SinkDelegate(SinkType sinkType, ShopProductCurrencyType gameCurrency, int amount);
         public delegate void SourceDelegate(SourceType sourceType, ShopProductCurrencyType gameCurrency, int amount);
     }
-}

@@ -31,7 +31,7 @@ namespace IxdeTo.PokerWorld.Items
                 new Item("TICKET", string.Empty, "currency_tickets"),
             }),
             
-            new ItemCategory(IxdeTo.PokerWorld.Items.Category.AVATAR, "Items/Avatars/", new List<Item>()
+            new ItemCategory(IxdeTo.PokerWorld.Items.Category.AVATARS, "Items/Avatars/", new List<Item>()
             {
                 new Item("CUSTOM_AVATAR_1", "The name's Aces, Jake Aces.", "custom_avatar_1"),
                 new Item("CUSTOM_AVATAR_2", "The name's Wilson, Kimberley Wilson.", "custom_avatar_2"),
@@ -44,7 +44,7 @@ namespace IxdeTo.PokerWorld.Items
                 new Item("\"Jingle\" Jim", "The name's Jim, 'Jingle' Jim.", "christmas_avatar_5"),
             }),
             
-            new ItemCategory(IxdeTo.PokerWorld.Items.Category.SPIN_TOKEN, "Items/SpinTokens/", new List<Item>()
+            new ItemCategory(IxdeTo.PokerWorld.Items.Category.SPINTOKEN, "Items/SpinTokens/", new List<Item>()
             {
                 new Item("SUPER_SPIN_TOKEN", "Use this token to get a FREE Super Spin!", "superSpinToken"),
                 new Item("MEGA_SPIN_TOKEN", "Use this token to get a FREE Mega Spin!", "megaSpinToken"),

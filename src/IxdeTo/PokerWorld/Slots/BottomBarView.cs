@@ -1,6 +1,5 @@
 using System.Collections;
 using DG.Tweening;
-using IxdeTo.Core;
 using IxdeTo.PokerWorld.Slots.Buttons;
 using IxdeTo.PokerWorld.Slots.Responses;
 using UnityEngine;
@@ -23,7 +22,7 @@ namespace IxdeTo.PokerWorld.Slots
         [SerializeField] private Button m_betButtonDecrease;
         [SerializeField] private Button m_betButtonIncrease;
         [SerializeField] private Button m_betButtonMax;
-        [SerializeField] private SpinButton m_spinButton;
+        [SerializeField] private Buttons.SpinButton m_spinButton;
         [SerializeField] private AutoSpin.AutoSpinDropdown m_AutoSpinDropdown;
 
         private bool m_HasFreeSpin;

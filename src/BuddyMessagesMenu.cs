@@ -1,0 +1,18 @@
+/// <summary>
+/// The help menu: the buddy's tips read again. BuddyManager marks the tips as seen here when the
+/// menu opens.
+/// </summary>
+public class BuddyMessagesMenu : BaseMenu
+{
+    public override void Show(params object[] args)
+    {
+        base.Show(args);
+        AnimateInFromCenter();
+    }
+
+    public void CloseClicked()
+    {
+        SoundManager.Instance.PlaySound("ButtonClick");
+        Hide();
+    }
+}

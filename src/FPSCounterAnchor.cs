@@ -1,0 +1,8 @@
+/// <summary>
+/// Screen corner where FPSCounter draws.
+/// </summary>
+public enum FPSCounterAnchor
+{
+    TopLeft,
+    BottomLeft
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Root of the StartScreen scene: shows the logo while GameManager boots the managers, then moves
+/// on to the world map. LogoStart and LogoEnd mark the first steps of the start-up funnel.
+/// </summary>
+public class StartScreen : MonoBehaviour
+{
+    public static event EventHandler LogoStart;
+    public static event EventHandler LogoEnd;
+
+    [SerializeField] private float m_LogoDuration = 2f;
+
+    private void Start()
+    {
+        StartCoroutine(ShowLogo());
+    }
+
+    private IEnumerator ShowLogo()
+    {
+        if (LogoStart != null)
+        {
+            LogoStart(this, EventArgs.Empty);
+        }
+
+        yield return new WaitForSeconds(m_LogoDuration);
+
+        if (LogoEnd != null)
+        {
+            LogoEnd(this, EventArgs.Empty);
+        }
+
+        SceneLoader.Instance.LoadScene(SceneNames.WORLD_SCENE);
+    }
+}

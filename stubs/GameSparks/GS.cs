@@ -1,0 +1,80 @@
+// Stand-in for the GameSparks SDK: GS (connection state, the local device player, queued errors and messages) and GameSparksUnity.
+using System;
+using System.Collections.Generic;
+using GameSparks.Api.Messages;
+using GameSparks.Core;
+using UnityEngine;
+
+namespace GameSparks.Core
+{
+    /// <summary>
+    /// The server connection. The stand-in has one local device player who is always
+    /// authenticated; requests answer at once. A test may queue an error for the next response
+    /// or a message for the listeners.
+    /// </summary>
+    public static class GS
+    {
+        /// <summary>Id of the local device player, the same on every run.</summary>
+        public const string LocalPlayerId = "local-player";
+
+        private static readonly Queue<string> _queuedErrors = new Queue<string>();
+        private static readonly Queue<GSMessage> _queuedMessages = new Queue<GSMessage>();
+
+        public static bool Available { get; internal set; }
+
+        public static bool Authenticated { get { return true; } }
+
+        /// <summary>Raised with the player id when an authentication request succeeds.</summary>
+        public static event Action<string> GameSparksAuthenticated;
+
+        /// <summary>The next response answers HasErrors with Errors {"error": message}.</summary>
+        public static void QueueError(string message)
+        {
+            _queuedErrors.Enqueue(message);
+        }
+
+        /// <summary>The message reaches its listeners on the next Send or DeliverQueuedMessages.</summary>
+        public static void QueueMessage(GSMessage message)
+        {
+            _queuedMessages.Enqueue(message);
+        }
+
+        public static void DeliverQueuedMessages()
+        {
+            while (_queuedMessages.Count > 0)
+            {
+                _queuedMessages.Dequeue().Deliver();
+            }
+        }
+
+        internal static string TakeQueuedError()
+        {
+            return _queuedErrors.Count > 0 ? _queuedErrors.Dequeue() : null;
+        }
+
+        internal static void RaiseAuthenticated(string userId)
+        {
+            if (GameSparksAuthenticated != null)
+            {
+                GameSparksAuthenticated(userId);
+            }
+        }
+    }
+}
+
+namespace GameSparks.RT
+{
+    /// <summary>Real-time data packet; only here so the namespace exists (src imports it, uses nothing).</summary>
+    public class RTData { }
+}
+
+/// <summary>
+/// The component that starts the SDK; once started, GS is available.
+/// </summary>
+public class GameSparksUnity : MonoBehaviour
+{
+    void Start()
+    {
+        GS.Available = true;
+    }
+}

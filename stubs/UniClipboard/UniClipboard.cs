@@ -1,0 +1,15 @@
+// Stand-in for UniClipboard (a device clipboard plugin): an in-memory clipboard.
+public class UniClipboard
+{
+    private static string _text = string.Empty;
+
+    public static void SetText(string str)
+    {
+        _text = str ?? string.Empty;
+    }
+
+    public static string GetText()
+    {
+        return _text;
+    }
+}

@@ -1,0 +1,88 @@
+// Stand-in for the Unity engine: Android bridge (answers nothing), RemoteSettings (answers defaults), engine exceptions, namespaces only named in `using`.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// There is no Java VM here. Calls answer default values; a call whose result is a Java object
+    /// answers an empty stand-in object, so chained calls do nothing instead of failing.
+    /// </summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+
+        public string className { get; }
+
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName);
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName);
+        public T Get<T>(string fieldName) => Answer<T>(fieldName);
+        public T GetStatic<T>(string fieldName) => Answer<T>(fieldName);
+        public void Set<T>(string fieldName, T val) { }
+        public void SetStatic<T>(string fieldName, T val) { }
+        public void Dispose() { }
+
+        private T Answer<T>(string member)
+        {
+            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(className + "." + member);
+            return default(T);
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException() { }
+        public MissingReferenceException(string message) : base(message) { }
+        public MissingReferenceException(string message, Exception innerException) : base(message, innerException) { }
+    }
+
+    /// <summary>No remote configuration is fetched: every key answers the default asked for.</summary>
+    public static class RemoteSettings
+    {
+        public delegate void UpdatedEventHandler();
+
+        public static event UpdatedEventHandler Updated;
+
+        public static string GetString(string key) => "";
+        public static string GetString(string key, string defaultValue) => defaultValue;
+        public static bool GetBool(string key) => false;
+        public static bool GetBool(string key, bool defaultValue) => defaultValue;
+        public static int GetInt(string key) => 0;
+        public static int GetInt(string key, int defaultValue) => defaultValue;
+        public static float GetFloat(string key) => 0f;
+        public static float GetFloat(string key, float defaultValue) => defaultValue;
+        public static bool HasKey(string key) => false;
+
+        /// <summary>Nothing to fetch: tells the listeners the (unchanged) settings are ready.</summary>
+        public static void ForceUpdate()
+        {
+            Updated?.Invoke();
+        }
+    }
+}
+
+namespace UnityEngine.Networking
+{
+    internal class NamespaceMarker { }
+}
+
+namespace UnityEngine.U2D
+{
+    internal class NamespaceMarker { }
+}
+
+namespace UnityEngine.Assertions
+{
+    internal class NamespaceMarker { }
+}
+
+namespace UnityEngine.SocialPlatforms.GameCenter
+{
+    internal class NamespaceMarker { }
+}
