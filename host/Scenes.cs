@@ -20,7 +20,7 @@ namespace Host
         /// <summary>Scene name -> type names of its root components, created in this order.</summary>
         public static readonly Dictionary<string, List<string>> Roots = new Dictionary<string, List<string>>
         {
-            ["StartScreen"] = new List<string> { "GameManager" },
+            ["StartScreen"] = new List<string> { "GameManager", "StartScreen" },
             ["World"] = new List<string>(),
             ["Poker"] = new List<string>(),
             ["Blackjack"] = new List<string>(),

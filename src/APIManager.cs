@@ -102,7 +102,7 @@ public class APIManager:Singleton<APIManager>
     /// fires when the reported count equals the started count, whether the reports succeeded or
     /// failed.
     /// </summary>
-    public void APIReady(IAPIProxy api, bool complete, string message, params object[] args)
+    public void APIReady(IAPIProxy api, bool complete = true, string message = "", params object[] args)
     {
         if (_readyAPIDic.ContainsKey(api))
         {
@@ -176,7 +176,7 @@ public class APIManager:Singleton<APIManager>
         }
     }
     
-    public void CompleteAPIAction(string actionName, IAPIProxy senderAPI, string message, params object[] args)
+    public void CompleteAPIAction(string actionName, IAPIProxy senderAPI, string message = "", params object[] args)
     {
         if (OnAPIActionComplete != null)
         {

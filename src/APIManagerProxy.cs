@@ -55,7 +55,9 @@ public class APIManagerProxy:Singleton<APIManagerProxy>
         Singleton<APIManager>.Instance.AddAPIProxy(typeof(GSGetDeclinedFriendRequestsAPIProxy).ToString(), new List<BuildPlatform>() { BuildPlatform.iOS, BuildPlatform.GooglePlay, BuildPlatform.Gameroom } );
         Singleton<APIManager>.Instance.AddAPIProxy(typeof(GSChallengeMessagesListenerAPIProxy).ToString(), new List<BuildPlatform>() { BuildPlatform.iOS, BuildPlatform.GooglePlay, BuildPlatform.Gameroom } );
         Singleton<APIManager>.Instance.AddAPIProxy("FirebaseMessagingAPIProxy", new List<BuildPlatform>() { BuildPlatform.GooglePlay} );
-
+        Singleton<APIManager>.Instance.AddAPIProxy(typeof(FirebaseAuthAPIProxy).Name, new List<BuildPlatform>() { BuildPlatform.GooglePlay} );
+        Singleton<APIManager>.Instance.AddAPIProxy(typeof(FirebaseAPIProxy).Name, new List<BuildPlatform>() { BuildPlatform.GooglePlay} );
+        Singleton<APIManager>.Instance.AddAPIProxy(typeof(CreateLinkApiProxy).Name, new List<BuildPlatform>() { BuildPlatform.GooglePlay} );
         //DataManager
         Singleton<APIManager>.Instance.AddAPIProxy(typeof(DMPApiProxy).ToString(), new List<BuildPlatform>() { BuildPlatform.GooglePlay} );
         

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using RTLNamespace;
 
 /// <summary>
 /// Decides which one-time buddy tip to show after game events, queues it as a personal message, and

@@ -279,7 +279,7 @@ public class CameraControl : MonoBehaviour {
         ScrollTo(spotTransform, 0.0f, Ease.Linear);
     }
 
-    public void ScrollTo(Transform spotTransform, float duration, Ease easeType) {
+    public void ScrollTo(Transform spotTransform, float duration, Ease easeType = Ease.Linear) {
         lastSpot = spotTransform;
         ScrollTo(spotTransform.position, duration, easeType);
     }

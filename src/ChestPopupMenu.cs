@@ -175,7 +175,7 @@ public class ChestPopupMenu : BaseMenu
         SoundManager.Instance.PlaySound("ChestAppear", 0f, 0.75f, 1f, false);
         SoundManager.Instance.PlaySound("Bust", 0f, -1f, 1f, false);
         yield return new WaitForEndOfFrame();
-        m_ChestVisual.SetAlpha(1f);
+        m_ChestVisual.SetAlpha(1f, 0f);
         yield return WaitForAnimation(AnimationName.intro);
     }
 

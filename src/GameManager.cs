@@ -236,6 +236,9 @@ public class GameManager : MonoBehaviour
         GameObject statusSymbolManagerInstance = Instantiate(Resources.Load("StatusSymbolManager")) as GameObject;
         statusSymbolManagerInstance.transform.parent = this.transform;
 
+        GameObject sponsorManagerInstance = Instantiate(Resources.Load("SponsorManager")) as GameObject;
+        sponsorManagerInstance.transform.parent = this.transform;
+
         AdManager.Instance.Init();
         AdManager.Instance.transform.parent = this.transform;
 

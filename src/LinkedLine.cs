@@ -160,7 +160,7 @@ public class LinkedLine : MonoBehaviour {
         lineRenderer.DOColor(new Color2(Color.white, Color.white), new Color2(Color.clear, Color.clear), duration);
     }
 
-    public void AnimateLine(float duration, float delay) {
+    public void AnimateLine(float duration, float delay = 0) {
         LineRenderer lineRenderer = GetComponent<LineRenderer>();
         lineRenderer.materials[0].mainTextureScale = new Vector2(distance * 2f, 1f);
         lineRenderer.materials[1].SetColor("_TintColor", new Color(1, 1, 1, 1));

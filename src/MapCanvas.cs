@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The World's popup owner. Each click on the map raises one MapEvents.Clicked* event per spot
 /// state; this canvas opens the popup that event calls for with the clicked spot, keeping one popup
-/// open at a time. Popups are its (inactive) children; one missing there is made from its prefab in
-/// Resources/Popups.
+/// open at a time, and shows the trophy overlay once a won spot has shown its trophy. Popups are
+/// its (inactive) children; one missing there is made from its prefab in Resources/Popups.
 /// </summary>
 public class MapCanvas : MonoBehaviour
 {
@@ -29,6 +29,7 @@ public class MapCanvas : MonoBehaviour
         MapEvents.OnClickedNotoriousLockedByBeta += OnClickedNotoriousLockedByBeta;
         MapEvents.OnNotoriousSpotClicked += OnNotoriousSpotClicked;
         MapEvents.OnClickedBoatSpot += OnClickedBoatSpot;
+        MapEvents.OnShownAnimatedTrophy += OnShownAnimatedTrophy;
     }
 
     private void OnDestroy()
@@ -45,6 +46,7 @@ public class MapCanvas : MonoBehaviour
         MapEvents.OnClickedNotoriousLockedByBeta -= OnClickedNotoriousLockedByBeta;
         MapEvents.OnNotoriousSpotClicked -= OnNotoriousSpotClicked;
         MapEvents.OnClickedBoatSpot -= OnClickedBoatSpot;
+        MapEvents.OnShownAnimatedTrophy -= OnShownAnimatedTrophy;
 
         // The static outlives the scene; a popup of this canvas is gone with it.
         _openedPopup = null;
@@ -165,6 +167,16 @@ public class MapCanvas : MonoBehaviour
 
     #endregion
 
+    /// <summary>
+    /// The overlay's continue button raises MapEvents.ClickedTrophy, which lets the won spot go on
+    /// to complete and unlock its linked spots.
+    /// </summary>
+    private void OnShownAnimatedTrophy(Spot spot)
+    {
+        HideOpenedPopup();
+        GetPopup<TrophyAnimationOverlay>().Show(spot);
+    }
+
     private void ShowPopup(InfoPopup popup, Spot spot)
     {
         HideOpenedPopup();
@@ -175,7 +187,7 @@ public class MapCanvas : MonoBehaviour
     /// <summary>
     /// Finds the popup among this canvas's children, or makes it once from its prefab.
     /// </summary>
-    private T GetPopup<T>() where T : InfoPopup
+    private T GetPopup<T>() where T : Component
     {
         T popup = GetComponentInChildren<T>(true);
         if (popup == null)

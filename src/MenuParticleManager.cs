@@ -93,7 +93,7 @@ public class MenuParticleManager : MonoBehaviour
         comp.gameObject.transform.position = Vector2.zero;
     }
 
-    public void SpawnParticles(Vector2 position, ParticleTarget target, long amount, float delay, string ID = null,bool opacity = true)
+    public void SpawnParticles(Vector2 position, ParticleTarget target, long amount, float delay = 0f, string ID = null,bool opacity = true)
     {
         if (opacity)
         {

@@ -62,7 +62,7 @@ public class SponsorInitiator : MonoBehaviour
         CheckAllInactiveSponsors(amountMatchesFinished, SponsorTriggerType.TOURNAMENTS_FINISHED);
     }
 
-    private void OnUserReputationChanged(long reputationBefore, long currentReputation)
+    private void OnUserReputationChanged(float reputationBefore, float currentReputation)
     {
         // Only increases can trigger offers, so a reputation loss never re-offers a deal.
         if (reputationBefore >= currentReputation) return;

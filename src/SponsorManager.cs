@@ -30,7 +30,9 @@ public enum SponsorTriggerType
 {
     REPUTATION,
     TOURNAMENT_WIN,
-    TOURNAMENT_AMOUNT
+    TOURNAMENT_AMOUNT,
+    TOURNAMENTS_WON,
+    TOURNAMENTS_FINISHED
 }
 
 public enum SponsorObjectiveType
@@ -58,7 +60,8 @@ public enum SponsorNotificationType
 {
     OFFER,
     REWARD,
-    REMOVED
+    REMOVED,
+    EXPIRED
 }
 
 /// <summary>

@@ -47,7 +47,7 @@ public class SpotInfoPopup : InfoPopup
 
         long chipsPrize = MatchManager.Instance.GetChipsPrize(spot,1) ;
         int ticketsPrize = MatchManager.Instance.GetTicketPrize(spot, 1);
-        long reputationPrize = MatchManager.Instance.GetReputationPrize(spot, 1);
+        long reputationPrize = (long)MatchManager.Instance.GetReputationPrize(spot, 1);
 
         topText.ShowText(spot.spotId, true);
 

@@ -182,7 +182,6 @@ namespace Spine
     public class TrackEntry
     {
         internal TrackEntry next;
-        internal bool started;
         internal bool completed;
         internal bool ended;
         internal bool advanced;
@@ -203,9 +202,6 @@ namespace Spine
         /// </summary>
         public float Delay { get; set; }
         public float TrackTime { get; set; }
-        public float TimeScale { get; set; } = 1f;
-        public TrackEntry Next => next;
-        public bool IsComplete => completed;
 
         public event AnimationState.TrackEntryDelegate Start;
         public event AnimationState.TrackEntryDelegate End;
@@ -338,7 +334,7 @@ namespace Spine
                 {
                     continue;
                 }
-                float d = delta * entry.TimeScale;
+                float d = delta;
                 if (entry.Delay > 0f)
                 {
                     entry.Delay -= d;
@@ -407,7 +403,6 @@ namespace Spine
                 }
                 RaiseEnd(current);
             }
-            entry.started = true;
             entry.RaiseStart();
             Start?.Invoke(entry);
         }

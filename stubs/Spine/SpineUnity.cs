@@ -88,7 +88,6 @@ namespace Spine.Unity
         public string startingAnimation;
         public bool startingLoop;
         public float timeScale = 1f;
-        public bool freeze;
 
         private Skeleton _skeleton;
         private AnimationState _state;
@@ -113,8 +112,6 @@ namespace Spine.Unity
             }
         }
 
-        public bool IsValid => _skeleton != null;
-
         /// <summary>Builds the skeleton and a fresh AnimationState (dropping the old one's handlers when overwrite is set).</summary>
         public void Initialize(bool overwrite)
         {
@@ -137,7 +134,7 @@ namespace Spine.Unity
 
         public virtual void Update()
         {
-            if (freeze || _state == null)
+            if (_state == null)
             {
                 return;
             }

@@ -71,6 +71,7 @@ namespace UnityEngine
             {
                 s_inFrame = false;
                 s_inEndOfFrame = false;
+                Input.ClearFrameState();
             }
             Time.s_time += dt * Time.timeScale;
             Time.s_unscaledTime += dt;
@@ -99,6 +100,9 @@ namespace UnityEngine
         /// <summary>A fresh "process": every object gone at once (no messages), scenes, time, prefs cache, asset cache, quit flag cleared.</summary>
         public static void Reset()
         {
+            // As when the player quits: every root is destroyed with its messages, so static subscriptions are undone.
+            foreach (GameObject go in s_live.ToArray())
+                if (!go.m_destroyed && !go.m_template && go.transform.parent == null) DestroyNow(go);
             foreach (GameObject go in s_live)
             {
                 foreach (Component c in go.m_components) c.m_destroyed = true;
@@ -119,6 +123,7 @@ namespace UnityEngine
             Resources.ClearCache();
             Application.isQuitRequested = false;
             Application.targetFrameRate = 60;
+            Input.ResetAll();
         }
 
         /// <summary>

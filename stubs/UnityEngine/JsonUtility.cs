@@ -276,7 +276,8 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type))
             {
                 if (!asset) return existing;
-                if (tok.Type == JTokenType.String) return Resources.Load((string)tok, type);
+                if (tok.Type == JTokenType.String)
+                    return ((string)tok).StartsWith("#") ? Resources.FindInPrefab(((string)tok).Substring(1), type) : Resources.Load((string)tok, type);
                 if (tok is JObject inline) return Resources.FromToken(inline, type, "");
                 return existing;
             }

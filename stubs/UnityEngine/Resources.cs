@@ -104,13 +104,32 @@ namespace UnityEngine
             return obj;
         }
 
+        // The prefab being built: a field value "#Child/Path" names an object inside it ("#" alone, its root).
+        private static Transform s_prefabRoot;
+        private static List<KeyValuePair<object, JObject>> s_pending;
+
+        internal static Object FindInPrefab(string path, Type type)
+        {
+            if (s_prefabRoot is null) return null;
+            Transform found = path.Length == 0 ? s_prefabRoot : s_prefabRoot.Find(path);
+            if (found is null) Debug.LogError("Resources: no child '" + path + "' in prefab " + s_prefabRoot.name);
+            return found is null ? null : Pick(found.gameObject, type);
+        }
+
         private static GameObject BuildTemplate(JObject jo, Transform parent, string defaultName, string cachePath)
         {
             var go = new GameObject((string)jo["name"] ?? defaultName, false, true);
             if (cachePath != null) s_cache[cachePath] = go;
             if (!(parent is null)) go.transform.SetParentRaw(parent);
 
-            var pending = new List<KeyValuePair<object, JObject>>();
+            bool top = s_pending == null;
+            var outerRoot = s_prefabRoot;
+            if (top)
+            {
+                s_pending = new List<KeyValuePair<object, JObject>>();
+                s_prefabRoot = go.transform;
+            }
+            var pending = s_pending;
             if (jo["components"] is JArray comps)
                 foreach (JToken c in comps)
                 {
@@ -126,12 +145,24 @@ namespace UnityEngine
                     else comp = go.m_components.FirstOrDefault(x => x.GetType() == t) ?? go.AddComponent(t);
                     if (!(comp is null)) pending.Add(new KeyValuePair<object, JObject>(comp, c["fields"] as JObject));
                 }
-            foreach (var p in pending)
-                Serializer.ApplyFields(p.Key, p.Value, true);
-
             if (jo["children"] is JArray children)
                 foreach (JToken ch in children)
                     if (ch is JObject cj) BuildTemplate(cj, go.transform, "GameObject", null);
+
+            // Fields are set once the whole tree exists, so they may name its children.
+            if (top)
+            {
+                s_pending = null;
+                try
+                {
+                    foreach (var p in pending)
+                        Serializer.ApplyFields(p.Key, p.Value, true);
+                }
+                finally
+                {
+                    s_prefabRoot = outerRoot;
+                }
+            }
 
             go.m_activeSelf = jo["active"] == null || (bool)jo["active"];
             return go;

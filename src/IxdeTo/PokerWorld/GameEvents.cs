@@ -75,6 +75,9 @@ using UnityEngine;
         public static System.Action<string> OnButtonClicked = null;
         public static System.Action<bool> OnHamburgerMenuActiveStateChanged = null;
         public static System.Action<string> OnLogError = null;
+        public static System.Action<SponsorDeal> OnSponsorActivated = null;
+        public static System.Action<SponsorDeal> OnSponsorSlotsFull = null;
+        public static System.Action<SponsorDeal> OnSponsorReward = null;
         /// <summary>
         /// A private constructor stops instances from being created, because all members are
         /// static.
@@ -489,6 +492,30 @@ using UnityEngine;
             if(OnLogError != null)
             {
                 OnLogError(error);
+            }
+        }
+
+        public static void SponsorActivated(SponsorDeal sponsorDeal)
+        {
+            if(OnSponsorActivated != null)
+            {
+                OnSponsorActivated(sponsorDeal);
+            }
+        }
+
+        public static void SponsorSlotsFull(SponsorDeal sponsorDeal)
+        {
+            if(OnSponsorSlotsFull != null)
+            {
+                OnSponsorSlotsFull(sponsorDeal);
+            }
+        }
+
+        public static void SponsorReward(SponsorDeal sponsorDeal)
+        {
+            if(OnSponsorReward != null)
+            {
+                OnSponsorReward(sponsorDeal);
             }
         }
         /// <summary>

@@ -24,7 +24,7 @@ namespace IxdeTo.PokerWorld.Slots
         {
             Symbol symbol = m_Symbols[row];
             symbol.transform.localScale = Vector3.one;
-            symbol.SetSymbol((Type)symbolValue, State.HIGHLIGHTED);
+            symbol.SetSymbol((Symbols.Type)symbolValue, Symbols.State.HIGHLIGHTED);
             if (animateIn)
             {
                 symbol.Flicker(1.0f);
@@ -35,7 +35,7 @@ namespace IxdeTo.PokerWorld.Slots
         {
             for (int i = 0; i < m_Symbols.Length; i++)
             {
-                if (m_Symbols[i].state == State.HIGHLIGHTED)
+                if (m_Symbols[i].state == Symbols.State.HIGHLIGHTED)
                 {
                     m_Symbols[i].AnimateOut(time);
                 }
@@ -47,7 +47,7 @@ namespace IxdeTo.PokerWorld.Slots
             for (int i = 0; i < m_Symbols.Length; i++)
             {
                 m_Symbols[i].StopAllCoroutines();
-                m_Symbols[i].SetSymbol(m_Symbols[i].type, State.INACTIVE);
+                m_Symbols[i].SetSymbol(m_Symbols[i].type, Symbols.State.INACTIVE);
             }
         }
     }

@@ -54,7 +54,7 @@ namespace IxdeTo.PokerWorld.Slots.Configs
 
         public PayTableSymbolConfig (JSONObject data)
         {
-            payouts = new List<int>();
+            this.payouts = new List<int>();
             symbol = (int)data.GetField("symbol").n;
             List<JSONObject> payouts = data.GetField("payouts").list;
             for (int i = 0; i < payouts.Count; i++)
