@@ -17,14 +17,14 @@ namespace Host
         /// <summary>Build order (buildIndex) of the scenes.</summary>
         public static readonly List<string> BuildOrder = new List<string> { "StartScreen", "World", "Poker", "Blackjack", "Slots" };
 
-        /// <summary>Scene name -> type names of its root components, created in this order.</summary>
+        /// <summary>Scene name -> type names of its root components (or "@" and a prefab path), created in this order.</summary>
         public static readonly Dictionary<string, List<string>> Roots = new Dictionary<string, List<string>>
         {
             ["StartScreen"] = new List<string> { "GameManager", "StartScreen" },
-            ["World"] = new List<string>(),
+            ["World"] = new List<string> { "UnityEngine.Camera", "WorldManager", "CameraControl", "HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "ClusterDetector", "ClusterAnimationManager" },
             ["Poker"] = new List<string>(),
-            ["Blackjack"] = new List<string>(),
-            ["Slots"] = new List<string>(),
+            ["Blackjack"] = new List<string> { "@Blackjack/BlackjackController" },
+            ["Slots"] = new List<string> { "@Slots/Controller" },
         };
 
         /// <summary>Registers the scenes with the SceneManager and loads that one.</summary>
@@ -41,6 +41,12 @@ namespace Host
             if (!Roots.TryGetValue(scene, out List<string> names)) return;
             foreach (string name in names)
             {
+                // "@path": a root placed in the scene from a prefab asset (Resources/<path>.json).
+                if (name.StartsWith("@"))
+                {
+                    UnityEngine.Object.Instantiate(Resources.Load(name.Substring(1)));
+                    continue;
+                }
                 Type type = FindGameType(name);
                 if (type == null)
                 {
@@ -62,7 +68,7 @@ namespace Host
             {
                 return null;
             }
-            return game.GetType(name) ?? game.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
+            return game.GetType(name) ?? typeof(Component).Assembly.GetType(name) ?? game.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
         }
     }
 }

@@ -26,6 +26,7 @@ public class APIManagerProxy:Singleton<APIManagerProxy>
         //Analytics
         Singleton<APIManager>.Instance.AddAPIProxy("DeltaDNAAPIProxy", new List<BuildPlatform>() { BuildPlatform.GooglePlay, BuildPlatform.iOS, BuildPlatform.Steam, BuildPlatform.Gameroom});
         Singleton<APIManager>.Instance.AddAPIProxy("AppsflyerAPIProxy", new List<BuildPlatform>() { BuildPlatform.GooglePlay, BuildPlatform.iOS});
+        Singleton<APIManager>.Instance.AddAPIProxy("GameAnalyticsAPIProxy", new List<BuildPlatform>() { BuildPlatform.GooglePlay, BuildPlatform.iOS});
         
         //LocalNotification
         Singleton<APIManager>.Instance.AddAPIProxy(typeof(AndroidLocalNotificationAPIProxy).Name, new List<BuildPlatform>(){BuildPlatform.GooglePlay});
@@ -58,6 +59,7 @@ public class APIManagerProxy:Singleton<APIManagerProxy>
         Singleton<APIManager>.Instance.AddAPIProxy(typeof(FirebaseAuthAPIProxy).Name, new List<BuildPlatform>() { BuildPlatform.GooglePlay} );
         Singleton<APIManager>.Instance.AddAPIProxy(typeof(FirebaseAPIProxy).Name, new List<BuildPlatform>() { BuildPlatform.GooglePlay} );
         Singleton<APIManager>.Instance.AddAPIProxy(typeof(CreateLinkApiProxy).Name, new List<BuildPlatform>() { BuildPlatform.GooglePlay} );
+
         //DataManager
         Singleton<APIManager>.Instance.AddAPIProxy(typeof(DMPApiProxy).ToString(), new List<BuildPlatform>() { BuildPlatform.GooglePlay} );
         

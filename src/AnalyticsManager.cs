@@ -285,7 +285,7 @@ public class AnalyticsManager : MonoBehaviour
 		APIManager.Instance.ReportAPIAction("logBusinessEvent", new object[]{shopProduct.priceCurrencyCode, (int) (100*shopProduct.price), designLog, productId, e});
 		Debug.Log("OnBoughtShopProduct " + designLog + " " + productId);
 		// Any product that is not Chips is reported as a ticket source.
-		if (shopProduct.productType == ProductType.Chips)
+		if (shopProduct.currencyType == ShopProductCurrencyType.CHIPS)
 		{
 			APIManager.Instance.ReportAPIAction("logSourceEvent", new object[]{"Chips", shopProduct.chips, "shopItemBought", "IAP"});
 		}

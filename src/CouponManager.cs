@@ -43,12 +43,24 @@ public class CouponManager : Singleton<CouponManager> {
 
 	public void GetPromoCodes() {
 		if(_promoData == null) {
-			SteamRequest promoRequest = SteamRequest.Make(GameConfig.PROMO_URL, string.Empty);
+			SteamRequest promoRequest = SteamRequest.Make(GameServerUrl(GameConfig.PROMO_URL), string.Empty);
 			promoRequest.OnComplete += PromoRequest_OnComplete;
 			promoRequest.OnError += PromoRequest_OnError;
 		} else {
 			HandleCouponCode(_codeToRedeem);
 		}
+	}
+
+	/// <summary>
+	/// The game's own server is the host of the GameConfig address unless the environment variable
+	/// GAME_SERVER_URL (e.g. "http://127.0.0.1:8080") names another; its path is kept.
+	/// </summary>
+	private static string GameServerUrl(string url) {
+		string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		if (string.IsNullOrEmpty(server)) {
+			return url;
+		}
+		return server.TrimEnd('/') + new Uri(url).PathAndQuery;
 	}
 
 	private void PromoRequest_OnError(string obj)
@@ -107,7 +119,7 @@ public class CouponManager : Singleton<CouponManager> {
 		string deviceids = SystemInfo.deviceUniqueIdentifier;
 
 		ServicePointManager.ServerCertificateValidationCallback = MyRemoteCertificateValidationCallback;
-		WebRequest webRequest = WebRequest.Create(GameConfig.COUPON_URL);
+		WebRequest webRequest = WebRequest.Create(GameServerUrl(GameConfig.COUPON_URL));
 		webRequest.Method = "POST";
 		string postData = "coupon=" + code + "&deviceId=" + deviceids;
 		byte[] byteArray = Encoding.UTF8.GetBytes (postData);

@@ -345,14 +345,14 @@ public class MatchManager : Singleton<MatchManager>, ITournamentManager
             PersonalMessageManager.Instance.EnqueueMessage(
                 new PersonalMessageParams(PersonalMessageType.Buddy,
                                           "NOT_ENOUGH_CHIPS_MESSAGE",
-                                          body: null,
-                                          button1Name: "GET_MORE",
-                                          button1Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.OpenShopOnChips],
-                                          button2Name: "NO_THANKS",
-                                          button2Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessage],
-                                          imageName: string.Empty,
-                                          messageBeginActions: null,
-                                          messageEndActions: null));
+                                          _notPlayer: null,
+                                          _rightButtonText: "GET_MORE",
+                                          _rightButton: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.OpenShopOnChips],
+                                          _leftButtonText: "NO_THANKS",
+                                          _leftButton: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessage],
+                                          _cityId: string.Empty,
+                                          _messageButton: null,
+                                          _closeButton: null));
             return false;
         }
 
@@ -363,26 +363,26 @@ public class MatchManager : Singleton<MatchManager>, ITournamentManager
                 PersonalMessageManager.Instance.EnqueueMessage(
                     new PersonalMessageParams(PersonalMessageType.Buddy,
                                           "NOT_ENOUGH_TICKETS_MESSAGE_2",
-                                          body: null,
-                                          button1Name: "CHALLENGE",
-                                          button1Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.OpenNotoriousMenu],
-                                          button2Name: "NO_THANKS",
-                                          button2Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessage],
-                                          imageName: string.Empty,
-                                          messageBeginActions: null,
-                                          messageEndActions: null));
+                                          _notPlayer: null,
+                                          _rightButtonText: "CHALLENGE",
+                                          _rightButton: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.OpenNotoriousMenu],
+                                          _leftButtonText: "NO_THANKS",
+                                          _leftButton: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessage],
+                                          _cityId: string.Empty,
+                                          _messageButton: null,
+                                          _closeButton: null));
             else
                 PersonalMessageManager.Instance.EnqueueMessage(
                     new PersonalMessageParams(PersonalMessageType.Buddy,
                                           "NOT_ENOUGH_TICKETS_MESSAGE",
-                                          body: null,
-                                          button1Name: "GET_MORE",
-                                          button1Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.OpenShopOnTickets],
-                                          button2Name: "NO_THANKS",
-                                          button2Action: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessage],
-                                          imageName: string.Empty,
-                                          messageBeginActions: null,
-                                          messageEndActions: null));
+                                          _notPlayer: null,
+                                          _rightButtonText: "GET_MORE",
+                                          _rightButton: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.OpenShopOnTickets],
+                                          _leftButtonText: "NO_THANKS",
+                                          _leftButton: PersonalMessageManager.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessage],
+                                          _cityId: string.Empty,
+                                          _messageButton: null,
+                                          _closeButton: null));
             return false;
         }
 

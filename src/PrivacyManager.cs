@@ -37,8 +37,13 @@ public class PrivacyManager : Singleton<PrivacyManager>
     /// </summary>
     public void CheckSaveDataIfConsentIsNeeded(UserAccountDetails accountDetails)
     {
+        // With no question to ask, the login goes on as if the policy had been accepted.
         if (!ConsentNeeded(accountDetails) || Singleton<SaveAndLoadProxy>.Instance.HasKey(SAVE_KEY_CONSENT_GIVEN))
         {
+            if (OnPolicyAccepted != null)
+            {
+                OnPolicyAccepted();
+            }
             return;
         }
 

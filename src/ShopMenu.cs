@@ -208,7 +208,7 @@ public class ShopMenu : BaseMenu
             {
 				// Each active offer gets a new panel; DestroyAllOfferPanels in OnDisable removes
 				// them so a later Show does not stack duplicates.
-				GameObject offerPanelObj = Instantiate(offerPanel.gameObject, transform, false);
+				GameObject offerPanelObj = Instantiate(this.offerPanel.gameObject, transform, false);
 				
 				if (OfferManager.Instance.Data.activeOffers[i].product.currencyType == ShopProductCurrencyType.SPIN_TOKEN)
 				{

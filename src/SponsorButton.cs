@@ -91,7 +91,7 @@ public class SponsorButton : MonoBehaviour
 
     #region CALLBACKS
 
-    private void OnUserReputationChanged(long arg1, long arg2)
+    private void OnUserReputationChanged(float arg1, float arg2)
     {
         CheckShowingRedDot();
     }

@@ -125,7 +125,7 @@ public class TournamentManager : Singleton<TournamentManager>
                         PersonalMessageParams messageParams = new PersonalMessageParams(PersonalMessageType.Buddy,
                             "BUDDY_UNLOCKED_LAS_VEGAS", null, "OK",
                             Singleton<PersonalMessageManager>.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessageWithAnimation],
-                        btn2Text: string.Empty);
+                        _leftButtonText: string.Empty);
 
                         Singleton<PersonalMessageManager>.Instance.EnqueueMessage(messageParams);
                     }

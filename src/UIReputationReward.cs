@@ -82,7 +82,7 @@ public class UIReputationReward : MonoBehaviour
     /// <summary>
     /// With countDown false, only the duration changes. Nothing is hidden and no count runs.
     /// </summary>
-    public void Hide(float duration, bool countDown)
+    public void Hide(float duration = 1f, bool countDown = true)
     {
         if(countDown)
         {

@@ -47,12 +47,23 @@ namespace Facebook.Unity
             }
         }
 
+        /// <summary>Publish permissions are granted as read ones are: the local user says yes.</summary>
+        public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            LogInWithReadPermissions(permissions, callback);
+        }
+
         public static void LogOut()
         {
             AccessToken.CurrentAccessToken = null;
         }
 
         /// <summary>Every graph query answers an empty list.</summary>
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, UnityEngine.WWWForm formData)
+        {
+            API(query, method, callback, (IDictionary<string, string>)null);
+        }
+
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             if (callback != null)

@@ -1,0 +1,128 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Facebook.Unity;
+
+/// <summary>
+/// Takes a screenshot for the share menu and posts it to the player's Facebook photos. Posting
+/// needs the publish permission, which is asked for separately from the read permissions of the
+/// login, only when the player first shares.
+/// </summary>
+public class ScreenShotManager : Singleton<ScreenShotManager>
+{
+    private const string PUBLISH_PERMISSION = "publish_actions";
+
+    /// <summary>Raised with whether the player could already publish when Share was tapped.</summary>
+    public static Action<bool> OnFBShareClicked;
+    /// <summary>Raised when the publish permission has been granted.</summary>
+    public static Action OnFBShareLogin;
+    public static Action OnFBShareUploaded;
+
+    private bool _isScreenshotMenuOpen;
+
+    /// <summary>
+    /// True from the capture until the share menu hides, so a second capture does not stack a
+    /// second menu.
+    /// </summary>
+    public bool IsScreenshotMenuOpen
+    {
+        get { return _isScreenshotMenuOpen; }
+        set { _isScreenshotMenuOpen = value; }
+    }
+
+    /// <summary>
+    /// Captures the screen at the end of this frame and opens the share menu with it.
+    /// </summary>
+    public void TakeScreenshot(string message)
+    {
+        if (_isScreenshotMenuOpen)
+        {
+            return;
+        }
+
+        _isScreenshotMenuOpen = true;
+        StartCoroutine(CaptureAndShow(message));
+    }
+
+    private IEnumerator CaptureAndShow(string message)
+    {
+        // The frame must be fully drawn before its pixels are read.
+        yield return new WaitForEndOfFrame();
+
+        Texture2D texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+        texture.Apply();
+        Sprite screenshot = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+
+        MenuManager.Instance.Show<ShareScreenShotMenu>(message, screenshot);
+        if (HUD.OnFBShareMenuOpened != null)
+        {
+            HUD.OnFBShareMenuOpened();
+        }
+    }
+
+    public bool HasPublishPermissions()
+    {
+        return AccessToken.CurrentAccessToken != null && AccessToken.CurrentAccessToken.Permissions.Contains(PUBLISH_PERMISSION);
+    }
+
+    public void AskPublishPermissions()
+    {
+        if (OnFBShareClicked != null)
+        {
+            OnFBShareClicked(false);
+        }
+
+        FB.LogInWithPublishPermissions(new List<string>() { PUBLISH_PERMISSION }, OnPublishLoginResult);
+    }
+
+    private void OnPublishLoginResult(ILoginResult result)
+    {
+        if (HasPublishPermissions())
+        {
+            if (OnFBShareLogin != null)
+            {
+                OnFBShareLogin();
+            }
+        }
+        else
+        {
+            Debug.Log("ScreenShotManager; publish permission not granted; cancelled:" + result.Cancelled + ", error:" + result.Error);
+        }
+    }
+
+    /// <summary>
+    /// Uploads the image with the message as a photo of the player.
+    /// </summary>
+    public void OnShareClicked(string message, Sprite image)
+    {
+        if (OnFBShareClicked != null)
+        {
+            OnFBShareClicked(true);
+        }
+
+        WWWForm form = new WWWForm();
+        form.AddBinaryData("image", image.texture.EncodeToPNG(), "screenshot.png");
+        form.AddField("message", message ?? string.Empty);
+
+        FB.API("me/photos", HttpMethod.POST, OnUploadResult, form);
+    }
+
+    private void OnUploadResult(IGraphResult result)
+    {
+        if (string.IsNullOrEmpty(result.Error))
+        {
+            GameEvents.Shared();
+            if (OnFBShareUploaded != null)
+            {
+                OnFBShareUploaded();
+            }
+        }
+        else
+        {
+            Debug.LogError("ScreenShotManager; upload failed: " + result.Error);
+        }
+    }
+}
