@@ -309,6 +309,8 @@ public class CalendarManager : Singleton<CalendarManager>
     
     private void OnLanguageChanged()
     {	// the title is not directly in the day
+        // No calendar is loaded until the remote settings carry one; nothing to translate then.
+        if (_settings == null) return;
         _settings.title = GetTitleTranslation();
 
         for (int i = 0; i < _calendarDays.Count; i++)
