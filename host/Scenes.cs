@@ -20,9 +20,9 @@ namespace Host
         /// <summary>Scene name -> type names of its root components (or "@" and a prefab path), created in this order.</summary>
         public static readonly Dictionary<string, List<string>> Roots = new Dictionary<string, List<string>>
         {
-            ["StartScreen"] = new List<string> { "GameManager", "StartScreen" },
-            ["World"] = new List<string> { "UnityEngine.Camera", "WorldManager", "CameraControl", "HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "ClusterDetector", "ClusterAnimationManager" },
-            ["Poker"] = new List<string>(),
+            ["StartScreen"] = new List<string> { "@GameManager", "GoogleAnalyticsV4", "AnalyticsManager", "StartScreen" },
+            ["World"] = new List<string> { "UnityEngine.Camera", "@World/WorldManager", "CameraControl", "@World/HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "ClusterDetector", "@World/ClusterAnimationManager" },
+            ["Poker"] = new List<string> { "UnityEngine.Camera", "@World/HUD", "PokerController", "@Poker/Poker", "IxdeTo.PokerEngine.Core.BotsManager", "PokerNotifications", "@GameManager" },
             ["Blackjack"] = new List<string> { "@Blackjack/BlackjackController" },
             ["Slots"] = new List<string> { "@Slots/Controller" },
         };

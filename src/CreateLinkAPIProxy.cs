@@ -68,7 +68,14 @@ public class CreateLinkApiProxy : IAPIProxy
         Debug.Log("CreateLink longDynamicLink= " + longDynamicLink);
         Debug.Log("CreateLink jsonString= " + jsonString);
         
-        Request request = Request.Make("https://firebasedynamiclinks.googleapis.com/v1/shortLinks?key=YOUR_FIREBASE_API_KEY", jsonString,true);
+        // DYNAMIC_LINKS_URL (e.g. "http://127.0.0.1:8080") names another server for the same path.
+        string url = "https://firebasedynamiclinks.googleapis.com/v1/shortLinks?key=YOUR_FIREBASE_API_KEY";
+        string server = Environment.GetEnvironmentVariable("DYNAMIC_LINKS_URL");
+        if (!string.IsNullOrEmpty(server))
+        {
+            url = server.TrimEnd('/') + new Uri(url).PathAndQuery;
+        }
+        Request request = Request.Make(url, jsonString,true);
         request.OnComplete += OnComplete;
         request.OnError += OnError;        
     }

@@ -21,7 +21,8 @@ public class InternetConnection : Singleton<InternetConnection>
     {
         // A request counts as success when it finishes with no error; the response body is never
         // examined.
-        WWW www = new WWW("http://google.com");
+        // INTERNET_CHECK_URL, when set, names the address to try instead (a machine without the outside network).
+        WWW www = new WWW(System.Environment.GetEnvironmentVariable("INTERNET_CHECK_URL") ?? "http://google.com");
         yield return www;
 
         if (www.error != null)

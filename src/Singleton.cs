@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the game's managers: Instance finds the live one, or creates a GameObject named after the
-/// type carrying it, so a manager is available from the first call without any scene setup.
+/// type carrying it (kept across scene loads), so a manager is available from the first call without any scene setup.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -20,6 +20,8 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
                 {
                     GameObject singletonObject = new GameObject(typeof(T).Name);
                     _instance = singletonObject.AddComponent<T>();
+                    // Managers live for the whole run, like the GameManager that creates most of them.
+                    DontDestroyOnLoad(singletonObject);
                 }
             }
 

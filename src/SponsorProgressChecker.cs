@@ -54,11 +54,11 @@ public class SponsorProgressChecker : MonoBehaviour {
     }
 
     /// <summary>
-    /// This passes HAND_ROYAL_FLUSH, so a completed tournament counts for royal flush deals.
+    /// A completed (won) tournament counts for TOURNAMENT_WIN deals.
     /// </summary>
     private void OnTournamentCompleted(MatchInfo matchInfo, int amountMatchesCompleted)
     {
-        CheckAllActiveSponsorDeals(1, SponsorObjectiveType.HAND_ROYAL_FLUSH);
+        CheckAllActiveSponsorDeals(1, SponsorObjectiveType.TOURNAMENT_WIN);
     }
 
     private void OnTournamentFinished(MatchInfo matchInfo, int amountMatchesFinished, int placeNumber)

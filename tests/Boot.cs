@@ -25,6 +25,7 @@ namespace Game.Tests
         /// <summary>Boots into the World scene; a data path given keeps the saves of an earlier run.</summary>
         public static void ToWorld(string dataPath = null)
         {
+            LocalServer.Start();
             EngineLoop.Reset();
             Application.persistentDataPath = dataPath ?? NewDataPath();
             Host.Scenes.Boot("StartScreen");

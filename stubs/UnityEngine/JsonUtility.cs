@@ -36,6 +36,8 @@ namespace UnityEngine
 
         public static object FromJson(string json, Type type)
         {
+            // Unity answers null for an empty string (nothing saved yet) instead of a parse error.
+            if (string.IsNullOrEmpty(json)) return null;
             JObject jo = Parse(json);
             if (type.IsPrimitive || type.IsEnum || type == typeof(string))
                 return type.IsValueType ? Activator.CreateInstance(type) : null;

@@ -111,7 +111,8 @@ namespace UnityEngine
         internal static Object FindInPrefab(string path, Type type)
         {
             if (s_prefabRoot is null) return null;
-            Transform found = path.Length == 0 ? s_prefabRoot : s_prefabRoot.Find(path);
+            Transform root = s_prefabRoot.gameObject.transform; // the root may have swapped to a RectTransform since
+            Transform found = path.Length == 0 ? root : root.Find(path);
             if (found is null) Debug.LogError("Resources: no child '" + path + "' in prefab " + s_prefabRoot.name);
             return found is null ? null : Pick(found.gameObject, type);
         }
