@@ -25,7 +25,21 @@ namespace Host
             Application.persistentDataPath = dataPath;
 
             Scenes.Boot(scene);
-            EngineLoop.Run(seconds);
+            if (float.IsPositiveInfinity(seconds))
+            {
+                // Played, not measured: frames are paced in real time until the game quits.
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                while (!Application.isQuitRequested)
+                {
+                    EngineLoop.Frame();
+                    int ahead = (int)(Time.unscaledTime * 1000 - clock.ElapsedMilliseconds);
+                    if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+                }
+            }
+            else
+            {
+                EngineLoop.Run(seconds);
+            }
             Console.WriteLine($"Host: stopped after {Time.unscaledTime:0.##} s ({Time.frameCount} frames) in scene {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name}");
             return 0;
         }

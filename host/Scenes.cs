@@ -20,11 +20,11 @@ namespace Host
         /// <summary>Scene name -> type names of its root components (or "@" and a prefab path), created in this order.</summary>
         public static readonly Dictionary<string, List<string>> Roots = new Dictionary<string, List<string>>
         {
-            ["StartScreen"] = new List<string> { "@GameManager", "GoogleAnalyticsV4", "AnalyticsManager", "StartScreen" },
-            ["World"] = new List<string> { "UnityEngine.Camera", "@World/WorldManager", "CameraControl", "@World/HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "ClusterDetector", "@World/ClusterAnimationManager" },
+            ["StartScreen"] = new List<string> { "@GameManager", "GoogleAnalyticsV4", "AnalyticsManager", "@GameServicesManager", "StartScreen" },
+            ["World"] = new List<string> { "UnityEngine.Camera", "@World/WorldManager", "CameraControl", "@World/HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "ClusterDetector", "@World/ClusterAnimationManager", "MenuParticleManager", "TMPFontManager" },
             ["Poker"] = new List<string> { "UnityEngine.Camera", "@World/HUD", "PokerController", "@Poker/Poker", "IxdeTo.PokerEngine.Core.BotsManager", "PokerNotifications", "@GameManager" },
-            ["Blackjack"] = new List<string> { "@Blackjack/BlackjackController" },
-            ["Slots"] = new List<string> { "@Slots/Controller" },
+            ["Blackjack"] = new List<string> { "@Blackjack/BlackjackController", "@Blackjack/BlackjackView", "MenuParticleManager" },
+            ["Slots"] = new List<string> { "@Slots/Controller", "@Slots/BottomBar", "@Slots/Bankruptcy" },
         };
 
         /// <summary>Registers the scenes with the SceneManager and loads that one.</summary>

@@ -22,6 +22,18 @@ public class LevelManager : Singleton<LevelManager>
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
+    /// <summary>
+    /// A destroyed manager must stop answering reputation changes, or a new one would level up
+    /// twice.
+    /// </summary>
+    public override void OnDestroy()
+    {
+        GameEvents.OnUserReputationChanged -= OnUserReputationChanged;
+        InputManager.OnKeyDownInput -= OnKeyDownInput;
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        base.OnDestroy();
+    }
+
     public void Init()
     {
         m_ReputationPerLevel = LevelConfig.levelData;

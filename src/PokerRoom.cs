@@ -17,6 +17,11 @@ public class PokerRoom
     /// </summary>
     private const float MAX_HOLD_SECONDS = 60f;
 
+    /// <summary>
+    /// How long the table waits for the user's decision before checking or folding for them.
+    /// </summary>
+    private const float USER_DECISION_SECONDS = 30f;
+
     private readonly PokerController _controller;
     private PokerGameData _data;
     private PokerMemory _memory;
@@ -377,14 +382,16 @@ public class PokerRoom
         PokerEventHandler.WaitingForDecision(player, decisionTime, _data, _skipRound);
 
         // Bots answer within the decision time; one that does not is checked or folded. The user
-        // has all the time they need.
-        float timeout = decisionTime * 2f + 1f;
+        // gets much longer, then checks when that is free and folds otherwise, so a table left
+        // alone still plays on to the end.
+        float timeout = player.IsHuman ? USER_DECISION_SECONDS : decisionTime * 2f + 1f;
         float waited = 0f;
         while (!_decisionReceived && !_stopped)
         {
-            if (!player.IsHuman && waited > timeout)
+            if (waited > timeout)
             {
-                _decisionAction = PokerAction.CHECK;
+                bool free = _data.CurrentRoundHighestBet <= player.RoundBet;
+                _decisionAction = player.IsHuman && !free ? PokerAction.FOLD : PokerAction.CHECK;
                 _decisionChips = 0;
                 break;
             }

@@ -33,7 +33,6 @@ public class ScheduledDiscountManager : Singleton<ScheduledDiscountManager>
     public static Action<DiscountItem> OnScheduledDiscountActivated;
 
     private List<ScheduledDiscount> _remoteSchedule = new List<ScheduledDiscount>();
-    private List<ScheduledDiscount> _addedSchedule = new List<ScheduledDiscount>();
     private ScheduledDiscount _announcedDiscount;
 
     public void Init()
@@ -79,22 +78,6 @@ public class ScheduledDiscountManager : Singleton<ScheduledDiscountManager>
         }
     }
 
-    /// <summary>
-    /// Adds one discount to the schedule, from startTime to endTime (Unix seconds).
-    /// </summary>
-    public void AddDiscount(DiscountItem discountItem, int startTime, int endTime)
-    {
-        ScheduledDiscount discount = new ScheduledDiscount();
-        discount.id = discountItem.id;
-        discount.imageUrl = discountItem.imageUrl;
-        discount.percentage = discountItem.percentage;
-        discount.startTime = startTime;
-        discount.endTime = endTime;
-        _addedSchedule.Add(discount);
-
-        CheckSchedule();
-    }
-
     private void GetRemoteData()
     {
         _remoteSchedule = new List<ScheduledDiscount>();
@@ -119,13 +102,7 @@ public class ScheduledDiscountManager : Singleton<ScheduledDiscountManager>
     {
         int now = TimeManager.Instance.RealTime;
 
-        ScheduledDiscount discount = _remoteSchedule.Find(d => d.startTime <= now && now < d.endTime);
-        if (discount == null)
-        {
-            discount = _addedSchedule.Find(d => d.startTime <= now && now < d.endTime);
-        }
-
-        return discount;
+        return _remoteSchedule.Find(d => d.startTime <= now && now < d.endTime);
     }
 
     /// <summary>

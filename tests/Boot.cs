@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -27,10 +28,26 @@ namespace Game.Tests
         {
             LocalServer.Start();
             EngineLoop.Reset();
+            ResetStatics();
             Application.persistentDataPath = dataPath ?? NewDataPath();
             Host.Scenes.Boot("StartScreen");
             Assert.True(EngineLoop.RunUntil(() => Active == SceneNames.WORLD_SCENE, 60), "the start screen never moved on to the World");
             EngineLoop.Run(1);
+        }
+
+        /// <summary>
+        /// A new process starts with no subscribers on the program's static events (GameEvents, MapEvents ...), so
+        /// handlers of objects from an earlier boot are dropped.
+        /// </summary>
+        private static void ResetStatics()
+        {
+            foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters) continue;
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.Name.StartsWith("<>"))
+                        field.SetValue(null, null);
+            }
         }
 
         /// <summary>Loads a scene through the program's own SceneLoader and runs until it is active.</summary>

@@ -1,20 +1,26 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Firebase.Database;
+using GameSparks.Api.Messages;
+using GameSparks.Core;
+using IxdeTo.PokerWorld;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
     public class SocialTests : IDisposable
     {
-        /// <summary>Actions the connectors answered, with the message they answered.</summary>
-        private readonly List<KeyValuePair<string, string>> _answered = new List<KeyValuePair<string, string>>();
+        /// <summary>Backend and social actions as the connectors answered them: name, message, args.</summary>
+        private readonly List<Tuple<string, string, object[]>> _answered = new List<Tuple<string, string, object[]>>();
 
-        public SocialTests()
+        /// <summary>Boots, then listens to the connectors' answers first in line, so a later listener's exception cannot hide one.</summary>
+        private void Start(string data = null)
         {
-            LocalServer.Start();
-            APIManager.OnAPIActionComplete += OnAnswered;
+            Boot.ToWorld(data);
+            APIManager.OnAPIActionComplete = OnAnswered + APIManager.OnAPIActionComplete;
         }
 
         public void Dispose()
@@ -24,47 +30,187 @@ namespace Game.Tests
 
         private void OnAnswered(string action, IAPIProxy proxy, string message, params object[] args)
         {
-            _answered.Add(new KeyValuePair<string, string>(action, message));
+            _answered.Add(Tuple.Create(action, message, args));
         }
 
-        private int Count(string action)
+        private List<Tuple<string, string, object[]>> Answered(string action)
         {
-            return _answered.Count(a => a.Key == action);
+            return _answered.Where(a => a.Item1 == action).ToList();
         }
 
-        private static FreeChipsFBLogin LoginButton()
+        private static T InMenu<T>(BaseMenu menu) where T : Component
         {
-            return MenuManager.Instance.GetMenu<FreeChipsMenu>().GetComponentInChildren<FreeChipsFBLogin>(true);
+            return menu.GetComponentsInChildren<T>(true).First();
         }
 
-        /// <summary>Boots and logs in through the free-chips Facebook button.</summary>
-        private void BootAndLogin()
+        /// <summary>Boots into the World and logs in through the free-chips Facebook button.</summary>
+        private void BootAndLogin(string dataPath = null)
         {
-            Boot.ToWorld();
-            LoginButton().OnClick();
+            Start(dataPath);
+            InMenu<FreeChipsFBLogin>(MenuManager.Instance.GetMenu<FreeChipsMenu>()).OnClick();
             EngineLoop.Run(1);
         }
 
         [Fact]
         public void FacebookLoginAuthenticatesTheBackendPaysTheLoginChipsOnceAndSavesThePlayer()
         {
-            Boot.ToWorld();
+            string data = Boot.NewDataPath();
+            Start(data);
             long chips = PlayerManager.Instance.UserChips;
             int reward = SocialManager.Instance.GetFacebookLoginRewardAmount();
+            Assert.False(SocialManager.Instance.HasAuthentication());
 
-            LoginButton().OnClick();
+            InMenu<FreeChipsFBLogin>(MenuManager.Instance.GetMenu<FreeChipsMenu>()).OnClick();
             EngineLoop.Run(1);
 
             Assert.True(SocialManager.Instance.HasAuthentication());
-            Assert.Equal(1, Count("backendAuthenticate"));
+            Assert.Single(Answered("backendAuthenticate"));
             Assert.Equal(chips + reward, PlayerManager.Instance.UserChips);
-            Assert.True(Count("backendSaveProfile") >= 1);
+            Assert.NotEmpty(Answered("backendSaveProfile"));
 
-            // A second login pays nothing more.
+            // After a restart the saved login authenticates the backend again and pays nothing more.
+            Start(data);
+            Assert.True(SocialManager.Instance.HasAuthentication());
+            Assert.Equal(chips + reward, PlayerManager.Instance.UserChips);
+        }
+
+        [Fact]
+        public void ABackendErrorOnLoginPaysNothingAndLeavesThePlayerLoggedOutOfTheBackend()
+        {
+            Start();
+            long chips = PlayerManager.Instance.UserChips;
+
+            GS.QueueError("NOTAUTHORIZED");
             SocialManager.Instance.FacebookLogin();
             EngineLoop.Run(1);
-            Assert.Equal(2, Count("backendAuthenticate"));
+
+            Assert.False(SocialManager.Instance.HasAuthentication());
+            Assert.Empty(Answered("backendAccountDetails"));
+            Assert.Equal(chips, PlayerManager.Instance.UserChips);
+        }
+
+        [Fact]
+        public void AFriendCodeIsSentToTheBackendAndAnEmptyCodeSendsNothing()
+        {
+            BootAndLogin();
+            AddFriendByCodeMenu menu = MenuManager.Instance.Show<AddFriendByCodeMenu>();
+            InputField code = InMenu<InputField>(menu);
+            Button send = InMenu<Button>(menu);
+            send.onClick.AddListener(menu.OnClickSend); // as the menu's prefab wires its button
+
+            send.OnPointerClick(null);
+            code.text = "ABCD";
+            send.OnPointerClick(null);
+            Assert.Empty(Answered("backendAddFriendByCode"));
+
+            code.text = "ABCD1234EFGH";
+            send.OnPointerClick(null);
+            EngineLoop.Run(1);
+
+            Assert.Contains("ABCD1234EFGH", Answered("backendAddFriendByCode").Single().Item2);
+            Assert.True(MenuManager.Instance.MenuOpen("MessageMenu"));
+        }
+
+        [Fact]
+        public void AnIncomingFriendRequestShowsInTheRequestsListAndAcceptingItSendsTheAnswer()
+        {
+            BootAndLogin();
+            var challenger = new Dictionary<string, object> { { "id", "player-ann" }, { "name", "Ann" }, { "externalIds", new Dictionary<string, object> { { "FB", "fb-ann" } } } };
+            var challenge = new Dictionary<string, object> { { "challengeId", "challenge-1" }, { "challenger", challenger } };
+            GS.QueueMessage(new ChallengeIssuedMessage(new GSData(new Dictionary<string, object> { { "challenge", challenge } })));
+            GS.DeliverQueuedMessages();
+            EngineLoop.Run(1);
+
+            Assert.Equal("challenge-1", FriendRequestManager.Instance.FriendRequestsList.Single().challengeId);
+            SocialMenu social = MenuManager.Instance.Show<SocialMenu>(SocialMenuTab.Requests);
+            EngineLoop.Run(1);
+            FriendRequestPlayerItem row = InMenu<FriendRequestsMenu>(social).GetComponentsInChildren<FriendRequestPlayerItem>().Single();
+            Assert.Equal("Ann", row.GetComponentInChildren<Text>(true).text);
+
+            row.OnClickAccept();
+            EngineLoop.Run(1);
+
+            Assert.Equal(true, Answered("backendCompleteFriendRequest").Single().Item3[0]);
+            Assert.NotEmpty(Answered("backendGetSocialFriendlist"));
+        }
+
+        [Fact]
+        public void TheFriendListAndAFriendsProfileShowWhatTheBackendReturned()
+        {
+            BootAndLogin();
+
+            // The backend knows no friends: the list is empty and the friend suggestion shows.
+            Assert.NotEmpty(Answered("backendGetSocialFriendlist"));
+            Assert.Empty(FriendManager.Instance.GetPlayerFriendsList);
+            Assert.True(FriendManager.Instance.ShowUpsell);
+
+            // A friend as the backend describes one.
+            PlayerItem friend = JsonUtility.FromJson<PlayerItem>("{\"id\":\"player-bob\",\"displayName\":\"Bob\",\"scriptData\":{\"playerData\":{\"Chips\":12345,\"Tickets\":3,\"Level\":7,\"LastPlayedMatch\":\"MIAMI\",\"Statistics\":{\"totalMatchesWon\":4}}}}");
+            SocialMenu social = MenuManager.Instance.GetBottomMenu<SocialMenu>().GetComponent<SocialMenu>();
+            social.Show(SocialMenuTab.FriendProfile, friend, null);
+            EngineLoop.Run(1);
+
+            string[] texts = InMenu<FriendProfileMenuSocial>(social).GetComponentsInChildren<Text>(true).Select(t => t.text).ToArray();
+            Assert.Contains("Bob", texts);
+            Assert.Contains(texts, t => t.Contains("12")); // the chips, in the menu's short form
+        }
+
+        [Fact]
+        public void AReferralSendsItsLinkAndPaysTheInvitersRewardOncePerInvitee()
+        {
+            Environment.SetEnvironmentVariable("DYNAMIC_LINKS_URL", LocalServer.Url);
+            string data = Boot.NewDataPath();
+            Start(data);
+            LocalServer.Answer("/v1/shortLinks", body => "{\"shortLink\":\"https://short.example/abc\"}");
+            Statistics.Instance.data.totalMatchesWon = 3; // the section shows from three won matches on
+            FreeChipsReferFriend refer = InMenu<FreeChipsReferFriend>(MenuManager.Instance.Show<FreeChipsMenu>());
+            Assert.True(refer.gameObject.activeSelf);
+
+            refer.OnClick();
+            EngineLoop.Run(1);
+
+            string code = ReferralManager.Instance.ReferralCode;
+            Assert.False(string.IsNullOrEmpty(code));
+            Assert.Contains(LocalServer.Requests, r => r.StartsWith("/v1/shortLinks") && r.Contains("referral=" + code));
+            Assert.Equal("https://short.example/abc", ReferralManager.Instance.ReferralLink);
+
+            // A friend installs with the code; the inviter is paid when the reward popup closes.
+            long chips = PlayerManager.Instance.UserChips;
+            int reward = ReferralManager.Instance.GetRewardAmount();
+            FirebaseDatabase.DefaultInstance.GetReference("referralCodes/invitees/friend-" + code).RunTransaction(d =>
+            {
+                d.Value = new Dictionary<string, object> { { "installedWith", code } };
+                return TransactionResult.Success(d);
+            });
+            InMenu<ReferFriendMenu>(MenuManager.Instance.GetMenu<ReferFriendMenu>()).OnClick();
             Assert.Equal(chips + reward, PlayerManager.Instance.UserChips);
+
+            // After a restart the database tells of the same invitee again: no second reward.
+            Start(data);
+            EngineLoop.Run(1);
+            Assert.False(MenuManager.Instance.MenuOpen("ReferFriendMenu"));
+            Assert.Equal(1, ReferralManager.Instance.ReceivedInviterRewardCount);
+        }
+
+        [Fact]
+        public void LoggingOutDeletesThePlayerOnTheBackendAndForgetsTheLogin()
+        {
+            BootAndLogin();
+
+            MenuManager.Instance.GetBottomMenu<SettingsMenu>().GetComponent<SettingsMenu>().LogoutClicked();
+            MenuManager.Instance.GetMenu<DecisionMenu>().RightButtonClicked();
+            EngineLoop.Run(1);
+
+            Assert.Single(Answered("backendDeletePlayer"));
+            Assert.NotEmpty(Answered("facebookLogout"));
+            Assert.False(SocialManager.Instance.HasAuthentication());
+            Assert.False(Singleton<SaveAndLoadProxy>.Instance.HasKey(SocialManager.USERID_SAVEKEY));
+
+            // Nothing more goes to the backend for the deleted player.
+            int saves = Answered("backendSaveProfile").Count;
+            SocialManager.Instance.BackendSavePlayer(true);
+            EngineLoop.Run(1);
+            Assert.Equal(saves, Answered("backendSaveProfile").Count);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the DeltaDNA SDK: events are accepted and dropped, engagements answer with empty parameters, push notifications never arrive.
+// Stand-in for the DeltaDNA SDK: events are accepted and not sent (their names are kept in a plain list), engagements answer with empty parameters, push notifications never arrive.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -57,8 +57,12 @@ namespace DeltaDNA
         {
         }
 
+        /// <summary>The names of the events recorded, in order (nothing is sent).</summary>
+        public readonly List<string> recordedEvents = new List<string>();
+
         public void RecordEvent(GameEvent gameEvent)
         {
+            recordedEvents.Add(gameEvent.Name);
         }
 
         /// <summary>No campaign is running: the answer carries an empty "parameters" object, as Engage sends then.</summary>

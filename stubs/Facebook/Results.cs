@@ -64,8 +64,22 @@ namespace Facebook.Unity
             Permissions = permissions;
         }
 
-        /// <summary>The token of the logged-in user; null when logged out.</summary>
-        public static AccessToken CurrentAccessToken { get; internal set; }
+        private static readonly Dictionary<string, AccessToken> _tokens = new Dictionary<string, AccessToken>();
+
+        /// <summary>
+        /// The token of the logged-in user; null when logged out. The SDK keeps it on the device, so it
+        /// outlives a restart: here one per save folder (Application.persistentDataPath), the device.
+        /// </summary>
+        public static AccessToken CurrentAccessToken
+        {
+            get
+            {
+                AccessToken token;
+                _tokens.TryGetValue(UnityEngine.Application.persistentDataPath ?? "", out token);
+                return token;
+            }
+            internal set { _tokens[UnityEngine.Application.persistentDataPath ?? ""] = value; }
+        }
 
         public string TokenString { get; private set; }
 

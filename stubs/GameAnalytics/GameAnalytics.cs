@@ -1,4 +1,4 @@
-// Stand-in for the GameAnalytics SDK: events are accepted and dropped. Its enums (GAResourceFlowType ...) live in src/GameAnalyticsSDK/Enums.cs, so the resource event takes any enum as its flow type.
+// Stand-in for the GameAnalytics SDK: events are accepted and not sent; design events are kept in a plain list. Its enums (GAResourceFlowType ...) live in src/GameAnalyticsSDK/Enums.cs, so the resource event takes any enum as its flow type.
 using UnityEngine;
 
 namespace GameAnalyticsSDK
@@ -9,8 +9,12 @@ namespace GameAnalyticsSDK
         {
         }
 
+        /// <summary>The design events given, as "name:value", in order (nothing is sent).</summary>
+        public static readonly System.Collections.Generic.List<string> designEvents = new System.Collections.Generic.List<string>();
+
         public static void NewDesignEvent(string eventName, float eventValue)
         {
+            designEvents.Add(eventName + ":" + eventValue);
         }
 
         public static void NewBusinessEventGooglePlay(string currency, int amount, string itemType, string itemId, string cartType, string receipt, string signature)

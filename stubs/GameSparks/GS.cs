@@ -20,6 +20,9 @@ namespace GameSparks.Core
         private static readonly Queue<string> _queuedErrors = new Queue<string>();
         private static readonly Queue<GSMessage> _queuedMessages = new Queue<GSMessage>();
 
+        /// <summary>Challenges issued to the player by delivered messages; a challenge list of state RECEIVED answers them.</summary>
+        internal static readonly List<Dictionary<string, object>> ReceivedChallenges = new List<Dictionary<string, object>>();
+
         public static bool Available { get; internal set; }
 
         public static bool Authenticated { get { return true; } }
@@ -45,6 +48,17 @@ namespace GameSparks.Core
             {
                 _queuedMessages.Dequeue().Deliver();
             }
+        }
+
+        internal static void Shutdown()
+        {
+            Available = false;
+            GameSparksAuthenticated = null;
+            ScriptMessage.Listener = null;
+            ChallengeIssuedMessage.Listener = null;
+            ChallengeDeclinedMessage.Listener = null;
+            ChallengeWithdrawnMessage.Listener = null;
+            ReceivedChallenges.Clear();
         }
 
         internal static string TakeQueuedError()
@@ -76,5 +90,11 @@ public class GameSparksUnity : MonoBehaviour
     void Start()
     {
         GS.Available = true;
+    }
+
+    /// <summary>The SDK ends with the program (a test's engine reset): its listeners and session state go with it.</summary>
+    void OnDestroy()
+    {
+        GS.Shutdown();
     }
 }

@@ -41,8 +41,14 @@ namespace GameSparks.Api.Messages
 
         public ChallengeIssuedMessage(GSData data) : base(data) { }
 
+        /// <summary>The server keeps the challenge the message carries ("challenge") among the player's received ones.</summary>
         internal override void Deliver()
         {
+            GSData challenge = BaseData.GetGSData("challenge");
+            if (challenge != null)
+            {
+                GS.ReceivedChallenges.Add(new System.Collections.Generic.Dictionary<string, object>(challenge.BaseData));
+            }
             if (Listener != null)
             {
                 Listener(this);

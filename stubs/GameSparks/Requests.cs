@@ -173,6 +173,8 @@ namespace GameSparks.Api.Requests
 
     public class ListChallengeRequest : GSTypedRequest<ListChallengeRequest, ListChallengeResponse>
     {
+        private string _state;
+
         public ListChallengeRequest() : base(".ListChallengeResponse", d => new ListChallengeResponse(d)) { }
 
         public ListChallengeRequest SetEntryCount(long entryCount)
@@ -187,12 +189,19 @@ namespace GameSparks.Api.Requests
 
         public ListChallengeRequest SetState(string state)
         {
+            _state = state;
             return this;
         }
 
+        /// <summary>RECEIVED lists the challenges issued to the player by delivered messages; other states are empty.</summary>
         protected override Dictionary<string, object> Answer()
         {
-            return new Dictionary<string, object> { { "challengeInstances", new List<object>() } };
+            List<object> challenges = new List<object>();
+            if (_state == "RECEIVED")
+            {
+                challenges.AddRange(GS.ReceivedChallenges);
+            }
+            return new Dictionary<string, object> { { "challengeInstances", challenges } };
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Prime31 Etcetera (Android local notifications): a scheduled notification gets an id and is never shown.
+// Stand-in for Prime31 Etcetera (Android local notifications): a scheduled notification gets an id and is kept as pending (never shown) until cancelled.
 namespace Prime31
 {
     public class AndroidNotificationConfiguration
@@ -24,13 +24,18 @@ namespace Prime31
     {
         private static int _lastId;
 
+        /// <summary>The notifications scheduled and not cancelled, by id (what the device would still show).</summary>
+        public static readonly System.Collections.Generic.Dictionary<int, AndroidNotificationConfiguration> pending = new System.Collections.Generic.Dictionary<int, AndroidNotificationConfiguration>();
+
         public static int scheduleNotification(AndroidNotificationConfiguration config)
         {
-            return ++_lastId;
+            pending[++_lastId] = config;
+            return _lastId;
         }
 
         public static void cancelNotification(int notificationId)
         {
+            pending.Remove(notificationId);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Android bridge (answers nothing), RemoteSettings (answers defaults), engine exceptions, namespaces only named in `using`.
+// Stand-in for the Unity engine: Android bridge (answers nothing), RemoteSettings (answers defaults unless a test set a key), engine exceptions, namespaces only named in `using`.
 using System;
 
 namespace UnityEngine
@@ -42,22 +42,30 @@ namespace UnityEngine
         public MissingReferenceException(string message, Exception innerException) : base(message, innerException) { }
     }
 
-    /// <summary>No remote configuration is fetched: every key answers the default asked for.</summary>
+    /// <summary>No remote configuration is fetched: every key answers the default asked for, unless a test set it.</summary>
     public static class RemoteSettings
     {
         public delegate void UpdatedEventHandler();
 
         public static event UpdatedEventHandler Updated;
 
-        public static string GetString(string key) => "";
-        public static string GetString(string key, string defaultValue) => defaultValue;
-        public static bool GetBool(string key) => false;
-        public static bool GetBool(string key, bool defaultValue) => defaultValue;
-        public static int GetInt(string key) => 0;
-        public static int GetInt(string key, int defaultValue) => defaultValue;
-        public static float GetFloat(string key) => 0f;
-        public static float GetFloat(string key, float defaultValue) => defaultValue;
-        public static bool HasKey(string key) => false;
+        private static readonly System.Collections.Generic.Dictionary<string, string> _set = new System.Collections.Generic.Dictionary<string, string>();
+
+        /// <summary>Test hook: the key answers this value (null: its default again); ForceUpdate tells the listeners.</summary>
+        public static void Set(string key, string value)
+        {
+            if (value == null) _set.Remove(key); else _set[key] = value;
+        }
+
+        public static string GetString(string key) => GetString(key, "");
+        public static string GetString(string key, string defaultValue) => _set.TryGetValue(key, out string v) ? v : defaultValue;
+        public static bool GetBool(string key) => GetBool(key, false);
+        public static bool GetBool(string key, bool defaultValue) => _set.TryGetValue(key, out string v) ? bool.Parse(v) : defaultValue;
+        public static int GetInt(string key) => GetInt(key, 0);
+        public static int GetInt(string key, int defaultValue) => _set.TryGetValue(key, out string v) ? int.Parse(v) : defaultValue;
+        public static float GetFloat(string key) => GetFloat(key, 0f);
+        public static float GetFloat(string key, float defaultValue) => _set.TryGetValue(key, out string v) ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
+        public static bool HasKey(string key) => _set.ContainsKey(key);
 
         /// <summary>Nothing to fetch: tells the listeners the (unchanged) settings are ready.</summary>
         public static void ForceUpdate()

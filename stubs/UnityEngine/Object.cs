@@ -131,6 +131,8 @@ namespace UnityEngine
             foreach (FieldInfo f in Serializer.SerializedFields(c.GetType()))
             {
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
+                // A field hidden from the inspector is set by the code, never by the scene or prefab.
+                if (f.IsDefined(typeof(HideInInspector), true)) continue;
                 object value = f.GetValue(c);
                 if (value != null) continue;
                 object blank = Serializer.MakeBlank(f.FieldType, f.Name, c);

@@ -18,6 +18,8 @@ namespace UnityEngine
 
     public class ParticleSystemRenderer : Renderer { }
 
+    // As in Unity, adding a particle system adds its renderer too.
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
         private bool _playing;

@@ -179,8 +179,9 @@ namespace UnityEngine
                 if (!s_referencesLoaded)
                 {
                     s_referencesLoaded = true;
-                    foreach (AssemblyName an in Assembly.GetEntryAssembly()?.GetReferencedAssemblies() ?? new AssemblyName[0])
-                        try { Assembly.Load(an); } catch (Exception) { }
+                    // The game's assemblies sit beside the player, loaded or not yet.
+                    foreach (string dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                        try { Assembly.Load(AssemblyName.GetAssemblyName(dll)); } catch (Exception) { }
                 }
                 Assembly[] asms = AppDomain.CurrentDomain.GetAssemblies();
                 Type found = null;

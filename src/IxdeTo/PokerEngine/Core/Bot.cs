@@ -137,7 +137,8 @@ namespace IxdeTo.PokerEngine.Core
 
 		public PlayerDecideVO decide(PokerGameData gameData)
 		{
-			_raiseValues.CreateSteps(gameData.bigBlindAmount, gameData.MinimalBet, pokerPlayerInfo.Stack);
+			// The steps start at most at the stack (as the user's slider does), so rounding never asks for more than all-in.
+			_raiseValues.CreateSteps(gameData.bigBlindAmount, System.Math.Min(gameData.MinimalBet, pokerPlayerInfo.Stack), pokerPlayerInfo.Stack);
 
 			pokerGameData = gameData;
 			bool __forceCalculation = false;

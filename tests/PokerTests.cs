@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using IxdeTo.PokerEngine.Core;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PokerTests
+    {
+        private static CardInfo Card(int value, int suit)
+        {
+            return new CardInfo { Value = value, Suit = suit };
+        }
+
+        /// <summary>Boots to the World and starts a poker spot of the map as its popup does, through TournamentManager.</summary>
+        private static Spot StartSpotMatch(string dataPath = null)
+        {
+            Boot.ToWorld(dataPath);
+            // The World scene holds its spots; one poker spot is placed on the map each time it loads.
+            UnityEngine.SceneManagement.SceneManager.CreateSceneRoots = scene =>
+            {
+                Host.Scenes.CreateRoots(scene);
+                if (scene != SceneNames.WORLD_SCENE) return;
+                var cluster = new GameObject("CLUSTER1").AddComponent<WorldCluster>();
+                cluster.clusterId = ClusterID.CLUSTER1;
+                var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("World/Spot"), cluster.transform);
+                Spot placed = go.GetComponent<Spot>();
+                placed.spotId = go.name = "MIAMI";
+                placed.spotType = SpotType.Normal;
+                placed.matchInfo = new MatchInfo { spotId = "MIAMI", pokerType = PokerType.TEXAS_HOLDEM, buyinChips = 1000, players = 8, tableSize = TableSize.EIGHT, chipsReward = 8000, reputationReward = 100 };
+                cluster.AddSpot(placed);
+                WorldManager.Instance.clusters = new[] { cluster };
+                go.SetActive(true);
+            };
+            Boot.Scene(SceneNames.WORLD_SCENE);
+            Spot spot = WorldManager.Instance.GetSpot("MIAMI");
+            PlayerManager.Instance.UserChips += spot.matchInfo.buyinChips * 2;
+            Assert.True(TournamentManager.Instance.StartTournament(spot.matchInfo));
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30), "the table never filled");
+            return spot;
+        }
+
+        /// <summary>Plays on, answering each of the user's turns with the given button, until the match ends.</summary>
+        private static List<PokerPlayerInfo> PlayToEnd(Action userTurn, float maxSeconds = 20000)
+        {
+            List<PokerPlayerInfo> ranking = null;
+            bool userAsked = false;
+            Action<PokerPlayerInfo, float, PokerGameData, bool> asked = (p, t, d, s) => { if (p.IsHuman) userAsked = true; };
+            Action<List<PokerPlayerInfo>, bool> ended = (r, left) => ranking = r;
+            PokerEventHandler.PokerRoomWaitingForDecisionEvent += asked;
+            PokerEventHandler.PokerRoomEndGameEvent += ended;
+            try
+            {
+                float start = Time.time;
+                while (ranking == null && Time.time - start < maxSeconds)
+                {
+                    EngineLoop.RunUntil(() => userAsked || ranking != null, maxSeconds);
+                    if (userAsked)
+                    {
+                        userAsked = false;
+                        userTurn();
+                    }
+                }
+            }
+            finally
+            {
+                PokerEventHandler.PokerRoomWaitingForDecisionEvent -= asked;
+                PokerEventHandler.PokerRoomEndGameEvent -= ended;
+            }
+            Assert.NotNull(ranking);
+            return ranking;
+        }
+
+        [Fact]
+        public void MatchFromWorldPlaysToEndPaysPlacePrizeAndReturnsToWorld()
+        {
+            Spot spot = StartSpotMatch();
+            long chipsAtTable = PlayerManager.Instance.UserInfo.TotalChips;
+
+            List<PokerPlayerInfo> ranking = PlayToEnd(() => UnityEngine.Object.FindObjectOfType<CheckButton>().ButtonClicked());
+
+            int place = ranking.First(p => p.IsHuman).Rank;
+            Assert.Equal(place, MatchManager.Instance.LastResult.placeNumber);
+            Assert.Equal(chipsAtTable + MatchManager.Instance.GetChipsPrize(spot, place), PlayerManager.Instance.UserInfo.TotalChips);
+            Assert.True(string.IsNullOrEmpty(SaveAndLoadProxy.Instance.Load("PokerGameSaveData")), "the save outlived the match");
+
+            EngineLoop.Run(10);
+            EndPokerPopup won = UnityEngine.Object.FindObjectOfType<EndPokerPopup>();
+            if (won != null) won.OkClicked();
+            else UnityEngine.Object.FindObjectOfType<EndPokerLostPopup>().OkClicked();
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
+        }
+
+        [Fact]
+        public void SavedMatchResumesWhereItStopped()
+        {
+            string dataPath = Boot.NewDataPath();
+            StartSpotMatch(dataPath);
+            EngineLoop.RunUntil(() => PokerController.Instance.GetPlayers().Any(p => p.IsHuman && p.AvailableActions.Count > 0), 600);
+            PokerGameData saved = JsonUtility.FromJson<PokerGameSaveData>(SaveAndLoadProxy.Instance.Load("PokerGameSaveData")).pokerGameData;
+
+            Boot.ToWorld(dataPath);
+            Assert.True(TournamentManager.Instance.StartSavedTournament());
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30));
+
+            List<PokerPlayerInfo> players = PokerController.Instance.GetPlayers();
+            Assert.Equal(saved.Players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet), players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet));
+            Assert.Equal(saved.RoundNumber, MatchManager.Instance.GetPokerGameSaveData().pokerGameData.RoundNumber);
+            Assert.True(EngineLoop.RunUntil(() => players.First(p => p.IsHuman).AvailableActions.Count > 0, 120), "the resumed table did not ask the user again");
+        }
+
+        [Fact]
+        public void WinPokerCheatEndsTheMatchInFirstPlace()
+        {
+            Spot spot = StartSpotMatch();
+            long chipsAtTable = PlayerManager.Instance.UserInfo.TotalChips;
+            EngineLoop.Run(5);
+
+            new GameObject("Cheats").AddComponent<CheatMenu>().WinPoker(1);
+            EngineLoop.Run(1);
+
+            Assert.Equal(1, MatchManager.Instance.LastResult.placeNumber);
+            Assert.Equal(chipsAtTable + MatchManager.Instance.GetChipsPrize(spot, 1), PlayerManager.Instance.UserInfo.TotalChips);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<EndPokerPopup>());
+        }
+
+        [Fact]
+        public void BotsDecideEveryTurnAndOneWinnerRemainsWhenTheUserOnlyFolds()
+        {
+            StartSpotMatch();
+            var asked = new Dictionary<int, int>();
+            var answered = new Dictionary<int, int>();
+            var wrong = new List<string>();
+            Action<PokerPlayerInfo, float, PokerGameData, bool> onAsk = (p, t, d, s) => { if (!p.IsHuman) asked[p.PlayerId] = asked.TryGetValue(p.PlayerId, out int n) ? n + 1 : 1; };
+            Action<int, PokerAction, long> onDecision = (id, action, chips) =>
+            {
+                PokerPlayerInfo p = PokerController.Instance.GetPlayers().FirstOrDefault(x => x.PlayerId == id);
+                if (p == null || p.IsHuman) return;
+                answered[id] = answered.TryGetValue(id, out int n) ? n + 1 : 1;
+                bool raise = action == PokerAction.BET || action == PokerAction.RAISE;
+                if (action == PokerAction.NONE || action == PokerAction.SMALLBLIND || action == PokerAction.BIGBLIND || chips < 0 || (raise && chips > p.Stack))
+                    wrong.Add(p.Name + " " + action + " " + chips + " of " + p.Stack);
+            };
+            PokerEventHandler.PokerRoomWaitingForDecisionEvent += onAsk;
+            PokerEventHandler.PokerDecisionEvent += onDecision;
+            List<PokerPlayerInfo> ranking;
+            try
+            {
+                ranking = PlayToEnd(() => UnityEngine.Object.FindObjectOfType<FoldButton>().ButtonClicked());
+            }
+            finally
+            {
+                PokerEventHandler.PokerRoomWaitingForDecisionEvent -= onAsk;
+                PokerEventHandler.PokerDecisionEvent -= onDecision;
+            }
+
+            Assert.NotEmpty(asked);
+            Assert.Equal(asked.OrderBy(k => k.Key), answered.OrderBy(k => k.Key));
+            Assert.Empty(wrong);
+            Assert.Single(ranking.Where(p => p.Rank == 1));
+            Assert.Equal(Enumerable.Range(1, ranking.Count), ranking.Select(p => p.Rank).OrderBy(r => r));
+            Assert.False(ranking.First(p => p.Rank == 1).IsHuman);
+        }
+
+        [Theory]
+        [InlineData(new[] { 14, 0, 14, 1, 9, 2, 9, 3, 2, 0 }, new[] { 13, 0, 13, 1, 13, 2, 4, 3, 2, 1 }, -1)] // three kings beat aces up
+        [InlineData(new[] { 10, 0, 11, 0, 12, 0, 13, 0, 14, 0 }, new[] { 9, 1, 9, 2, 9, 3, 9, 0, 14, 1 }, 1)]  // royal flush over four of a kind
+        [InlineData(new[] { 14, 0, 2, 1, 3, 2, 4, 3, 5, 0 }, new[] { 6, 0, 2, 1, 3, 2, 4, 3, 5, 1 }, -1)]   // wheel loses to six-high straight
+        [InlineData(new[] { 14, 0, 14, 1, 13, 2, 7, 3, 4, 0 }, new[] { 14, 2, 14, 3, 13, 0, 7, 1, 4, 2 }, 0)]   // same pair and kickers: a tie
+        [InlineData(new[] { 14, 0, 14, 1, 13, 2, 7, 3, 4, 0 }, new[] { 14, 2, 14, 3, 13, 0, 7, 1, 3, 2 }, 1)]   // last kicker decides
+        public void HandRankingOrdersHandsAndTies(int[] a, int[] b, int expected)
+        {
+            Func<int[], PokerHandInfo> eval = v => PokerHandInfo.Evaluate(Enumerable.Range(0, v.Length / 2).Select(i => Card(v[2 * i], v[2 * i + 1])).ToList());
+            Assert.Equal(expected, Math.Sign(eval(a).CompareTo(eval(b))));
+            Assert.Equal(-expected, Math.Sign(eval(b).CompareTo(eval(a))));
+        }
+
+        /// <summary>A bare table: the room of the Poker scene with three given players and no views.</summary>
+        private static PokerGameData StartBareTable(long shortStack, int blindsInterval)
+        {
+            EngineLoop.Reset();
+            Application.persistentDataPath = Boot.NewDataPath();
+            var controller = new GameObject("PokerController").AddComponent<PokerController>();
+            var players = new List<PokerPlayerInfo>
+            {
+                new PokerPlayerInfo { PlayerId = 1, Name = "Short", IsHuman = true, Stack = shortStack },
+                new PokerPlayerInfo { PlayerId = 2, Name = "Big", Stack = 1000 },
+                new PokerPlayerInfo { PlayerId = 3, Name = "Other", Stack = 1000 },
+            };
+            var data = new PokerGameData
+            {
+                playerAmount = 3, tableSize = 3, buyinChips = 1000, smallBlindAmount = 10, bigBlindAmount = 20,
+                increaseSmallBlindAmount = 10, increaseBlindsInterval = blindsInterval, decisionTimer = 3, pokerType = PokerType.TEXAS_HOLDEM,
+            };
+            controller.StartPoker(data, players);
+            return data;
+        }
+
+        [Fact]
+        public void ShortAllInWinsOnlyTheMainPotAndTheSidePotGoesToTheNextBestHand()
+        {
+            Dictionary<int, long> stacksAfterShowdown = null;
+            Action<PokerPlayerInfo, List<CardInfo>, int> deal = (p, cards, n) =>
+            {
+                cards.Clear();
+                cards.AddRange(p.PlayerId == 1 ? new[] { Card(14, 0), Card(14, 1) } : p.PlayerId == 2 ? new[] { Card(13, 0), Card(13, 1) } : new[] { Card(12, 0), Card(12, 1) });
+            };
+            Action<PokerPlayerInfo, float, PokerGameData, bool> ask = (p, t, d, s) =>
+            {
+                if (d.TableCards.Count == 0) d.CardData.Deck = new List<CardInfo> { Card(2, 2), Card(7, 3), Card(9, 2), Card(3, 3), Card(5, 1) };
+                // The short stack goes all-in; after the flop the big stack bets 100 into the side pot and the third calls.
+                PokerAction action = p.PlayerId == 1 ? PokerAction.ALLIN : p.PlayerId == 2 && d.TableCards.Count == 3 && d.CurrentRoundHighestBet == 0 ? PokerAction.BET : PokerAction.CALL;
+                PokerEventHandler.PokerDecision(p.PlayerId, action, 100L);
+            };
+            Action<List<PokerPotInfo>> divide = pots => stacksAfterShowdown = PokerController.Instance.GetPlayers().ToDictionary(p => p.PlayerId, p => p.Stack);
+            PokerEventHandler.PokerRoomDealPlayerCards += deal;
+            PokerEventHandler.PokerRoomWaitingForDecisionEvent += ask;
+            PokerEventHandler.PokerRoomDivideChipsEvent += divide;
+            try
+            {
+                StartBareTable(100, 0);
+                Assert.True(EngineLoop.RunUntil(() => stacksAfterShowdown != null, 600), "no showdown");
+            }
+            finally
+            {
+                PokerEventHandler.PokerRoomDealPlayerCards -= deal;
+                PokerEventHandler.PokerRoomWaitingForDecisionEvent -= ask;
+                PokerEventHandler.PokerRoomDivideChipsEvent -= divide;
+            }
+
+            Assert.Equal(300, stacksAfterShowdown[1]);
+            Assert.Equal(2100, stacksAfterShowdown.Values.Sum());
+            Assert.Equal(1000, stacksAfterShowdown[2]);
+            Assert.Equal(800, stacksAfterShowdown[3]);
+        }
+
+        [Fact]
+        public void BlindsRiseAfterEachIntervalOfHands()
+        {
+            var blindsByHand = new List<long>();
+            Action<PokerGameData> newRound = d => blindsByHand.Add(d.smallBlindAmount * 1000 + d.bigBlindAmount);
+            Action<PokerPlayerInfo, float, PokerGameData, bool> ask = (p, t, d, s) => PokerEventHandler.PokerDecision(p.PlayerId, PokerAction.FOLD, 0L);
+            PokerEventHandler.PokerRoomNewRoundEvent += newRound;
+            PokerEventHandler.PokerRoomWaitingForDecisionEvent += ask;
+            try
+            {
+                StartBareTable(1000, 3);
+                Assert.True(EngineLoop.RunUntil(() => blindsByHand.Count >= 7, 2000), "hands: " + blindsByHand.Count);
+            }
+            finally
+            {
+                PokerEventHandler.PokerRoomNewRoundEvent -= newRound;
+                PokerEventHandler.PokerRoomWaitingForDecisionEvent -= ask;
+            }
+            Assert.Equal(new long[] { 10020, 10020, 10020, 20040, 20040, 20040, 30060 }, blindsByHand.Take(7));
+        }
+
+        [Fact]
+        public void ChanceCalculatorRanksTheStrongerHandAboveTheWeakerOnTheSameBoard()
+        {
+            UnityEngine.Random.InitState(7);
+            var board = new List<CardInfo> { Card(14, 2), Card(9, 3), Card(4, 0) };
+            var excluded = new List<CardInfo>();
+            double strong = ChanceCalculator.Instance.getInfo(0, 4, "FLOP", new List<CardInfo> { Card(14, 0), Card(14, 1) }, board, excluded)[0].ownRanking;
+            double weak = ChanceCalculator.Instance.getInfo(0, 4, "FLOP", new List<CardInfo> { Card(7, 0), Card(2, 1) }, board, excluded)[0].ownRanking;
+            Assert.True(strong > weak, strong + " <= " + weak);
+        }
+    }
+}

@@ -1,0 +1,252 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Progress: status symbols, sponsor deals, timed objectives, the daily challenge, the notorious ladder,
+    /// achievements and leaderboards.
+    /// </summary>
+    public class ProgressTests
+    {
+        [Fact]
+        public void BuyingAStatusSymbolTakesItsChipsAddsItsReputationAndOneTooDearIsRefused()
+        {
+            string data = Boot.NewDataPath();
+            Boot.ToWorld(data);
+            PlayerManager player = PlayerManager.Instance;
+            List<StatusSymbolInfo> watches = StatusSymbolManager.Instance.GetStatusSymbolListByType(StatusSymbolType.WATCH);
+            StatusSymbolInfo first = watches[0], second = watches[1];
+            player.UserChips = first.chips + 1000;
+            float reputation = player.UserReputation;
+
+            MenuManager.Instance.Show<StatusSymbolConfirmationMenu>(first).OnYesClicked();
+
+            Assert.Equal(1000, player.UserChips);
+            Assert.Equal(reputation + first.reputation, player.UserReputation);
+            Assert.Equal(StatusSymbolState.OWNED, first.state);
+            Assert.Equal(StatusSymbolState.AVAILABLE, second.state);
+
+            // The next one costs more than the player has: nothing changes.
+            MenuManager.Instance.Show<StatusSymbolConfirmationMenu>(second).OnYesClicked();
+            Assert.Equal(1000, player.UserChips);
+            Assert.False(StatusSymbolManager.Instance.UserOwnsItem(second));
+
+            // Ownership is saved.
+            Boot.ToWorld(data);
+            Assert.True(StatusSymbolManager.Instance.UserOwnsItem(first.id));
+            Assert.Equal(StatusSymbolState.OWNED, StatusSymbolManager.Instance.GetStatusSymbolListByType(StatusSymbolType.WATCH)[0].state);
+        }
+
+        [Fact]
+        public void AnActiveSponsorDealPaysWhenItsTriggerIsMetAndExpiresAtItsTime()
+        {
+            Boot.ToWorld();
+            PlayerManager player = PlayerManager.Instance;
+            SponsorManager sponsors = SponsorManager.Instance;
+
+            // Reputation 2600 offers deals "1" (a bust pays each time) and "2" (win 6 tournaments).
+            player.UserReputation = 2600;
+            SponsorDeal winDeal = sponsors.GetOfferedSponsors().Find(d => d.id == "2");
+            SponsorDeal bustDeal = sponsors.GetOfferedSponsors().Find(d => d.id == "1");
+            Assert.NotNull(winDeal);
+            Assert.NotNull(bustDeal);
+
+            SponsorMenuItemsOffered item = new GameObject("Offer").AddComponent<SponsorMenuItemsOffered>();
+            item._sponsorDeal = winDeal;
+            item.Click();
+            Assert.Equal(SponsorState.ACTIVE, winDeal.state);
+
+            var rewards = new List<SponsorDeal>();
+            System.Action<SponsorDeal> onReward = d => rewards.Add(d);
+            GameEvents.OnSponsorReward += onReward;
+            try
+            {
+                long chips = player.UserChips;
+                MatchInfo match = new MatchInfo { spotId = "MIAMI" };
+                for (int i = 1; i <= 5; i++)
+                {
+                    GameEvents.TournamentCompleted(match, i);
+                }
+                Assert.Equal(5, winDeal.objectiveCurrentAmount);
+                Assert.Equal(chips, player.UserChips);
+
+                GameEvents.TournamentCompleted(match, 6);
+                Assert.Equal(chips + winDeal.rewardAmount, player.UserChips);
+                Assert.Equal(SponsorState.REMOVED, winDeal.state);
+                Assert.Equal(new[] { winDeal }, rewards);
+            }
+            finally
+            {
+                GameEvents.OnSponsorReward -= onReward;
+            }
+
+            // The freed slot takes the bust deal; once its time has passed the expiry check removes it.
+            item._sponsorDeal = bustDeal;
+            item.Click();
+            Assert.Equal(SponsorState.ACTIVE, bustDeal.state);
+            EngineLoop.Run(2);
+            Assert.Equal(SponsorState.ACTIVE, bustDeal.state);
+            bustDeal.startTime -= bustDeal.expireDurationActive + 1;
+            EngineLoop.Run(2);
+            Assert.Equal(SponsorState.REMOVED, bustDeal.state);
+            Assert.Equal(SponsorState.REMOVED, sponsors.Load("1").state);
+        }
+
+        [Fact]
+        public void AnActivatedObjectiveCountsItsEventsPaysWhenCompleteAndFailsWhenItsTimeRunsOut()
+        {
+            Boot.ToWorld();
+            ObjectivesManager objectives = ObjectivesManager.Instance;
+            Assert.Equal(3, objectives.GetNewObjectives().Count);
+
+            ObjectiveData allins = ObjectivesConfig.objectDataList.Find(o => o.id == "5");
+            objectives.ActivateObjective(allins);
+            ObjectiveData active = objectives.GetActiveObjective();
+            for (int i = 1; i < allins.targetAmount; i++)
+            {
+                GameEvents.UserAllin();
+            }
+            GameEvents.UserBustedPlayer();
+            Assert.Equal(allins.targetAmount - 1, active.currentAmount);
+            Assert.False(objectives.IsCompleted(active));
+            GameEvents.UserAllin();
+            Assert.True(objectives.IsCompleted(active));
+
+            // The menu shows the completed panel; its claim button pays once.
+            long chips = PlayerManager.Instance.UserChips;
+            ObjectiveMenu menu = MenuManager.Instance.Show<ObjectiveMenu>();
+            ObjectiveCompletedPanel panel = menu.GetComponentInChildren<ObjectiveCompletedPanel>();
+            panel.OnClaimClicked();
+            panel.OnClaimClicked();
+            Assert.Equal(chips + allins.rewardAmount, PlayerManager.Instance.UserChips);
+            Assert.Null(objectives.GetActiveObjective());
+
+            // A second objective is reported failed once the clock passes its end time.
+            var failed = new List<ObjectiveData>();
+            System.Action<ObjectiveData> onFailed = o => failed.Add(o);
+            GameEvents.OnObjectiveFailed += onFailed;
+            try
+            {
+                objectives.ActivateObjective(allins);
+                active = objectives.GetActiveObjective();
+                TimeManager.Instance.RealTime = active.endTime;
+                Assert.Empty(failed);
+                TimeManager.Instance.RealTime = active.endTime + 1;
+                Assert.Single(failed);
+                Assert.True(objectives.IsFailed(active));
+                GameEvents.UserAllin();
+                Assert.Equal(0, active.currentAmount);
+                Assert.Equal(ObjectiveMenu.ObjectiveMenuState.Failed, menu.GetCurrentState());
+            }
+            finally
+            {
+                GameEvents.OnObjectiveFailed -= onFailed;
+            }
+        }
+
+        [Fact]
+        public void TheDailyChallengeStartsItsMatchMovesOnAfterAWinResetsAfterALossAndNotDuringItsCooldown()
+        {
+            Boot.ToWorld();
+            DailyChallengeData data = DailyChallengeManager.Instance.GetDailyChallengeData();
+
+            // A new player waits out the first cooldown: the click starts nothing.
+            DailyChallengeButton().OnClick();
+            EngineLoop.Run(1);
+            Assert.Equal(SceneNames.WORLD_SCENE, Boot.Active);
+
+            data.cooldownEndTime = TimeManager.Instance.RealTime - 1;
+            PlayDailyChallenge(1);
+            Assert.Equal(1, data.challengeIndex);
+            Assert.InRange(data.cooldownEndTime - TimeManager.Instance.RealTime, 14400 - 5, 14400);
+
+            Boot.Scene(SceneNames.WORLD_SCENE);
+            DailyChallengeButton().OnClick();
+            EngineLoop.Run(1);
+            Assert.Equal(SceneNames.WORLD_SCENE, Boot.Active);
+
+            // A loss keeps the challenge and starts the short cooldown.
+            data.cooldownEndTime = TimeManager.Instance.RealTime - 1;
+            PlayDailyChallenge(5);
+            Assert.Equal(1, data.challengeIndex);
+            Assert.InRange(data.cooldownEndTime - TimeManager.Instance.RealTime, 600 - 5, 600);
+        }
+
+        [Fact]
+        public void BeatingTheNextNotoriousPlayerMovesThePlayerUpTheLadder()
+        {
+            Boot.ToWorld();
+            NotoriousList ladder = NotoriousList.Instance;
+            Assert.Equal(10, ladder.UserNotoriousPosition);
+            Assert.Equal(NotoriousPlayerState.TOO_HIGH_ON_THE_LIST, ladder.GetPlayerState("NOTORIOUS_9"));
+
+            WinNotoriousMatch("NOTORIOUS_10");
+
+            Assert.Equal(9, ladder.UserNotoriousPosition);
+            Assert.Equal(NotoriousPlayerState.BEATEN, ladder.GetPlayerState("NOTORIOUS_10"));
+            // The next rival wants a watch first.
+            Assert.Equal(NotoriousPlayerState.NEXT_ON_THE_LIST, ladder.GetPlayerState("NOTORIOUS_9"));
+        }
+
+        [Fact]
+        public void AWonTournamentUnlocksItsAchievementAndSubmitsTheLeaderboardScore()
+        {
+            Boot.ToWorld();
+            MenuManager.Instance.Show<GooglePlayStoreSignInMenu>().OnClickSignIn();
+            Assert.True(GooglePlayGames.PlayGamesPlatform.Instance.localUser.authenticated);
+
+            WinNotoriousMatch("NOTORIOUS_10");
+
+            Assert.True(GooglePlayGames.PlayGamesPlatform.Instance.GetAchievement("ACH_BEAT_NOTORIOUS_1").IsUnlocked);
+            // The chips board holds the player's best chip count, the prize included.
+            LeaderboardInfo chipsBoard = LeaderboardManager.instance.leaderboardInfo.Find(l => l.type == LeaderboardType.Chips);
+            Assert.True(chipsBoard.progress >= PlayerManager.Instance.UserChips);
+            Assert.Equal(chipsBoard.progress, GooglePlayGames.PlayGamesPlatform.Instance.ReportedScores[chipsBoard.GPGS_id]);
+        }
+
+        /// <summary>A daily challenge slot as the free chips menu holds it.</summary>
+        private static DailyChallenge DailyChallengeButton()
+        {
+            GameObject go = new GameObject("DailyChallenge");
+            go.SetActive(false);
+            DailyChallenge challenge = go.AddComponent<DailyChallenge>();
+            Object.FillBlankReferences(challenge);
+            go.SetActive(true);
+            return challenge;
+        }
+
+        /// <summary>Clicks the daily challenge, which loads its match, and ends the match at that place.</summary>
+        private static void PlayDailyChallenge(int place)
+        {
+            DailyChallengeButton().OnClick();
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30), "the daily challenge did not start its match");
+            Assert.Equal(SpotType.DailyChallengeSpot, MatchManager.Instance.CurrentSpot.spotType);
+            PokerController.Instance.ForceEndPokerGame(place);
+        }
+
+        /// <summary>
+        /// Places the rival's spot on the map as the World scene would, accepts its challenge popup, wins the match
+        /// and goes back to the World.
+        /// </summary>
+        private static void WinNotoriousMatch(string spotId)
+        {
+            Spot spot = ((GameObject)Object.Instantiate(Resources.Load("World/Spot"))).GetComponent<Spot>();
+            spot.spotId = spotId;
+            spot.spotType = SpotType.NotoriousSpot;
+            spot.matchInfo = new MatchInfo(spotId, PokerType.TEXAS_HOLDEM, 0, 1000, 0, 2, 0, false, TableSize.FIVE, 0, 100, 5000);
+            spot.data = new SpotData();
+            WorldManager.Instance.notoriousSpots.Add(spot);
+            spot.gameObject.SetActive(true);
+            PlayerManager.Instance.UserChips += 1000;
+
+            MapEvents.NotoriousSpotClicked(spot, NotoriousList.Instance.GetPlayerState(spotId));
+            NotoriousChallengePopup popup = Assert.IsType<NotoriousChallengePopup>(MapCanvas._openedPopup);
+            popup.AcceptPressed();
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30), "the notorious match did not start");
+            PokerController.Instance.ForceEndPokerGame(1);
+            Boot.Scene(SceneNames.WORLD_SCENE);
+        }
+    }
+}

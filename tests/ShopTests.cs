@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ShopTests
+    {
+        /// <summary>Opens the shop from the HUD's chips button and returns its first shown chip card.</summary>
+        private static ShopProductUI OpenShopCard()
+        {
+            HUD.Instance.ChipsClicked();
+            EngineLoop.Run(1);
+            ShopMenu shop = MenuManager.Instance.GetMenu<ShopMenu>();
+            Assert.True(shop.gameObject.activeSelf);
+            return shop.holderChipsProducts.GetComponentsInChildren<ShopProductUI>().First();
+        }
+
+        [Fact]
+        public void AnUnpaidPurchaseCreditsNothingAndReportsTheFailure()
+        {
+            Boot.ToWorld();
+            ShopProductUI card = OpenShopCard();
+            long chips = PlayerManager.Instance.UserChips;
+            var failures = new List<PurchaseFailedReason>();
+            Action<ShopProduct, PurchaseFailedReason> onFailed = (p, reason) => failures.Add(reason);
+            ShopManager.OnShopProductPurchaseFailed += onFailed;
+
+            card.OnClick();
+            EngineLoop.Run(1);
+            ShopManager.OnShopProductPurchaseFailed -= onFailed;
+
+            Assert.Equal(new[] { PurchaseFailedReason.USER_CANCELED }, failures);
+            Assert.Equal(chips, PlayerManager.Instance.UserChips);
+            Assert.Equal(0, ShopManager.Instance.GetProductBoughtAmount());
+        }
+
+        [Fact]
+        public void AnApprovedPurchaseCreditsTheProductOnce()
+        {
+            Boot.ToWorld();
+            ShopProductUI card = OpenShopCard();
+            long chips = PlayerManager.Instance.UserChips;
+            Assert.True(card.shopProduct.chips > 0);
+
+            UnityPurchasing.ApproveNextPurchase();
+            card.OnClick();
+            card.OnClick();
+            EngineLoop.Run(1);
+
+            Assert.Equal(chips + card.shopProduct.chips, PlayerManager.Instance.UserChips);
+            Assert.Equal(1, ShopManager.Instance.GetProductBoughtAmount());
+        }
+
+        /// <summary>The map the World scene holds, in its smallest form: region 1 with MIAMI (open, 100 chips) and its main spot.</summary>
+        private static void PlaceMap()
+        {
+            var cluster = new GameObject("CLUSTER1").AddComponent<WorldCluster>();
+            cluster.clusterId = ClusterID.CLUSTER1;
+            Spot miami = NewSpot(cluster, "MIAMI", SpotType.Normal);
+            Spot main = NewSpot(cluster, "ATLANTICCITY", SpotType.MainSpot, miami);
+            cluster.AddSpot(miami);
+            cluster.SetMainSpot(main);
+            WorldManager.Instance.clusters = new[] { cluster };
+            miami.gameObject.SetActive(true);
+            main.gameObject.SetActive(true);
+        }
+
+        private static Spot NewSpot(WorldCluster cluster, string id, SpotType type, params Spot[] lockedBy)
+        {
+            var spot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("World/Spot"), cluster.transform)).GetComponent<Spot>();
+            spot.spotId = id;
+            spot.spotType = type;
+            spot.lockedBySpots = new List<Spot>(lockedBy);
+            spot.matchInfo = new MatchInfo { spotId = id, pokerType = PokerType.TEXAS_HOLDEM, buyinChips = 100, players = 8, tableSize = TableSize.EIGHT };
+            return spot;
+        }
+
+        [Fact]
+        public void RunningOutOfChipsShowsTheOfferAndItsPurchaseGoesThroughTheStore()
+        {
+            Boot.ToWorld();
+            SceneManager.CreateSceneRoots = scene =>
+            {
+                Host.Scenes.CreateRoots(scene);
+                if (scene == SceneNames.WORLD_SCENE) PlaceMap();
+            };
+            PlayerManager.Instance.UserChips = 0;
+            Boot.Scene("Blackjack");
+            Boot.Scene(SceneNames.WORLD_SCENE);
+
+            OfferMenu menu = MenuManager.Instance.GetMenu<OfferMenu>();
+            Assert.True(menu.gameObject.activeSelf);
+            OfferData offer = OfferManager.Instance.Data.activeOffers.Single();
+            Assert.Equal(OfferType.OUT_OF_CHIPS, offer.type);
+            Assert.True(offer.product.chips > 0);
+
+            UnityPurchasing.ApproveNextPurchase();
+            menu.BuyButtonClicked();
+            menu.BuyButtonClicked();
+            EngineLoop.Run(5);
+
+            Assert.Equal(offer.product.chips, PlayerManager.Instance.UserChips);
+            Assert.False(OfferManager.Instance.HasActiveOffer());
+            Assert.False(menu.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AScheduledDiscountChangesTheShownPackWhileItRuns()
+        {
+            Boot.ToWorld();
+            int now = TimeManager.Instance.RealTime;
+            try
+            {
+                RemoteSettings.Set("SCHEDULED_DISCOUNTS", "{\"discounts\":[{\"id\":\"d1\",\"percentage\":50,\"startTime\":" + (now - 60) + ",\"endTime\":" + (now + 3600) + "}]}");
+                RemoteSettings.ForceUpdate();
+                ShopProductUI card = OpenShopCard();
+                ShopProductConfig config = ShopManager.Instance.GetProductConfigList(ShopProductCurrencyType.CHIPS).Single(c => c.id == card.shopProduct.id);
+                Assert.Equal(UITools.StringFormatCurrencyWithoutSymbol(config.chips * 3 / 2), card.currencyAmountText.text);
+                Assert.Equal(UITools.ShortFormatNumber(config.chips, false, 1000000000, 3), card.discountAmountText.text);
+                Assert.True(card.panelDiscount.activeSelf);
+
+                // Once the discount is over the shop shows the regular pack again.
+                RemoteSettings.Set("SCHEDULED_DISCOUNTS", "{\"discounts\":[{\"id\":\"d1\",\"percentage\":50,\"startTime\":" + (now - 60) + ",\"endTime\":" + (now - 1) + "}]}");
+                RemoteSettings.ForceUpdate();
+                card = OpenShopCard();
+                Assert.Equal(UITools.StringFormatCurrencyWithoutSymbol(config.chips), card.currencyAmountText.text);
+                Assert.False(card.panelDiscount.activeSelf);
+            }
+            finally
+            {
+                RemoteSettings.Set("SCHEDULED_DISCOUNTS", null);
+            }
+        }
+
+        private const string PromoCode = "WELCOME-PROMO-1";
+
+        /// <summary>
+        /// The coupon server's reply: the HMAC of code, device and reward under the secret it shares with the
+        /// game, then "1" for an active code.
+        /// </summary>
+        private static string CouponReply(string body, string secret, long chips)
+        {
+            Dictionary<string, string> form = body.Split('&').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p[1]);
+            byte[] hash = new HMACSHA256(Encoding.UTF8.GetBytes(secret)).ComputeHash(Encoding.UTF8.GetBytes(form["coupon"] + form["deviceId"] + "chips_" + chips));
+            return "{\"result\":\"" + Convert.ToHexString(hash).ToLowerInvariant() + "1\",\"config\":{\"type\":\"chips\",\"value\":" + chips + "}}";
+        }
+
+        /// <summary>Opens the coupon menu from the redeem button, types the code and presses redeem.</summary>
+        private static void Redeem(string code)
+        {
+            new GameObject("RedeemButton").AddComponent<RedeemButton>().Clicked();
+            CouponMenu menu = MenuManager.Instance.GetMenu<CouponMenu>();
+            menu.input.text = code;
+            menu.RedeemClicked();
+            EngineLoop.Run(2);
+        }
+
+        private static string ShownMessage
+        {
+            get { return MenuManager.Instance.GetMenu<MessageMenu>().messageText.text; }
+        }
+
+        [Fact]
+        public void APromoCodeTheServerAcceptsCreditsItsRewardOnceAndASecondUseIsRefused()
+        {
+            Boot.ToWorld();
+            LocalServer.Answer("/promo/get_promo", body => "{\"promoCode\":\"" + PromoCode + "\"}");
+            LocalServer.Answer("/coupon", body => CouponReply(body, "YOUR_SHARED_SECRET", 5000));
+            long chips = PlayerManager.Instance.UserChips;
+
+            Redeem(PromoCode);
+            Assert.Equal(chips + 5000, PlayerManager.Instance.UserChips);
+            Assert.Equal(LanguageManager.GetText("REDEEM_SUCCESS_MESSAGE", new[] { "5000", "chips" }), ShownMessage);
+
+            Redeem(PromoCode);
+            Assert.Equal(chips + 5000, PlayerManager.Instance.UserChips);
+            Assert.Equal(LanguageManager.GetText("REDEEM_FAILED_MESSAGE"), ShownMessage);
+            Assert.Single(LocalServer.Requests, r => r.StartsWith("/coupon"));
+        }
+
+        [Theory]
+        [InlineData("WELCOME-PROMO-1", "another secret")]   // a reply not signed with the shared secret
+        [InlineData("OTHER-PROMO-22", "YOUR_SHARED_SECRET")] // a long code that is not today's promo code
+        [InlineData("SHORT", "YOUR_SHARED_SECRET")]          // shorter than a coupon
+        public void ACodeTheServerDoesNotVouchForIsRefused(string code, string secret)
+        {
+            Boot.ToWorld();
+            LocalServer.Answer("/promo/get_promo", body => "{\"promoCode\":\"" + PromoCode + "\"}");
+            LocalServer.Answer("/coupon", body => CouponReply(body, secret, 5000));
+            long chips = PlayerManager.Instance.UserChips;
+
+            Redeem(code);
+
+            Assert.Equal(chips, PlayerManager.Instance.UserChips);
+            Assert.NotEqual(LanguageManager.GetText("REDEEM_SUCCESS_MESSAGE", new[] { "5000", "chips" }), ShownMessage);
+        }
+
+        [Fact]
+        public void AnEmptyCodeSendsNothing()
+        {
+            Boot.ToWorld();
+            int requests = LocalServer.Requests.Count;
+
+            Redeem("");
+
+            Assert.Equal(requests, LocalServer.Requests.Count);
+            Assert.False(MenuManager.Instance.GetMenu<MessageMenu>().gameObject.activeSelf);
+        }
+    }
+}
