@@ -21,9 +21,9 @@ namespace Host
         public static readonly Dictionary<string, List<string>> Roots = new Dictionary<string, List<string>>
         {
             ["StartScreen"] = new List<string> { "@GameManager", "GoogleAnalyticsV4", "AnalyticsManager", "@GameServicesManager", "StartScreen" },
-            ["World"] = new List<string> { "UnityEngine.Camera", "@World/WorldManager", "CameraControl", "@World/HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "ClusterDetector", "@World/ClusterAnimationManager", "MenuParticleManager", "TMPFontManager" },
+            ["World"] = new List<string> { "UnityEngine.Camera", "@World/WorldManager", "CameraControl", "@World/HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "ClusterDetector", "@World/ClusterAnimationManager", "TMPFontManager" },
             ["Poker"] = new List<string> { "UnityEngine.Camera", "@World/HUD", "PokerController", "@Poker/Poker", "IxdeTo.PokerEngine.Core.BotsManager", "PokerNotifications", "@GameManager" },
-            ["Blackjack"] = new List<string> { "@Blackjack/BlackjackController", "@Blackjack/BlackjackView", "MenuParticleManager" },
+            ["Blackjack"] = new List<string> { "@Blackjack/BlackjackController", "@Blackjack/BlackjackView" },
             ["Slots"] = new List<string> { "@Slots/Controller", "@Slots/BottomBar", "@Slots/Bankruptcy" },
         };
 

@@ -94,8 +94,8 @@ public class MatchManager : Singleton<MatchManager>, ITournamentManager
                 GameManager.Instance.LastPlayedMatch = _currentMatch.spotId;
             }
 
-            // Starts even when the entry check above fails (OnSceneLoaded starts it once every
-            // manager is set up); that result only decides whether LastPlayedMatch is recorded.
+            // OnSceneLoaded starts the match once every manager is set up, even when the entry
+            // check above fails; that result only decides whether LastPlayedMatch is recorded.
         }
         else
         {
