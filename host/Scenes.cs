@@ -22,9 +22,9 @@ namespace Host
         {
             ["StartScreen"] = new List<string> { "@GameManager", "GoogleAnalyticsV4", "AnalyticsManager", "@GameServicesManager", "StartScreen" },
             ["World"] = new List<string> { "UnityEngine.Camera", "@World/WorldManager", "CameraControl", "@World/HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "ClusterDetector", "@World/ClusterAnimationManager", "TMPFontManager" },
-            ["Poker"] = new List<string> { "UnityEngine.Camera", "@World/HUD", "PokerController", "@Poker/Poker", "IxdeTo.PokerEngine.Core.BotsManager", "PokerNotifications", "@GameManager" },
+            ["Poker"] = new List<string> { "@GameManager", "UnityEngine.Camera", "@World/HUD", "PokerController", "@Poker/Poker", "IxdeTo.PokerEngine.Core.BotsManager", "PokerNotifications" },
             ["Blackjack"] = new List<string> { "@Blackjack/BlackjackController", "@Blackjack/BlackjackView" },
-            ["Slots"] = new List<string> { "@Slots/Controller", "@Slots/BottomBar", "@Slots/Bankruptcy" },
+            ["Slots"] = new List<string> { "@Slots/Controller", "IxdeTo.PokerWorld.Slots.BackgroundView", "@Slots/View", "@Slots/TopBar", "@Slots/BottomBar", "@Slots/WinView", "@Slots/Fireworks", "@Slots/Bankruptcy" },
         };
 
         /// <summary>Registers the scenes with the SceneManager and loads that one.</summary>

@@ -17,11 +17,6 @@ public class PokerRoom
     /// </summary>
     private const float MAX_HOLD_SECONDS = 60f;
 
-    /// <summary>
-    /// How long the table waits for the user's decision before checking or folding for them.
-    /// </summary>
-    private const float USER_DECISION_SECONDS = 30f;
-
     private readonly PokerController _controller;
     private PokerGameData _data;
     private PokerMemory _memory;
@@ -381,10 +376,10 @@ public class PokerRoom
         float decisionTime = _data.decisionTimer / Speed;
         PokerEventHandler.WaitingForDecision(player, decisionTime, _data, _skipRound);
 
-        // Bots answer within the decision time; one that does not is checked or folded. The user
-        // gets much longer, then checks when that is free and folds otherwise, so a table left
-        // alone still plays on to the end.
-        float timeout = player.IsHuman ? USER_DECISION_SECONDS : decisionTime * 2f + 1f;
+        // Bots answer within the decision time; one that does not is checked or folded. The user's
+        // turn ends with the decision time (the view shows no timer of its own), then checks when
+        // that is free and folds otherwise, so a table left alone still plays on to the end.
+        float timeout = player.IsHuman ? decisionTime : decisionTime * 2f + 1f;
         float waited = 0f;
         while (!_decisionReceived && !_stopped)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -26,21 +27,34 @@ namespace Game.Tests
         /// <summary>Boots into the World scene; a data path given keeps the saves of an earlier run.</summary>
         public static void ToWorld(string dataPath = null)
         {
+            ToWorld(dataPath, null);
+        }
+
+        private static void ToWorld(string dataPath, Action<string> placeInScene)
+        {
             LocalServer.Start();
             EngineLoop.Reset();
             ResetStatics();
             Application.persistentDataPath = dataPath ?? NewDataPath();
             Host.Scenes.Boot("StartScreen");
+            if (placeInScene != null)
+                SceneManager.CreateSceneRoots = scene =>
+                {
+                    Host.Scenes.CreateRoots(scene);
+                    placeInScene(scene);
+                };
             Assert.True(EngineLoop.RunUntil(() => Active == SceneNames.WORLD_SCENE, 60), "the start screen never moved on to the World");
             EngineLoop.Run(1);
         }
 
         /// <summary>
         /// A new process starts with no subscribers on the program's static events (GameEvents, MapEvents ...), so
-        /// handlers of objects from an earlier boot are dropped.
+        /// handlers of objects from an earlier boot are dropped; nor with the map's input locked by an intro cut short.
         /// </summary>
         private static void ResetStatics()
         {
+            WorldManager.UserInputLocked = false;
+            ClusterAnimationManager.IsActive = false;
             foreach (Type type in typeof(GameManager).Assembly.GetTypes())
             {
                 if (type.ContainsGenericParameters) continue;
@@ -48,6 +62,75 @@ namespace Game.Tests
                     if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.Name.StartsWith("<>"))
                         field.SetValue(null, null);
             }
+        }
+
+        /// <summary>
+        /// Boots into the World with a small map placed in it, each time it loads, as the scene holds its spots:
+        /// cluster 1 with MIAMI (open), DALLAS (level 5) and its main spot ATLANTICCITY, linked from MIAMI.
+        /// The returned spots (by id) are those of the World last loaded.
+        /// </summary>
+        public static Dictionary<string, Spot> ToWorldWithMap(string dataPath = null, bool introDone = true)
+        {
+            Application.persistentDataPath = dataPath = dataPath ?? NewDataPath();
+            if (introDone) PlayerPrefs.SetInt("IntroAnimationDone", 1);
+            var spots = new Dictionary<string, Spot>();
+            ToWorld(dataPath, scene =>
+            {
+                if (scene == SceneNames.WORLD_SCENE) PlaceMap(spots);
+            });
+            return spots;
+        }
+
+        private static void PlaceMap(Dictionary<string, Spot> spots)
+        {
+            var cluster = new GameObject("CLUSTER1").AddComponent<WorldCluster>();
+            cluster.clusterId = ClusterID.CLUSTER1;
+            Spot miami = NewSpot(cluster, "MIAMI", SpotType.Normal, 0, new Vector3(0, 0, 27));
+            Spot dallas = NewSpot(cluster, "DALLAS", SpotType.Normal, 5, new Vector3(6, 0, 26));
+            Spot main = NewSpot(cluster, "ATLANTICCITY", SpotType.MainSpot, 0, new Vector3(0, 6, 26), miami);
+            cluster.AddSpot(miami);
+            cluster.AddSpot(dallas);
+            cluster.SetMainSpot(main);
+            WorldManager.Instance.clusters = new[] { cluster };
+
+            var lineObject = new GameObject("MIAMI_ATLANTICCITY");
+            lineObject.SetActive(false);
+            var line = lineObject.AddComponent<LinkedLine>();
+            line.from = miami;
+            line.to = main;
+            line.materialInactive = Resources.Load<Material>("Materials/LineInactive");
+            line.GetComponent<LineRenderer>().materials = new[] { line.materialInactive, Resources.Load<Material>("Materials/LineActive") };
+            LineManager.Instance.lines.Add(line);
+
+            spots.Clear();
+            foreach (Spot s in new[] { miami, dallas, main })
+            {
+                s.gameObject.SetActive(true);
+                spots[s.spotId] = s;
+            }
+            line.gameObject.SetActive(true);
+        }
+
+        private static Spot NewSpot(WorldCluster cluster, string id, SpotType type, int levelLock, Vector3 position, params Spot[] lockedBy)
+        {
+            var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("World/Spot"), cluster.transform);
+            go.name = id;
+            go.transform.localPosition = position;
+            Spot spot = go.GetComponent<Spot>();
+            spot.spotId = id;
+            spot.spotType = type;
+            spot.lockedBySpots = new List<Spot>(lockedBy);
+            spot.matchInfo = new MatchInfo { spotId = id, pokerType = PokerType.TEXAS_HOLDEM, userLevelLock = levelLock, buyinChips = 100, players = 8, tableSize = TableSize.EIGHT, chipsReward = 800, reputationReward = 100 };
+            return spot;
+        }
+
+        /// <summary>Loads the World through the program's SceneLoader and runs until its new WorldManager has started.</summary>
+        public static void ReturnToWorld()
+        {
+            WorldManager old = WorldManager.Instance;
+            SceneLoader.Instance.LoadScene(SceneNames.WORLD_SCENE);
+            Assert.True(EngineLoop.RunUntil(() => WorldManager.Instance != null && WorldManager.Instance != old, 10), "the World did not load again");
+            EngineLoop.Run(1);
         }
 
         /// <summary>Loads a scene through the program's own SceneLoader and runs until it is active.</summary>

@@ -213,7 +213,7 @@ namespace Game.Tests
             Events.OnBetUpdated += KeepBet;
             Events.OnPlayerCantAffordSpin += CountCantAfford;
             PlayBoat(TournamentID.SLOTS_0, "Slots");
-            EngineLoop.Run(1);
+            EngineLoop.Run(2);
         }
 
         private static void KeepSpin(SpinResponseModel spin) { s_spins.Add(spin); }
@@ -226,7 +226,7 @@ namespace Game.Tests
         private static void Spin()
         {
             Bar.SpinPressed();
-            EngineLoop.Run(1);
+            EngineLoop.Run(5);
         }
 
         /// <summary>The machine's own reading of the stopped reels: each payline's run from the first reel, priced by the pay table.</summary>

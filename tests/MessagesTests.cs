@@ -19,7 +19,7 @@ namespace Game.Tests
         [Fact]
         public void BuddyIntroMessageShowsAfterTheIntroAndItsPlayButtonOpensMiami()
         {
-            Boot.ToWorld();
+            Boot.ToWorldWithMap(introDone: false);
             PersonalMessageMenu menu = MenuManager.Instance.GetMenu<PersonalMessageMenu>();
             Assert.True(EngineLoop.RunUntil(() => menu.gameObject.activeSelf, 30), "no buddy message after the intro");
             menu.ForceFinishTypewriter();
@@ -106,7 +106,7 @@ namespace Game.Tests
             SaveAndLoadProxy.Instance.Save("StatisticsData", "{\"totalMatchesPlayed\":" + matchesPlayed + "}");
             if (blockingSave == "CouponData") SaveAndLoadProxy.Instance.Save("CouponData", "{\"removeAdsUsed\":true}");
             if (blockingSave == "ShopSaveData") SaveAndLoadProxy.Instance.Save("ShopSaveData", "{\"totalMoneySpend\":0.99}");
-            Boot.ToWorld(data);
+            Boot.ToWorldWithMap(data);
 
             bool? showedAd = null;
             AdManager.InterstitialFinishedDelegate onFinished = showed => showedAd = showed;
@@ -130,7 +130,7 @@ namespace Game.Tests
         [Fact]
         public void TournamentStartReachesGameAnalyticsAndDeltaDNA()
         {
-            Boot.ToWorld();
+            Boot.ToWorldWithMap();
             GameAnalytics.designEvents.Clear();
             DDNA.Instance.recordedEvents.Clear();
             Spot spot = WorldManager.Instance.GetSpot("MIAMI");

@@ -17,25 +17,7 @@ namespace Game.Tests
         /// <summary>Boots to the World and starts a poker spot of the map as its popup does, through TournamentManager.</summary>
         private static Spot StartSpotMatch(string dataPath = null)
         {
-            Boot.ToWorld(dataPath);
-            // The World scene holds its spots; one poker spot is placed on the map each time it loads.
-            UnityEngine.SceneManagement.SceneManager.CreateSceneRoots = scene =>
-            {
-                Host.Scenes.CreateRoots(scene);
-                if (scene != SceneNames.WORLD_SCENE) return;
-                var cluster = new GameObject("CLUSTER1").AddComponent<WorldCluster>();
-                cluster.clusterId = ClusterID.CLUSTER1;
-                var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("World/Spot"), cluster.transform);
-                Spot placed = go.GetComponent<Spot>();
-                placed.spotId = go.name = "MIAMI";
-                placed.spotType = SpotType.Normal;
-                placed.matchInfo = new MatchInfo { spotId = "MIAMI", pokerType = PokerType.TEXAS_HOLDEM, buyinChips = 1000, players = 8, tableSize = TableSize.EIGHT, chipsReward = 8000, reputationReward = 100 };
-                cluster.AddSpot(placed);
-                WorldManager.Instance.clusters = new[] { cluster };
-                go.SetActive(true);
-            };
-            Boot.Scene(SceneNames.WORLD_SCENE);
-            Spot spot = WorldManager.Instance.GetSpot("MIAMI");
+            Spot spot = Boot.ToWorldWithMap(dataPath)["MIAMI"];
             PlayerManager.Instance.UserChips += spot.matchInfo.buyinChips * 2;
             Assert.True(TournamentManager.Instance.StartTournament(spot.matchInfo));
             Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30), "the table never filled");

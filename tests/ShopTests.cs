@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -58,39 +57,10 @@ namespace Game.Tests
             Assert.Equal(1, ShopManager.Instance.GetProductBoughtAmount());
         }
 
-        /// <summary>The map the World scene holds, in its smallest form: region 1 with MIAMI (open, 100 chips) and its main spot.</summary>
-        private static void PlaceMap()
-        {
-            var cluster = new GameObject("CLUSTER1").AddComponent<WorldCluster>();
-            cluster.clusterId = ClusterID.CLUSTER1;
-            Spot miami = NewSpot(cluster, "MIAMI", SpotType.Normal);
-            Spot main = NewSpot(cluster, "ATLANTICCITY", SpotType.MainSpot, miami);
-            cluster.AddSpot(miami);
-            cluster.SetMainSpot(main);
-            WorldManager.Instance.clusters = new[] { cluster };
-            miami.gameObject.SetActive(true);
-            main.gameObject.SetActive(true);
-        }
-
-        private static Spot NewSpot(WorldCluster cluster, string id, SpotType type, params Spot[] lockedBy)
-        {
-            var spot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("World/Spot"), cluster.transform)).GetComponent<Spot>();
-            spot.spotId = id;
-            spot.spotType = type;
-            spot.lockedBySpots = new List<Spot>(lockedBy);
-            spot.matchInfo = new MatchInfo { spotId = id, pokerType = PokerType.TEXAS_HOLDEM, buyinChips = 100, players = 8, tableSize = TableSize.EIGHT };
-            return spot;
-        }
-
         [Fact]
         public void RunningOutOfChipsShowsTheOfferAndItsPurchaseGoesThroughTheStore()
         {
-            Boot.ToWorld();
-            SceneManager.CreateSceneRoots = scene =>
-            {
-                Host.Scenes.CreateRoots(scene);
-                if (scene == SceneNames.WORLD_SCENE) PlaceMap();
-            };
+            Boot.ToWorldWithMap();
             PlayerManager.Instance.UserChips = 0;
             Boot.Scene("Blackjack");
             Boot.Scene(SceneNames.WORLD_SCENE);

@@ -212,6 +212,8 @@ namespace IxdeTo.PokerWorld.Slots
         /// </summary>
         private void HandleShowWinnings()
         {
+            // A used free spin shows the bet again; the bet may change while the winnings show.
+            UpdateBet();
             List<LinePayoutInfo> linePayouts = new List<LinePayoutInfo>();
             for (int i = 0; i < m_SpinData.winAmounts.Count; i++)
             {
