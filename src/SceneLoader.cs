@@ -70,6 +70,7 @@ public class SceneLoader : MonoBehaviour
     /// </summary>
     public void LoadScene(string sceneName)
     {
+        Debug.Log("SceneLoader; LoadScene; " + sceneName);
         if (OnLoadScene != null)
         {
             OnLoadScene();

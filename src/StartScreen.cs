@@ -27,6 +27,7 @@ public class StartScreen : MonoBehaviour
 
         yield return new WaitForSeconds(m_LogoDuration);
 
+        Debug.Log("StartScreen; LogoEnd");
         if (LogoEnd != null)
         {
             LogoEnd(this, EventArgs.Empty);
