@@ -9,10 +9,4 @@ public class BuddyMessagesMenu : BaseMenu
         base.Show(args);
         AnimateInFromCenter();
     }
-
-    public void CloseClicked()
-    {
-        SoundManager.Instance.PlaySound("ButtonClick");
-        Hide();
-    }
 }

@@ -2,16 +2,13 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Local notifications on iOS builds, the sibling of AndroidLocalNotificationAPIProxy. No iOS
-/// notification service is linked in, so scheduled notifications are only kept here by id and
-/// clears are answered at once.
+/// notification service is linked in, so scheduling does nothing and clears are answered at once.
 /// </summary>
 public class IOSLocalNotificationApiProxy : IAPIProxy
 {
     private int _instanceId;
 
     private List<string> _interestedActions = new List<string>() {APIActionList.LN_SCHEDULE_NOTIFICATION, APIActionList.LN_CLEAR_ALL_NOTIFICATIONS, APIActionList.LN_CLEAR_NOTIFICATION};
-
-    private readonly Dictionary<int, LocalNotificationData> _scheduled = new Dictionary<int, LocalNotificationData>();
 
     public int instanceId
     {
@@ -34,18 +31,11 @@ public class IOSLocalNotificationApiProxy : IAPIProxy
     {
         switch (actionName)
         {
-            case APIActionList.LN_SCHEDULE_NOTIFICATION:
-                LocalNotificationData notification = (LocalNotificationData)args[0];
-                _scheduled[notification.id] = notification;
-                break;
             case APIActionList.LN_CLEAR_ALL_NOTIFICATIONS:
-                _scheduled.Clear();
                 Singleton<APIManager>.Instance.CompleteAPIAction(APIActionList.LN_CLEAR_ALL_NOTIFICATIONS, this, string.Empty);
                 break;
             case APIActionList.LN_CLEAR_NOTIFICATION:
-                LocalNotificationData cleared = (LocalNotificationData)args[0];
-                _scheduled.Remove(cleared.id);
-                Singleton<APIManager>.Instance.CompleteAPIAction(APIActionList.LN_CLEAR_NOTIFICATION, this, string.Empty, cleared);
+                Singleton<APIManager>.Instance.CompleteAPIAction(APIActionList.LN_CLEAR_NOTIFICATION, this, string.Empty, args[0]);
                 break;
         }
     }

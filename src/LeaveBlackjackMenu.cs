@@ -10,10 +10,4 @@ public class LeaveBlackjackMenu : BaseMenu
         Hide();
         BlackJackManager.Instance.EndTournament();
     }
-
-    public void StayClicked()
-    {
-        SoundManager.Instance.PlaySound("ButtonClick");
-        Hide();
-    }
 }

@@ -16,10 +16,4 @@ public class LeavePokerMenu : BaseMenu
         }
         MatchManager.Instance.ExitMatch();
     }
-
-    public void StayClicked()
-    {
-        SoundManager.Instance.PlaySound("ButtonClick");
-        Hide();
-    }
 }

@@ -10,10 +10,4 @@ public class LeaveSlotsMenu : BaseMenu
         Hide();
         SlotsManager.Instance.EndTournament();
     }
-
-    public void StayClicked()
-    {
-        SoundManager.Instance.PlaySound("ButtonClick");
-        Hide();
-    }
 }

@@ -35,7 +35,6 @@ public class ScheduledOfferManager : Singleton<ScheduledOfferManager>
     public static Action<OfferData> OnScheduledOfferActivated;
 
     private List<ScheduledOffer> _remoteSchedule = new List<ScheduledOffer>();
-    private List<ScheduledOffer> _addedSchedule = new List<ScheduledOffer>();
     private ScheduledOfferSaveData _data;
 
     /// <summary>
@@ -54,20 +53,6 @@ public class ScheduledOfferManager : Singleton<ScheduledOfferManager>
         RemoteSettings.Updated -= GetRemoteData;
         TimeManager.OnTimeValueUpdated -= CheckSchedule;
         base.OnDestroy();
-    }
-
-    /// <summary>
-    /// Adds one offer to the schedule, from startTime to endTime (Unix seconds); offer.id must be set.
-    /// </summary>
-    public void AddOffer(OfferData offerData, int startTime, int endTime)
-    {
-        ScheduledOffer scheduledOffer = new ScheduledOffer();
-        scheduledOffer.offer = offerData;
-        scheduledOffer.startTime = startTime;
-        scheduledOffer.endTime = endTime;
-        _addedSchedule.Add(scheduledOffer);
-
-        CheckSchedule();
     }
 
     private void GetRemoteData()
@@ -89,17 +74,11 @@ public class ScheduledOfferManager : Singleton<ScheduledOfferManager>
 
     private void CheckSchedule()
     {
-        CheckSchedule(_remoteSchedule);
-        CheckSchedule(_addedSchedule);
-    }
-
-    private void CheckSchedule(List<ScheduledOffer> schedule)
-    {
         int now = TimeManager.Instance.RealTime;
 
-        for (int i = 0; i < schedule.Count; i++)
+        for (int i = 0; i < _remoteSchedule.Count; i++)
         {
-            ScheduledOffer scheduledOffer = schedule[i];
+            ScheduledOffer scheduledOffer = _remoteSchedule[i];
             OfferData offerData = scheduledOffer.offer;
 
             if (offerData == null || scheduledOffer.startTime > now || now >= scheduledOffer.endTime)

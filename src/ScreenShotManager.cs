@@ -1,12 +1,11 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Facebook.Unity;
 
 /// <summary>
-/// Takes a screenshot for the share menu and posts it to the player's Facebook photos. Posting
+/// Posts the share menu's screenshot to the player's Facebook photos. Posting
 /// needs the publish permission, which is asked for separately from the read permissions of the
 /// login, only when the player first shares.
 /// </summary>
@@ -20,48 +19,10 @@ public class ScreenShotManager : Singleton<ScreenShotManager>
     public static Action OnFBShareLogin;
     public static Action OnFBShareUploaded;
 
-    private bool _isScreenshotMenuOpen;
-
     /// <summary>
-    /// True from the capture until the share menu hides, so a second capture does not stack a
-    /// second menu.
+    /// Whether the share menu is showing; ShareScreenShotMenu clears it when it hides.
     /// </summary>
-    public bool IsScreenshotMenuOpen
-    {
-        get { return _isScreenshotMenuOpen; }
-        set { _isScreenshotMenuOpen = value; }
-    }
-
-    /// <summary>
-    /// Captures the screen at the end of this frame and opens the share menu with it.
-    /// </summary>
-    public void TakeScreenshot(string message)
-    {
-        if (_isScreenshotMenuOpen)
-        {
-            return;
-        }
-
-        _isScreenshotMenuOpen = true;
-        StartCoroutine(CaptureAndShow(message));
-    }
-
-    private IEnumerator CaptureAndShow(string message)
-    {
-        // The frame must be fully drawn before its pixels are read.
-        yield return new WaitForEndOfFrame();
-
-        Texture2D texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-        texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
-        texture.Apply();
-        Sprite screenshot = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-
-        MenuManager.Instance.Show<ShareScreenShotMenu>(message, screenshot);
-        if (HUD.OnFBShareMenuOpened != null)
-        {
-            HUD.OnFBShareMenuOpened();
-        }
-    }
+    public bool IsScreenshotMenuOpen { get; set; }
 
     public bool HasPublishPermissions()
     {

@@ -107,8 +107,8 @@ public class SoundManager : Singleton<SoundManager>
     }
 
     /// <summary>
-    /// Loops the named sound as the music, stopping the music that was playing; the music already
-    /// playing is left running.
+    /// Loops the named sound as the music, stopping any other music; when this music is already
+    /// playing it is left running rather than restarted.
     /// </summary>
     public void PlayMusic(string soundName)
     {

@@ -25,8 +25,6 @@ namespace GameSparks.Core
 
         public static bool Available { get; internal set; }
 
-        public static bool Authenticated { get { return true; } }
-
         /// <summary>Raised with the player id when an authentication request succeeds.</summary>
         public static event Action<string> GameSparksAuthenticated;
 

@@ -80,12 +80,6 @@ namespace GameSparks.Api.Requests
             return this;
         }
 
-        public LogEventRequest SetEventAttribute(string key, double value)
-        {
-            _attributes[key] = value;
-            return this;
-        }
-
         public LogEventRequest SetEventAttribute(string key, GSData value)
         {
             _attributes[key] = value == null ? null : value.BaseData;

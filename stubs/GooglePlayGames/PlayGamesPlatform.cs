@@ -39,8 +39,6 @@ namespace GooglePlayGames
 
         public string id { get { return authenticated ? LocalUserId : string.Empty; } }
 
-        public string userName { get { return authenticated ? "Local Player" : string.Empty; } }
-
         public void Authenticate(Action<bool> callback)
         {
             authenticated = true;

@@ -88,11 +88,6 @@ public class Interpolate
         return NewCatmullRom(nodes == null ? 0 : nodes.Length, i => nodes[i].position, slices, loop);
     }
 
-    public static IEnumerable<Vector3> NewCatmullRom(Vector3[] points, int slices, bool loop)
-    {
-        return NewCatmullRom(points == null ? 0 : points.Length, i => points[i], slices, loop);
-    }
-
     /// <summary>
     /// The first node, then slices + 1 points per segment up to and including its end node. A looping spline
     /// comes back to the first node and goes on for ever.

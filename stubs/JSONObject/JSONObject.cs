@@ -71,20 +71,6 @@ public class JSONObject
         return new JSONObject(val, maxDepth, storeExcessLevels, strict);
     }
 
-    public int Count => list == null ? -1 : list.Count;
-
-    public JSONObject this[int index]
-    {
-        get { return list != null && index >= 0 && index < list.Count ? list[index] : null; }
-        set
-        {
-            if (list != null && index >= 0 && index < list.Count)
-            {
-                list[index] = value;
-            }
-        }
-    }
-
     public JSONObject this[string index]
     {
         get { return GetField(index); }

@@ -73,12 +73,6 @@ namespace Spine
 
         public string Name { get; }
 
-        public float Duration
-        {
-            get { return duration; }
-            set { duration = value; }
-        }
-
         public override string ToString() => Name;
     }
 
@@ -308,14 +302,6 @@ namespace Spine
             _tracks[trackIndex] = null;
             current.next = null;
             RaiseEnd(current);
-        }
-
-        public void ClearTracks()
-        {
-            for (int i = 0; i < _tracks.Count; i++)
-            {
-                ClearTrack(i);
-            }
         }
 
         /// <summary>Nothing is drawn, so there is no pose to apply.</summary>

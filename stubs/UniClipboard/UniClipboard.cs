@@ -7,9 +7,4 @@ public class UniClipboard
     {
         _text = str ?? string.Empty;
     }
-
-    public static string GetText()
-    {
-        return _text;
-    }
 }

@@ -6,26 +6,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
-    }
-
     public enum SystemLanguage
     {
         Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7,
@@ -48,18 +28,9 @@ namespace UnityEngine
 
         public static string version { get; set; } = "1.0.0";
         public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "Company";
-        public static string identifier { get; set; } = "com.company.game";
-        public static string unityVersion => "2018.4.0f1";
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static bool isFocused => true;
-        public static bool runInBackground { get; set; } = true;
         public static int targetFrameRate { get; set; } = 60;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         private static string s_PersistentDataPath;
 
@@ -76,10 +47,6 @@ namespace UnityEngine
             set => s_PersistentDataPath = value;
         }
 
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "UnityStandIn", productName, "Cache");
-
         /// <summary>Set by Quit(); the engine loop stops running frames when it is true.</summary>
         public static bool isQuitRequested { get; set; }
 
@@ -91,8 +58,6 @@ namespace UnityEngine
             Debug.Log("Application.Quit");
             isQuitRequested = true;
         }
-
-        public static void Quit(int exitCode) => Quit();
 
         public static void OpenURL(string url)
         {
@@ -118,7 +83,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 400f;
         public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
@@ -142,7 +106,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel { get; set; } = "StandIn Device";
-        public static string deviceName { get; set; } = Environment.MachineName;
         public static string operatingSystem { get; set; } = Environment.OSVersion.ToString();
 
         private static string s_DeviceUniqueIdentifier;

@@ -33,8 +33,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     /// <summary>Yield one: the coroutine resumes once keepWaiting is false (checked each frame after Update).</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -47,8 +45,6 @@ namespace UnityEngine
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         private float m_waitUntil = -1f;
-
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
 
         public float waitTime { get; set; }
 

@@ -279,9 +279,6 @@ namespace UnityEngine
             s_invokes.RemoveAll(e => e.Cancelled);
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            s_invokes.Any(e => !e.Cancelled && ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method));
-
         private static void RunInvokes()
         {
             foreach (InvokeEntry e in s_invokes.ToArray())

@@ -45,17 +45,12 @@ namespace UnityEngine
         public Transform transform => m_transform;
         public GameObject gameObject => this;
         public int layer { get; set; }
-        public bool isStatic { get; set; }
 
         public string tag
         {
             get => m_tag;
             set => m_tag = value ?? "Untagged";
         }
-
-        public bool CompareTag(string tag) => m_tag == tag;
-
-        public Scene scene => new Scene(transform.root.gameObject.m_sceneHandle);
 
         public bool activeSelf => m_activeSelf;
 
@@ -153,15 +148,9 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>() => m_components.Where(c => !c.m_destroyed && c is T).Cast<T>().ToArray();
-
-        public Component[] GetComponents(Type type) => m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray();
-
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -185,13 +174,6 @@ namespace UnityEngine
             return list.Cast<T>().ToArray();
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            CollectInChildren(type, includeInactive, list);
-            return list.ToArray();
-        }
-
         private void CollectInChildren(Type type, bool includeInactive, List<Component> list)
         {
             if (!includeInactive && !activeInHierarchy) return;
@@ -212,15 +194,6 @@ namespace UnityEngine
                 if (!(c is null)) return c;
             }
             return null;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = m_transform; !(t is null); t = t.m_parent)
-                if (includeInactive || t.m_gameObject.activeInHierarchy)
-                    list.AddRange(t.m_gameObject.GetComponents<T>());
-            return list.ToArray();
         }
 
         // ---- static lookup ----
@@ -254,10 +227,5 @@ namespace UnityEngine
                 if (go.m_tag == tag && go.activeInHierarchy) return go;
             return null;
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            EngineLoop.LiveGameObjects().Where(go => go.m_tag == tag && go.activeInHierarchy).ToArray();
     }
 }

@@ -111,10 +111,8 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -133,25 +131,15 @@ namespace UnityEngine
         public static readonly List<Touch> touchList = new List<Touch>();
 
         public static Vector3 mousePosition { get; set; }
-        public static Vector2 mouseScrollDelta { get; set; }
-        public static bool touchSupported { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool anyKey => keysHeld.Count > 0 || mouseButtonsHeld.Count > 0;
-        public static bool anyKeyDown => keysDown.Count > 0 || mouseButtonsDown.Count > 0;
-        public static string inputString { get; set; } = "";
 
         public static Touch[] touches => touchList.ToArray();
         public static int touchCount => touchList.Count;
-        public static Touch GetTouch(int index) => touchList[index];
 
         public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
         public static bool GetMouseButton(int button) => mouseButtonsHeld.Contains(button);
         public static bool GetMouseButtonDown(int button) => mouseButtonsDown.Contains(button);
         public static bool GetMouseButtonUp(int button) => mouseButtonsUp.Contains(button);
-        public static float GetAxis(string axisName) => 0f;
-        public static bool GetButtonDown(string buttonName) => false;
 
         /// <summary>Forgets every key, button and touch.</summary>
         public static void ClearFrameState()
@@ -218,55 +206,28 @@ namespace UnityEngine
     public class GUIStyleState
     {
         public Color textColor { get; set; } = Color.black;
-        public Texture2D background { get; set; }
     }
 
     public class GUIStyle
     {
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other)
-        {
-            if (other == null) return;
-            fontSize = other.fontSize;
-            fontStyle = other.fontStyle;
-            alignment = other.alignment;
-            wordWrap = other.wordWrap;
-            normal.textColor = other.normal.textColor;
-        }
 
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
-        public bool wordWrap { get; set; }
-        public Font font { get; set; }
-    }
-
-    public class GUIContent
-    {
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
-        public string text { get; set; }
-        public Texture image { get; set; }
-        public string tooltip { get; set; }
     }
 
     /// <summary>Immediate-mode GUI: nothing is drawn.</summary>
     public static class GUI
     {
-        public static Color color { get; set; } = Color.white;
-        public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
-        public static bool Button(Rect position, string text) => false;
-        public static void Box(Rect position, string text) { }
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

@@ -45,12 +45,6 @@ namespace UnityEngine
             return Serializer.ApplyFields(target, jo, false);
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            Serializer.ApplyFields(objectToOverwrite, Parse(json), false);
-        }
-
         private static JObject Parse(string json)
         {
             if (string.IsNullOrWhiteSpace(json)) throw new ArgumentException("JSON parse error: The document is empty.");

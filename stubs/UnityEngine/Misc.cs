@@ -15,12 +15,8 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName);
-        public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName);
-        public T Get<T>(string fieldName) => Answer<T>(fieldName);
         public T GetStatic<T>(string fieldName) => Answer<T>(fieldName);
-        public void Set<T>(string fieldName, T val) { }
-        public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
 
         private T Answer<T>(string member)
@@ -39,7 +35,6 @@ namespace UnityEngine
     {
         public MissingReferenceException() { }
         public MissingReferenceException(string message) : base(message) { }
-        public MissingReferenceException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     /// <summary>No remote configuration is fetched: every key answers the default asked for, unless a test set it.</summary>
@@ -61,11 +56,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => _set.TryGetValue(key, out string v) ? v : defaultValue;
         public static bool GetBool(string key) => GetBool(key, false);
         public static bool GetBool(string key, bool defaultValue) => _set.TryGetValue(key, out string v) ? bool.Parse(v) : defaultValue;
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => _set.TryGetValue(key, out string v) ? int.Parse(v) : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => _set.TryGetValue(key, out string v) ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
-        public static bool HasKey(string key) => _set.ContainsKey(key);
 
         /// <summary>Nothing to fetch: tells the listeners the (unchanged) settings are ready.</summary>
         public static void ForceUpdate()

@@ -9,9 +9,6 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public RenderTexture targetTexture { get; set; }
 
@@ -48,8 +45,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current => main;
-
         public void Render() { }
 
         /// <summary>Half extents of the view at distance z from the camera.</summary>
@@ -65,12 +60,6 @@ namespace UnityEngine
             return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
         }
 
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect r = pixelRect;
-            return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
-        }
-
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             Vector2 half = HalfExtents(position.z);
@@ -78,33 +67,12 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            Vector2 half = HalfExtents(local.z);
-            float vx = half.x != 0f ? local.x / (2f * half.x) + 0.5f : 0.5f;
-            float vy = half.y != 0f ? local.y / (2f * half.y) + 0.5f : 0.5f;
-            return new Vector3(vx, vy, local.z);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
-        public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
-
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
-            return new Ray(near, far - near);
-        }
     }
 
     public class Shader : Object
     {
         public Shader() { }
-
-        public static Shader Find(string name) => new Shader { name = name };
-
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     /// <summary>Keeps the properties set on it; mainTexture/color are the "_MainTex"/"_Color" properties.</summary>
@@ -114,27 +82,12 @@ namespace UnityEngine
         private readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
         private readonly Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
         private readonly Dictionary<string, Vector2> _scales = new Dictionary<string, Vector2>();
-        private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
 
         public Material() { shader = new Shader(); }
 
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
 
-        public Material(Material source)
-        {
-            if (source == null) return;
-            shader = source.shader;
-            name = source.name;
-            renderQueue = source.renderQueue;
-            foreach (var kv in source._colors) _colors[kv.Key] = kv.Value;
-            foreach (var kv in source._textures) _textures[kv.Key] = kv.Value;
-            foreach (var kv in source._offsets) _offsets[kv.Key] = kv.Value;
-            foreach (var kv in source._scales) _scales[kv.Key] = kv.Value;
-            foreach (var kv in source._floats) _floats[kv.Key] = kv.Value;
-        }
-
         public Shader shader { get; set; }
-        public int renderQueue { get; set; } = 2000;
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
@@ -149,11 +102,6 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string name) => _offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero;
         public void SetTextureScale(string name, Vector2 value) => _scales[name] = value;
         public Vector2 GetTextureScale(string name) => _scales.TryGetValue(name, out Vector2 v) ? v : Vector2.one;
-        public void SetFloat(string name, float value) => _floats[name] = value;
-        public float GetFloat(string name) => _floats.TryGetValue(name, out float f) ? f : 0f;
-        public void SetInt(string name, int value) => _floats[name] = value;
-        public int GetInt(string name) => (int)GetFloat(name);
-        public bool HasProperty(string name) => _colors.ContainsKey(name) || _textures.ContainsKey(name) || _floats.ContainsKey(name);
     }
 
     public class Renderer : Component
@@ -161,11 +109,8 @@ namespace UnityEngine
         private Material[] _materials = new Material[0];
 
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         /// <summary>The first material; one is made on first use when none was set.</summary>
         public Material material
@@ -182,30 +127,23 @@ namespace UnityEngine
             }
         }
 
-        public Material sharedMaterial { get => material; set => material = value; }
-
         public Material[] materials
         {
             get => (Material[])_materials.Clone();
             set => _materials = value != null ? (Material[])value.Clone() : new Material[0];
         }
-
-        public Material[] sharedMaterials { get => materials; set => materials = value; }
     }
 
     public class MeshRenderer : Renderer { }
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class LineRenderer : Renderer
@@ -220,29 +158,13 @@ namespace UnityEngine
 
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
 
         public void SetVertexCount(int count) => positionCount = count;
-        public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-        public Vector3 GetPosition(int index) => _positions[index];
 
         public void SetPositions(Vector3[] positions)
         {
             for (int i = 0; i < positions.Length && i < _positions.Length; i++) _positions[i] = positions[i];
         }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, _positions.Length);
-            Array.Copy(_positions, positions, n);
-            return n;
-        }
-
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
     public class Mesh : Object
@@ -256,10 +178,6 @@ namespace UnityEngine
             get => (Vector3[])_vertices.Clone();
             set => _vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0];
         }
-
-        public int vertexCount => _vertices.Length;
-        public int[] triangles { get; set; } = new int[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
         public Bounds bounds { get; set; }
 
         public void RecalculateBounds()
@@ -269,9 +187,6 @@ namespace UnityEngine
             foreach (Vector3 v in _vertices) b.Encapsulate(v);
             bounds = b;
         }
-
-        public void RecalculateNormals() { }
-        public void Clear() { _vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
     }
 
     public class MeshFilter : Component
@@ -283,47 +198,18 @@ namespace UnityEngine
             get => _mesh ?? (_mesh = new Mesh { name = name });
             set => _mesh = value;
         }
-
-        public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
 
     /// <summary>No physics world exists here: every ray misses.</summary>
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-
-        public static bool Raycast(Vector3 origin, Vector3 direction) => false;
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray) => false;
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-        public static RaycastHit[] RaycastAll(Ray ray) => new RaycastHit[0];
-    }
-
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2
     }
 
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool overrideSorting { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public float planeDistance { get; set; } = 100f;
-        public bool pixelPerfect { get; set; }
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
-        public Canvas rootCanvas => isRootCanvas ? this : transform.parent.GetComponentInParent<Canvas>().rootCanvas;
-
         /// <summary>Layout is not computed here, so there is nothing to bring up to date.</summary>
         public static void ForceUpdateCanvases() { }
     }
@@ -338,15 +224,6 @@ namespace UnityEngine
 
     public class CanvasRenderer : Component
     {
-        private float _alpha = 1f;
-
-        public Color color { get; set; } = Color.white;
-        public bool cull { get; set; }
-        public float GetAlpha() => _alpha;
-        public void SetAlpha(float alpha) => _alpha = alpha;
-        public Color GetColor() => color;
-        public void SetColor(Color c) => color = c;
-        public void Clear() { }
     }
 
     public static class RectTransformUtility
@@ -363,22 +240,5 @@ namespace UnityEngine
             localPoint = rect.InverseTransformPoint(world);
             return true;
         }
-
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = Vector3.zero;
-            if (rect == null) return false;
-            worldPoint = cam != null ? cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z - cam.transform.position.z)) : (Vector3)screenPoint;
-            return true;
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local) && rect.rect.Contains(local);
-        }
-
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam != null ? (Vector2)cam.WorldToScreenPoint(worldPoint) : (Vector2)worldPoint;
     }
 }

@@ -62,15 +62,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
-
         private static Object Pick(Object obj, Type type)
         {
             if (obj is null) return null;

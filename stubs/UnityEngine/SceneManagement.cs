@@ -12,9 +12,7 @@ namespace UnityEngine
         internal float m_progress;
 
         public bool isDone => m_isDone;
-        public float progress => m_progress;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
 
         public event Action<AsyncOperation> completed;
 
@@ -47,26 +45,11 @@ namespace UnityEngine.SceneManagement
         private readonly int m_Handle;
 
         internal Scene(int handle) { m_Handle = handle; }
-
-        public int handle => m_Handle;
         public string name => SceneManager.NameOf(m_Handle);
-        public string path => "Assets/Scenes/" + name + ".unity";
-        public int buildIndex => SceneManager.ScenesInBuild.IndexOf(name);
-        public bool isLoaded => SceneManager.IsLoaded(m_Handle);
-        public bool IsValid() => m_Handle != 0;
-        public int rootCount => GetRootGameObjects().Length;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = m_Handle;
-            return EngineLoop.LiveGameObjects().Where(g => g.transform.parent is null && g.m_sceneHandle == h).ToArray();
-        }
 
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => m_Handle;
-        public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
-        public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public override string ToString() => name;
     }
 
@@ -101,33 +84,7 @@ namespace UnityEngine.SceneManagement
             return s_names.TryGetValue(handle, out string n) ? n : "";
         }
 
-        internal static bool IsLoaded(int handle) => handle == DontDestroyOnLoadHandle || s_loaded.Contains(handle);
-
-        public static int sceneCount => s_loaded.Count;
-        public static int sceneCountInBuildSettings => ScenesInBuild.Count;
-
         public static Scene GetActiveScene() => new Scene(s_active);
-
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (int h in s_loaded)
-                if (s_names[h] == name) return new Scene(h);
-            return default;
-        }
-
-        public static Scene GetSceneAt(int index) => new Scene(s_loaded.ElementAt(index));
-
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= ScenesInBuild.Count)
-            {
-                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings.");
-                return;
-            }
-            LoadScene(ScenesInBuild[sceneBuildIndex], mode);
-        }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
@@ -180,9 +137,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) =>
-            LoadSceneAsync(sceneBuildIndex >= 0 && sceneBuildIndex < ScenesInBuild.Count ? ScenesInBuild[sceneBuildIndex] : "#" + sceneBuildIndex);
 
         /// <summary>The load happens at the start of the next frame (once allowSceneActivation is true); progress stops at 0.9 until then.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)

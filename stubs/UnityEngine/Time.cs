@@ -15,12 +15,8 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         /// <summary>Virtual as well: the unscaled time of the engine loop.</summary>
         public static float realtimeSinceStartup => (float)s_unscaledTime;
-        public static float timeSinceLevelLoad => (float)(s_time - s_levelLoadTime);
         public static int frameCount { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => (float)s_time;
-        public static float smoothDeltaTime => deltaTime;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         public static float timeScale
         {

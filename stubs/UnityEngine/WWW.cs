@@ -28,10 +28,6 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null, null) { }
 
-        public WWW(string url, WWWForm form) : this(url, form?.data, form?.headers) { }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -40,8 +36,6 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone => _task.IsCompleted;
-        public float progress => isDone ? 1f : 0f;
-        public float uploadProgress => isDone ? 1f : 0f;
         public override bool keepWaiting
         {
             get
@@ -50,12 +44,8 @@ namespace UnityEngine
                 return !_task.IsCompleted;
             }
         }
-
-        public byte[] bytes => isDone ? _bytes : new byte[0];
-        public int bytesDownloaded => bytes.Length;
         public string text => isDone ? Encoding.UTF8.GetString(_bytes) : "";
         public string error => isDone ? _error : null;
-        public Dictionary<string, string> responseHeaders => isDone ? _responseHeaders : new Dictionary<string, string>();
 
         /// <summary>A new texture from the downloaded image (a blank 8x8 one when the data is no image).</summary>
         public Texture2D texture
@@ -68,8 +58,6 @@ namespace UnityEngine
             }
         }
 
-        public Texture2D textureNonReadable => texture;
-
         public void LoadImageIntoTexture(Texture2D tex)
         {
             if (tex != null && isDone) tex.LoadImage(_bytes);
@@ -79,8 +67,6 @@ namespace UnityEngine
 
         /// <summary>Form encoding, as Unity's: a space becomes '+'.</summary>
         public static string EscapeURL(string s, Encoding e) => s == null ? null : WebUtility.UrlEncode(s);
-
-        public static string UnEscapeURL(string s) => s == null ? null : WebUtility.UrlDecode(s);
 
         public void Dispose() => _cancel.Cancel();
 
@@ -147,10 +133,6 @@ namespace UnityEngine
             _fileNames.Add(null);
             _types.Add("text/plain; charset=\"utf-8\"");
         }
-
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-
-        public void AddBinaryData(string fieldName, byte[] contents) => AddBinaryData(fieldName, contents, null, null);
         public void AddBinaryData(string fieldName, byte[] contents, string fileName) => AddBinaryData(fieldName, contents, fileName, null);
 
         public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
@@ -161,11 +143,6 @@ namespace UnityEngine
             _fileNames.Add(fileName ?? fieldName + ".dat");
             _types.Add(mimeType ?? "application/octet-stream");
         }
-
-        public Dictionary<string, string> headers => new Dictionary<string, string>
-        {
-            ["Content-Type"] = _containsFiles ? "multipart/form-data; boundary=\"" + _boundary + "\"" : "application/x-www-form-urlencoded"
-        };
 
         public byte[] data
         {

@@ -47,9 +47,7 @@ namespace UnityEngine.Purchasing
     public interface IStoreController
     {
         ProductCollection products { get; }
-        void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     /// <summary>Store-specific extensions; no store is present, so none is offered.</summary>
@@ -75,8 +73,6 @@ namespace UnityEngine.Purchasing
     public class ProductMetadata
     {
         public string localizedPriceString { get; private set; } = string.Empty;
-        public string localizedTitle { get; private set; } = string.Empty;
-        public string localizedDescription { get; private set; } = string.Empty;
         public string isoCurrencyCode { get; private set; } = string.Empty;
         public decimal localizedPrice { get; private set; }
     }
@@ -233,10 +229,6 @@ namespace UnityEngine.Purchasing
                 product.transactionID = Guid.NewGuid().ToString("N");
                 product.receipt = receipt;
                 _listener.ProcessPurchase(new PurchaseEventArgs(product));
-            }
-
-            public void ConfirmPendingPurchase(Product product)
-            {
             }
         }
     }

@@ -13,7 +13,6 @@ namespace UnityEngine.UI
         [SerializeField] private Graphic m_TargetGraphic;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
         /// <summary>Interactable, and no parent CanvasGroup turns interaction off.</summary>
@@ -30,11 +29,6 @@ namespace UnityEngine.UI
                 }
             }
             return true;
-        }
-
-        public virtual void Select()
-        {
-            EventSystem.current.SetSelectedGameObject(gameObject);
         }
     }
 
@@ -75,13 +69,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (IsActive() && IsInteractable()) isOn = !isOn;
-        }
     }
 
     public class Slider : Selectable
@@ -99,18 +86,9 @@ namespace UnityEngine.UI
 
         public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, true); } }
 
         /// <summary>Clamped to [minValue, maxValue] (rounded for whole numbers); a change raises onValueChanged.</summary>
         public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
-
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
-            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
-        }
-
-        public void SetValueWithoutNotify(float input) => Set(input, false);
 
         protected virtual void Set(float input, bool sendCallback)
         {
@@ -142,9 +120,6 @@ namespace UnityEngine.UI
         [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
         [SerializeField] protected Text m_TextComponent;
         [SerializeField] protected Graphic m_Placeholder;
         [SerializeField] private ContentType m_ContentType;
@@ -152,20 +127,9 @@ namespace UnityEngine.UI
         [SerializeField] protected string m_Text = "";
         [SerializeField] private int m_CaretWidth = 1;
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-
-        private bool _focused;
-
-        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
-        public Graphic placeholder { get => m_Placeholder; set => m_Placeholder = value; }
-        public ContentType contentType { get => m_ContentType; set => m_ContentType = value; }
-        public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
         public int caretWidth { get => m_CaretWidth; set => m_CaretWidth = value; }
-        public bool isFocused => _focused;
-        public bool readOnly { get; set; }
 
         public OnChangeEvent onValueChanged { get => m_OnValueChanged ?? (m_OnValueChanged = new OnChangeEvent()); set => m_OnValueChanged = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit ?? (m_OnEndEdit = new SubmitEvent()); set => m_OnEndEdit = value; }
 
         /// <summary>Cut to characterLimit; a change raises onValueChanged and updates the label.</summary>
         public string text
@@ -173,8 +137,6 @@ namespace UnityEngine.UI
             get => m_Text;
             set => SetText(value, true);
         }
-
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         private void SetText(string value, bool sendCallback)
         {
@@ -192,16 +154,6 @@ namespace UnityEngine.UI
                 m_TextComponent.text = m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text;
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
-
-        public void ActivateInputField() => _focused = true;
-
-        /// <summary>Ends editing: raises onEndEdit with the text (as Unity does when focus leaves).</summary>
-        public void DeactivateInputField()
-        {
-            if (!_focused) return;
-            _focused = false;
-            onEndEdit.Invoke(m_Text);
-        }
     }
 
     public class Dropdown : Selectable
@@ -213,9 +165,6 @@ namespace UnityEngine.UI
             [SerializeField] private Sprite m_Image;
 
             public OptionData() { }
-            public OptionData(string text) { m_Text = text; }
-            public OptionData(Sprite image) { m_Image = image; }
-            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
 
             public string text { get => m_Text; set => m_Text = value; }
             public Sprite image { get => m_Image; set => m_Image = value; }
@@ -229,9 +178,6 @@ namespace UnityEngine.UI
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private int m_Value;
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
-
-        public Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
-        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
         public List<OptionData> options { get => m_Options ?? (m_Options = new List<OptionData>()); set { m_Options = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get => m_OnValueChanged ?? (m_OnValueChanged = new DropdownEvent()); set => m_OnValueChanged = value; }
 
@@ -241,8 +187,6 @@ namespace UnityEngine.UI
             get => m_Value;
             set => Set(value, true);
         }
-
-        public void SetValueWithoutNotify(int input) => Set(input, false);
 
         private void Set(int input, bool sendCallback)
         {
@@ -268,12 +212,6 @@ namespace UnityEngine.UI
         public void AddOptions(List<OptionData> options)
         {
             this.options.AddRange(options);
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string o in options) this.options.Add(new OptionData(o));
             RefreshShownValue();
         }
 

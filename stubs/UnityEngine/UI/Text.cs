@@ -10,12 +10,6 @@ namespace UnityEngine
         Overflow = 1
     }
 
-    public enum VerticalWrapMode
-    {
-        Truncate = 0,
-        Overflow = 1
-    }
-
     /// <summary>Answers from its Text at the time it is read (no real layout).</summary>
     public class TextGenerator
     {
@@ -24,9 +18,6 @@ namespace UnityEngine
         public TextGenerator() { }
 
         internal TextGenerator(UI.Text text) { _text = text; }
-
-        public int characterCount => _text != null ? _text.visibleText.Length : 0;
-        public int characterCountVisible => characterCount;
 
         /// <summary>At least 1: each explicit line, wrapped to the rect's width when wrapping is on.</summary>
         public int lineCount
@@ -56,59 +47,24 @@ namespace UnityEngine.UI
     {
         // Width of an average glyph and height of a line, as parts of the font size.
         internal const float CharWidthFactor = 0.55f;
-        internal const float LineHeightFactor = 1.15f;
 
         private static readonly Regex s_RichTextTag = new Regex("</?(b|i|size|color|material|quad)(=[^>]*)?>", RegexOptions.IgnoreCase);
 
         [SerializeField] protected string m_Text = "";
-        [SerializeField] private Font m_Font;
         [SerializeField] private int m_FontSize = 14;
-        [SerializeField] private FontStyle m_FontStyle;
-        [SerializeField] private TextAnchor m_Alignment;
         [SerializeField] private bool m_RichText = true;
-        [SerializeField] private bool m_BestFit;
-        [SerializeField] private int m_MinSize = 10;
-        [SerializeField] private int m_MaxSize = 40;
-        [SerializeField] private float m_LineSpacing = 1f;
         [SerializeField] private HorizontalWrapMode m_HorizontalOverflow;
-        [SerializeField] private VerticalWrapMode m_VerticalOverflow;
 
         private TextGenerator _generator;
 
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public Font font { get => m_Font; set => m_Font = value; }
         public int fontSize { get => m_FontSize; set => m_FontSize = value; }
-        public FontStyle fontStyle { get => m_FontStyle; set => m_FontStyle = value; }
-        public TextAnchor alignment { get => m_Alignment; set => m_Alignment = value; }
-        public bool supportRichText { get => m_RichText; set => m_RichText = value; }
-        public bool resizeTextForBestFit { get => m_BestFit; set => m_BestFit = value; }
-        public int resizeTextMinSize { get => m_MinSize; set => m_MinSize = value; }
-        public int resizeTextMaxSize { get => m_MaxSize; set => m_MaxSize = value; }
-        public float lineSpacing { get => m_LineSpacing; set => m_LineSpacing = value; }
         public HorizontalWrapMode horizontalOverflow { get => m_HorizontalOverflow; set => m_HorizontalOverflow = value; }
-        public VerticalWrapMode verticalOverflow { get => m_VerticalOverflow; set => m_VerticalOverflow = value; }
-        public override Texture mainTexture => null;
 
         /// <summary>The text as shown: rich-text tags removed when rich text is on.</summary>
         internal string visibleText => m_RichText ? s_RichTextTag.Replace(m_Text ?? "", "") : m_Text ?? "";
 
-        /// <summary>Estimated from the longest line and the font size.</summary>
-        public virtual float preferredWidth
-        {
-            get
-            {
-                float longest = 0f;
-                foreach (string line in visibleText.Split('\n')) longest = Math.Max(longest, line.Length);
-                return longest * m_FontSize * CharWidthFactor;
-            }
-        }
-
-        /// <summary>Estimated: line count times the line height.</summary>
-        public virtual float preferredHeight => cachedTextGenerator.lineCount * m_FontSize * LineHeightFactor * m_LineSpacing;
-
         /// <summary>Counts lines from the text, the rect's width (when wrapping) and the font size.</summary>
         public TextGenerator cachedTextGenerator => _generator ?? (_generator = new TextGenerator(this));
-
-        public TextGenerator cachedTextGeneratorForLayout => cachedTextGenerator;
     }
 }
