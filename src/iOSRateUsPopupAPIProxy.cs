@@ -1,8 +1,9 @@
 using System.Collections.Generic;
+using UnityEngine.iOS;
 
 /// <summary>
-/// The store's own rate-us prompt on iOS builds. No store review service is linked in, so the
-/// prompt is answered as done straight away.
+/// The store's own rate-us prompt on iOS builds, through the engine's store review request. iOS
+/// decides whether the prompt is shown, so the action is answered as done once it is asked.
 /// </summary>
 public class iOSRateUsPopupAPIProxy : IAPIProxy
 {
@@ -28,6 +29,7 @@ public class iOSRateUsPopupAPIProxy : IAPIProxy
         switch (actionName)
         {
             case APIActionList.RATEUS_POPUP:
+                Device.RequestStoreReview();
                 Singleton<APIManager>.Instance.CompleteAPIAction(APIActionList.RATEUS_POPUP, this, string.Empty);
                 break;
         }

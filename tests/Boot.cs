@@ -145,5 +145,18 @@ namespace Game.Tests
         {
             get { return SceneManager.GetActiveScene().name; }
         }
+
+        /// <summary>Boots into the World as a build for that platform: the build sets GameManager's buildPlatform in its prefab.</summary>
+        public static void ToWorldOn(BuildPlatform platform)
+        {
+            LocalServer.Start();
+            EngineLoop.Reset();
+            ResetStatics();
+            Application.persistentDataPath = NewDataPath();
+            Resources.Load<GameManager>("GameManager").buildPlatform = platform;
+            Host.Scenes.Boot("StartScreen");
+            Assert.True(EngineLoop.RunUntil(() => Active == SceneNames.WORLD_SCENE, 60), "the start screen never moved on to the World");
+            EngineLoop.Run(1);
+        }
     }
 }

@@ -1,8 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using DeltaDNA;
 using GameAnalyticsSDK;
 using Prime31;
 using UnityEngine;
+using UnityEngine.iOS;
 using UnityEngine.UI;
 using Xunit;
 
@@ -92,6 +95,44 @@ namespace Game.Tests
             Assert.Equal(LanguageManager.GetText("POKER_WORLD"), note.title);
             Assert.Equal(LanguageManager.GetText("SPIN_NOTIFICATION"), note.subtitle);
             Assert.InRange(note.secondsFromNow, 4 * 60 * 60 - 5, 4 * 60 * 60);
+        }
+
+        [Fact]
+        public void OnIOSTheWheelNotificationIsScheduledReplacedAndClearedThroughTheIOSProxy()
+        {
+            Boot.ToWorldOn(BuildPlatform.iOS);
+            Func<LocalNotification[]> bonusSpin = () => NotificationServices.scheduledLocalNotifications
+                .Where(n => Convert.ToInt32(n.userInfo["id"]) == (int)LocalNotificationType.BONUS_SPIN).ToArray();
+            HUD.Instance.spinNowButton.GetComponent<SpinButton>().OnClick();
+            EngineLoop.Run(1);
+
+            LocalNotification spin = Assert.Single(bonusSpin());
+            Assert.Equal(LanguageManager.GetText("POKER_WORLD"), spin.alertTitle);
+            Assert.Equal(LanguageManager.GetText("SPIN_NOTIFICATION"), spin.alertBody);
+            Assert.InRange((spin.fireDate - DateTime.Now).TotalSeconds, 4 * 60 * 60 - 5, 4 * 60 * 60);
+
+            // Going to the background schedules the running wheel reminder again: it replaces the first.
+            GameEvents.GameDeactivated();
+            Assert.NotSame(spin, Assert.Single(bonusSpin()));
+
+            // Read before the manager's own handler, which schedules the active reminders again.
+            int left = -1;
+            APIManager.ApiActionCompleteDelegate onCleared = (action, api, message, args) =>
+            {
+                if (action == APIActionList.LN_CLEAR_ALL_NOTIFICATIONS) left = NotificationServices.scheduledLocalNotifications.Length;
+            };
+            APIManager.OnAPIActionComplete = onCleared + APIManager.OnAPIActionComplete;
+            APIManager.Instance.ReportAPIAction(APIActionList.LN_CLEAR_ALL_NOTIFICATIONS, new List<LocalNotificationData>());
+            Assert.Equal(0, left);
+        }
+
+        [Fact]
+        public void OnIOSTheRateUsActionAsksTheStoreReviewPrompt()
+        {
+            Boot.ToWorldOn(BuildPlatform.iOS);
+            int asked = Device.storeReviewRequests;
+            CheatMenu.Instance.ShowiOSReviewPopup(true);
+            Assert.Equal(asked + 1, Device.storeReviewRequests);
         }
 
         [Theory]
