@@ -101,6 +101,7 @@ namespace Game.Tests
         public void OnIOSTheWheelNotificationIsScheduledReplacedAndClearedThroughTheIOSProxy()
         {
             Boot.ToWorldOn(BuildPlatform.iOS);
+            NotificationServices.CancelAllLocalNotifications(); // none left from an earlier test on this device
             Func<LocalNotification[]> bonusSpin = () => NotificationServices.scheduledLocalNotifications
                 .Where(n => Convert.ToInt32(n.userInfo["id"]) == (int)LocalNotificationType.BONUS_SPIN).ToArray();
             HUD.Instance.spinNowButton.GetComponent<SpinButton>().OnClick();
