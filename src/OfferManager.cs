@@ -469,9 +469,9 @@ public class OfferManager : MonoBehaviour
         for (int i = 0; i < data.activeOffers.Count; i++)
         {
             ShopProduct shopOfferProduct = data.activeOffers[i].product;
-            // A purchase matches an offer only when id, tickets and chips all agree, since a
-            // discounted product can share an id with the regular one.
-            if (shopProduct.id == shopOfferProduct.id && shopProduct.tickets == shopOfferProduct.tickets && shopProduct.chips == shopOfferProduct.chips)
+            // A purchase matches an offer only when id, tickets, chips and type all agree, since a
+            // discounted product can share an id with the regular one and two offers can share a pack.
+            if (shopProduct.id == shopOfferProduct.id && shopProduct.tickets == shopOfferProduct.tickets && shopProduct.chips == shopOfferProduct.chips && shopProduct.type == shopOfferProduct.type)
             {
                 DeactivateOffer(data.activeOffers[i]);
                 // Stops after one match, so a single purchase ends at most one offer.

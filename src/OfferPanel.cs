@@ -289,11 +289,12 @@ public class OfferPanel : MonoBehaviour
 
 	private void OnShopProductBought(ShopProduct shopProduct)
 	{
-		// Both id and amounts must match, so a product with the same id but different chips or
-		// tickets does not trigger this panel's animation.
+		// Id, amounts and type must match, so a product with the same id but different chips or
+		// tickets, or another offer of the same pack, does not trigger this panel's animation.
 		if (shopProduct.id == _offerData.product.id
 			&& shopProduct.chips == _offerData.product.chips
-			&& shopProduct.tickets == _offerData.product.tickets)
+			&& shopProduct.tickets == _offerData.product.tickets
+			&& shopProduct.type == _offerData.product.type)
 		{
 			StartCoroutine(OnPurchase(shopProduct));
 			if (OnPurchaseCompleted != null) OnPurchaseCompleted();

@@ -6,5 +6,11 @@ public enum OfferType
 {
     OUT_OF_CHIPS,
     OUT_OF_TICKETS,
-    START_CLUSTER_PACK
+    START_CLUSTER_PACK,
+
+    /// <summary>
+    /// Added to the shop by RemoveAdsOfferTrigger after interstitials; buying it, like any paid
+    /// purchase, turns the ads off.
+    /// </summary>
+    REMOVE_ADS
 }

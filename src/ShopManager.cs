@@ -321,8 +321,9 @@ public class ShopManager : MonoBehaviour
 
     /// <summary>
     /// A new product for the offer: the regular pack at the offer's index of the shown page, with
-    /// increasePercentage more chips or tickets (a spin token offer gives its tokens instead) under
-    /// the same store id and price.
+    /// increasePercentage more chips or tickets (a spin token offer gives its tokens instead) at the
+    /// same price. A golden chip pack's offer is sold as its "offerpack" twin, the store product
+    /// UnityInAppAPIProxy registers for offers.
     /// </summary>
     public ShopProduct GetOffer(OfferData offerData)
     {
@@ -344,7 +345,7 @@ public class ShopManager : MonoBehaviour
         int index = Mathf.Clamp(start + offerData.minShopProductIndex, start, configs.Count - 1);
         ShopProductConfig config = configs[index];
 
-        offer.id = config.id;
+        offer.id = config.productType == ShopProductType.GOLDEN_CHIP_PACK ? config.id.Replace("chipspack", "offerpack") : config.id;
         SetListPrice(offer, config);
         UpdatePrice(offer);
 

@@ -61,9 +61,9 @@ public class ShopMenu : BaseMenu
 
 			ShopProduct product = _offerPanels[i].OfferData.product;
 
-			// An offer matches only when id, tickets and chips all equal the bought product, so a
-			// regular pack with the same id does not remove an offer.
-			if (shopProduct.id == product.id && shopProduct.tickets == product.tickets && shopProduct.chips == product.chips)
+			// An offer matches only when id, tickets, chips and type all equal the bought product, so
+			// a regular pack with the same id, or another offer of the same pack, does not remove it.
+			if (shopProduct.id == product.id && shopProduct.tickets == product.tickets && shopProduct.chips == product.chips && shopProduct.type == product.type)
 			{
 				Button button = _offerPanels[i].GetComponent<Button>();
 				if (button != null)

@@ -1,7 +1,7 @@
 /// <summary>
 /// One buyable pack as the shop shows and sells it. The store proxies fill in the price fields;
-/// offers are copies with more chips or tickets under the same store id, so a purchase is matched
-/// on id, chips and tickets together.
+/// offers are copies with more chips or tickets, and two offers may share a store id and amounts,
+/// so a purchase is matched to an offer on id, chips, tickets and type together.
 /// </summary>
 [System.Serializable]
 public class ShopProduct

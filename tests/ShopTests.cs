@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -81,6 +82,168 @@ namespace Game.Tests
             Assert.False(menu.gameObject.activeSelf);
         }
 
+        private static readonly List<string> s_errors = new List<string>();
+
+        private static void KeepErrors(string message, string stack, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception) s_errors.Add(message);
+        }
+
+        /// <summary>From here on the test's errors and exceptions are kept in s_errors.</summary>
+        private static void WatchErrors()
+        {
+            s_errors.Clear();
+            Application.logMessageReceived -= KeepErrors;
+            Application.logMessageReceived += KeepErrors;
+        }
+
+        /// <summary>The player has no chips left and comes back from a table: the out-of-chips offer shows.</summary>
+        private static OfferMenu ComeBackWithoutChips()
+        {
+            PlayerManager.Instance.UserChips = 0;
+            Boot.Scene("Blackjack");
+            Boot.Scene(SceneNames.WORLD_SCENE);
+            OfferMenu menu = MenuManager.Instance.GetMenu<OfferMenu>();
+            Assert.True(menu.gameObject.activeSelf);
+            return menu;
+        }
+
+        private static OfferPanel ShopOfferPanel(OfferType type)
+        {
+            HUD.Instance.ChipsClicked();
+            EngineLoop.Run(1);
+            Assert.True(MenuManager.Instance.GetMenu<ShopMenu>().gameObject.activeSelf);
+            return MenuManager.Instance.GetMenu<ShopMenu>().holderChipsProducts.GetComponentsInChildren<OfferPanel>().Single(p => p.OfferData.type == type);
+        }
+
+        [Fact]
+        public void ADismissedOfferGoesToTheShopButtonAndCanBeBoughtInTheShop()
+        {
+            Boot.ToWorldWithMap();
+            OfferMenu menu = ComeBackWithoutChips();
+            EngineLoop.Run(2);
+            WatchErrors();
+
+            menu.Hide();
+            EngineLoop.Run(2);
+
+            Assert.False(menu.gameObject.activeSelf);
+            Text title = HUD.Instance.chipsButton.GetComponentsInChildren<Text>(true).First(t => t.name == "Title");
+            Assert.Equal(LanguageManager.GetText("OFFER_ADDED").ToUpper(), title.text);
+            OfferPanel panel = ShopOfferPanel(OfferType.OUT_OF_CHIPS);
+            UnityPurchasing.ApproveNextPurchase();
+            panel.OnClickPurchase();
+            EngineLoop.Run(3);
+
+            Assert.Equal(panel.OfferData.product.chips, PlayerManager.Instance.UserChips);
+            Assert.False(OfferManager.Instance.HasActiveOffer());
+            Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
+        }
+
+        [Fact]
+        public void TwoOffersOfOnePackEachEndOnlyWhenThatOfferIsBought()
+        {
+            Boot.ToWorldWithMap();
+            Statistics.Instance.data.totalMatchesPlayed = 2; // the starter pack is offered after the second match
+            ComeBackWithoutChips().Hide();
+            EngineLoop.Run(3);
+            OfferData[] offers = OfferManager.Instance.Data.activeOffers.ToArray();
+            Assert.Equal(new[] { OfferType.OUT_OF_CHIPS, OfferType.START_CLUSTER_PACK }, offers.Select(o => o.type).OrderBy(t => t));
+            Assert.Equal(offers[0].product.id, offers[1].product.id);
+            Assert.Contains("offerpack", offers[0].product.id); // sold as the store's offer product, not the shop pack
+
+            UnityPurchasing.ApproveNextPurchase();
+            ShopOfferPanel(OfferType.START_CLUSTER_PACK).OnClickPurchase();
+            EngineLoop.Run(3);
+            Assert.Equal(OfferType.OUT_OF_CHIPS, OfferManager.Instance.Data.activeOffers.Single().type);
+            MenuManager.Instance.GetMenu<ShopMenu>().Hide();
+            EngineLoop.Run(1);
+
+            UnityPurchasing.ApproveNextPurchase();
+            ShopOfferPanel(OfferType.OUT_OF_CHIPS).OnClickPurchase();
+            EngineLoop.Run(3);
+            Assert.False(OfferManager.Instance.HasActiveOffer());
+            Assert.Equal(offers[0].product.chips + offers[1].product.chips, PlayerManager.Instance.UserChips);
+        }
+
+        [Fact]
+        public void TheRemoveAdsOfferFollowsAnInterstitialAndBuyingItTurnsTheAdsOff()
+        {
+            Boot.ToWorldWithMap();
+            try
+            {
+                RemoteSettings.Set("REMOVE_ADS", "{\"minShopProductIndex\":1,\"increasePercentage\":50,\"intervalShowAds\":3}");
+                RemoteSettings.ForceUpdate();
+                Statistics.Instance.data.totalMatchesPlayed = 11; // old enough for an ad when blackjack starts
+                Assert.True(AdManager.Instance.AreAdsActivated);
+
+                Boot.Scene("Blackjack");
+                Assert.Equal(1, AdManager.Instance.InterstitialShownCount);
+                Boot.Scene(SceneNames.WORLD_SCENE);
+                EngineLoop.Run(1);
+
+                OfferMenu menu = MenuManager.Instance.GetMenu<OfferMenu>();
+                Assert.True(menu.gameObject.activeSelf);
+                OfferData offer = OfferManager.Instance.Data.activeOffers.Single();
+                Assert.Equal(OfferType.REMOVE_ADS, offer.type);
+                ShopProductConfig pack = ShopManager.Instance.GetProductConfigList(ShopProductCurrencyType.CHIPS)[ShopManager.Instance.ShopUpdateIndex + 1];
+                Assert.Equal(pack.chips * 3 / 2, offer.product.chips);
+                long chips = PlayerManager.Instance.UserChips;
+
+                UnityPurchasing.ApproveNextPurchase();
+                menu.BuyButtonClicked();
+                EngineLoop.Run(5);
+
+                Assert.Equal(chips + offer.product.chips, PlayerManager.Instance.UserChips);
+                Assert.False(OfferManager.Instance.HasActiveOffer());
+                Assert.False(AdManager.Instance.AreAdsActivated);
+            }
+            finally
+            {
+                RemoteSettings.Set("REMOVE_ADS", null);
+            }
+        }
+
+        /// <summary>
+        /// The HUD's timer badge shown at the next tick of TimeManager, which follows the device clock (whole seconds).
+        /// </summary>
+        private static Text TimerBadgeAfterTick()
+        {
+            int second = TimeManager.Instance.RealTime;
+            for (int i = 0; i < 40 && TimeManager.Instance.RealTime == second; i++)
+            {
+                System.Threading.Thread.Sleep(50);
+                EngineLoop.Run(0.1f);
+            }
+            Text timer = HUD.Instance.chipsButton.GetComponentsInChildren<Text>(true).First(t => t.transform.parent.name == "Timer");
+            Assert.True(timer.transform.parent.gameObject.activeSelf);
+            return timer;
+        }
+
+        [Fact]
+        public void TheShopButtonShowsTheShortestTimerOfTheDiscountAndTheOffers()
+        {
+            Boot.ToWorldWithMap();
+            int now = TimeManager.Instance.RealTime;
+            try
+            {
+                RemoteSettings.Set("SCHEDULED_DISCOUNTS", "{\"discounts\":[{\"id\":\"d1\",\"percentage\":50,\"startTime\":" + (now - 60) + ",\"endTime\":" + (now + 7200) + "}]}");
+                RemoteSettings.ForceUpdate();
+                Text timer = TimerBadgeAfterTick();
+                Assert.Equal(UITools.FormatTimeSeconds(ScheduledDiscountManager.Instance.GetDiscountActiveTimer), timer.text);
+
+                // The out-of-chips offer runs an hour, shorter than the discount.
+                ComeBackWithoutChips();
+                timer = TimerBadgeAfterTick();
+                OfferData offer = OfferManager.Instance.Data.activeOffers.Single();
+                Assert.Equal(UITools.FormatTimeSeconds(offer.expireTime - TimeManager.Instance.RealTime), timer.text);
+            }
+            finally
+            {
+                RemoteSettings.Set("SCHEDULED_DISCOUNTS", null);
+            }
+        }
+
         [Fact]
         public void AScheduledDiscountChangesTheShownPackWhileItRuns()
         {
@@ -122,11 +285,17 @@ namespace Game.Tests
             return "{\"result\":\"" + Convert.ToHexString(hash).ToLowerInvariant() + "1\",\"config\":{\"type\":\"chips\",\"value\":" + chips + "}}";
         }
 
-        /// <summary>Opens the coupon menu from the redeem button, types the code and presses redeem.</summary>
+        /// <summary>Opens the coupon menu from the HUD's redeem button, types the code and presses redeem.</summary>
         private static void Redeem(string code)
         {
-            new GameObject("RedeemButton").AddComponent<RedeemButton>().Clicked();
+            Redeem(code, () => HUD.Instance.redeemButton.GetComponent<RedeemButton>().Clicked());
+        }
+
+        private static void Redeem(string code, Action openCouponMenu)
+        {
+            openCouponMenu();
             CouponMenu menu = MenuManager.Instance.GetMenu<CouponMenu>();
+            Assert.True(menu.gameObject.activeSelf);
             menu.input.text = code;
             menu.RedeemClicked();
             EngineLoop.Run(2);
@@ -145,7 +314,10 @@ namespace Game.Tests
             LocalServer.Answer("/coupon", body => CouponReply(body, "YOUR_SHARED_SECRET", 5000));
             long chips = PlayerManager.Instance.UserChips;
 
-            Redeem(PromoCode);
+            // Entered from the free chips menu's promo code section.
+            MenuManager.Instance.Show<FreeChipsMenu>();
+            EngineLoop.Run(1);
+            Redeem(PromoCode, () => MenuManager.Instance.GetMenu<FreeChipsMenu>().GetComponentInChildren<FreeChipsPromoCode>().OnClick());
             Assert.Equal(chips + 5000, PlayerManager.Instance.UserChips);
             Assert.Equal(LanguageManager.GetText("REDEEM_SUCCESS_MESSAGE", new[] { "5000", "chips" }), ShownMessage);
 
