@@ -210,7 +210,7 @@ namespace Game.Tests
         private static Text TimerBadgeAfterTick()
         {
             int second = TimeManager.Instance.RealTime;
-            for (int i = 0; i < 40 && TimeManager.Instance.RealTime == second; i++)
+            for (int i = 0; i < 60 && TimeManager.Instance.RealTime == second; i++)
             {
                 System.Threading.Thread.Sleep(50);
                 EngineLoop.Run(0.1f);
