@@ -50,13 +50,13 @@ public class SponsorNotificationMenu : NotificationMenu
             case SponsorNotificationType.EXPIRED:
                 menuPanel.gameObject.SetActive(true);
                 ShowExpired(deal);
-                base.Show();
+                base.Show(deal, type, null, 3f);
             break;
 
             case SponsorNotificationType.OFFER:
                 menuPanel.gameObject.SetActive(true);
                 ShowOffer(deal);
-                base.Show();
+                base.Show(deal, type, null, 3f);
             break;
         }
 

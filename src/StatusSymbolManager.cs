@@ -152,11 +152,10 @@ public class StatusSymbolManager : MonoBehaviour
             return false;
         }
 
-        PlayerManager.Instance.UserChips -= symbol.chips;
-        PlayerManager.Instance.UserReputation += symbol.reputation;
-
         // Saved before the events, so every listener already reads the symbol as owned.
         Singleton<SaveAndLoadProxy>.Instance.SaveInt(OWNED_SAVE_KEY_PREFIX + symbol.id, 1);
+        PlayerManager.Instance.UserChips -= symbol.chips;
+        PlayerManager.Instance.UserReputation += symbol.reputation;
         UpdateStates(true);
 
         GameEvents.StatusSymbolBought(symbol);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,8 +9,34 @@ namespace Game.Tests
     /// Progress: status symbols, sponsor deals, timed objectives, the daily challenge, the notorious ladder,
     /// achievements and leaderboards.
     /// </summary>
-    public class ProgressTests
+    public class ProgressTests : System.IDisposable
     {
+        /// <summary>The log as a user reads it: each line, errors and exceptions marked "[Error]".</summary>
+        private readonly List<string> _log = new List<string>();
+
+        public ProgressTests()
+        {
+            Application.logMessageReceived += Keep;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Keep;
+        }
+
+        private void Keep(string message, string stack, LogType type)
+        {
+            _log.Add((type == LogType.Error || type == LogType.Exception ? "[Error] " : "") + message);
+        }
+
+        /// <summary>
+        /// The errors logged since the job began (the log is cleared when it begins), but for the test map's spot
+        /// names, whose texts the scene's spots carry.
+        /// </summary>
+        private IEnumerable<string> Errors
+        {
+            get { return _log.Where(l => l.StartsWith("[Error]") && !new[] { "MIAMI", "DALLAS", "ATLANTICCITY" }.Any(id => l.EndsWith("key= " + id))); }
+        }
         [Fact]
         public void BuyingAStatusSymbolTakesItsChipsAddsItsReputationAndOneTooDearIsRefused()
         {
@@ -42,21 +69,33 @@ namespace Game.Tests
         [Fact]
         public void AnActiveSponsorDealPaysWhenItsTriggerIsMetAndExpiresAtItsTime()
         {
-            Boot.ToWorld();
+            ToWorldPastTheIntro();
             PlayerManager player = PlayerManager.Instance;
             SponsorManager sponsors = SponsorManager.Instance;
 
-            // Reputation 2600 offers deals "1" (a bust pays each time) and "2" (win 6 tournaments).
+            // Reputation 2600 offers deals "1" (a bust pays each time) and "2" (win 6 tournaments); past 5 won
+            // matches each offer pops up, and the popup's click opens the sponsor menu with the offers.
+            Statistics.Instance.data.totalMatchesWon = 6;
             player.UserReputation = 2600;
             SponsorDeal winDeal = sponsors.GetOfferedSponsors().Find(d => d.id == "2");
             SponsorDeal bustDeal = sponsors.GetOfferedSponsors().Find(d => d.id == "1");
             Assert.NotNull(winDeal);
             Assert.NotNull(bustDeal);
+            Assert.Equal(SponsorState.OFFERED, sponsors.Load("2").state);
+            SponsorNotificationMenu popup = MenuManager.Instance.GetMenu<SponsorNotificationMenu>();
+            Assert.True(popup.gameObject.activeSelf);
+            popup.Click();
+            SponsorMenu menu = MenuManager.Instance.GetMenu<SponsorMenu>();
+            Assert.True(menu.gameObject.activeSelf);
+            SponsorMenuItemsOffered[] offers = menu.OfferedHolder.GetComponentsInChildren<SponsorMenuItemsOffered>();
+            Assert.Equal(new[] { "1", "2" }, offers.Select(o => o.SponsorDeal.id).OrderBy(id => id));
 
-            SponsorMenuItemsOffered item = new GameObject("Offer").AddComponent<SponsorMenuItemsOffered>();
-            item._sponsorDeal = winDeal;
-            item.Click();
+            offers.Single(o => o.SponsorDeal == winDeal).Click();
             Assert.Equal(SponsorState.ACTIVE, winDeal.state);
+            Assert.Equal(SponsorState.ACTIVE, sponsors.Load("2").state);
+            Assert.Same(winDeal, menu.activeSlots[0].SponsorDeal);
+            EngineLoop.Run(1);
+            Assert.True(!Errors.Any(), string.Join("\n", Errors));
 
             var rewards = new List<SponsorDeal>();
             System.Action<SponsorDeal> onReward = d => rewards.Add(d);
@@ -83,8 +122,7 @@ namespace Game.Tests
             }
 
             // The freed slot takes the bust deal; once its time has passed the expiry check removes it.
-            item._sponsorDeal = bustDeal;
-            item.Click();
+            offers.Single(o => o.SponsorDeal == bustDeal).Click();
             Assert.Equal(SponsorState.ACTIVE, bustDeal.state);
             EngineLoop.Run(2);
             Assert.Equal(SponsorState.ACTIVE, bustDeal.state);
@@ -147,6 +185,119 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheStatusSymbolMenuShowsItsTilesSellsFromThemAndFollowsLaterReputation()
+        {
+            Boot.ToWorldWithMap();
+            PlayerManager player = PlayerManager.Instance;
+            _log.Clear();
+
+            StatusSymbolMenu menu = MenuManager.Instance.Show<StatusSymbolMenu>();
+            Assert.Equal(4, menu.contentHolder.childCount);
+            StatusSymbolMenuItem[] watches = menu.contentHolder.GetChild(0).GetComponentsInChildren<StatusSymbolMenuItem>();
+            Assert.Equal(new[] { "1_0", "1_1", "1_2", "1_3" }, watches.Select(t => t.info.id).OrderBy(id => id));
+            StatusSymbolMenuItem first = watches.Single(t => t.info.id == "1_0");
+            StatusSymbolMenuItem second = watches.Single(t => t.info.id == "1_1");
+            player.UserChips = first.info.chips + 1000;
+            float reputation = player.UserReputation;
+
+            first.Click();
+            Assert.Equal(1000, player.UserChips);
+            Assert.Equal(reputation + first.info.reputation, player.UserReputation);
+            Assert.True(StatusSymbolManager.Instance.UserOwnsItem("1_0"));
+
+            // The next one costs more than the player has: the tile says so and sells nothing.
+            second.Click();
+            Assert.True(MenuManager.Instance.MenuOpen("DecisionMenu"));
+            Assert.Equal(1000, player.UserChips);
+            Assert.False(StatusSymbolManager.Instance.UserOwnsItem("1_1"));
+
+            // Shown again, the same tiles are brought up to date; later reputation reaches the panels.
+            menu.Hide();
+            MenuManager.Instance.Show<StatusSymbolMenu>();
+            Assert.Equal(4, menu.contentHolder.childCount);
+            player.UserReputation += 10;
+            Assert.True(!Errors.Any(), string.Join("\n", Errors));
+        }
+
+        [Fact]
+        public void ABoughtSymbolIsSavedOwnedBeforeItsReputationIsAnnounced()
+        {
+            Boot.ToWorld();
+            StatusSymbolInfo watch = StatusSymbolManager.Instance.GetStatusSymbolListByType(StatusSymbolType.WATCH)[0];
+            PlayerManager.Instance.UserChips = watch.chips;
+            GameEvents.OnUserReputationChanged += (before, now) => { throw new System.InvalidOperationException("listener"); };
+
+            Assert.Throws<System.InvalidOperationException>(() => MenuManager.Instance.Show<StatusSymbolConfirmationMenu>(watch).OnYesClicked());
+            Assert.True(StatusSymbolManager.Instance.UserOwnsItem(watch));
+        }
+
+        [Fact]
+        public void AnObjectiveIsChosenStartedCompletedAndClaimedFromTheMenuAndAFailedOneContinues()
+        {
+            ToWorldPastTheIntro();
+            ObjectivesManager objectives = ObjectivesManager.Instance;
+            ObjectiveMenu menu = MenuManager.Instance.Show<ObjectiveMenu>();
+            IdleWithObjectivesPanel idle = menu.GetComponentInChildren<IdleWithObjectivesPanel>();
+            Assert.NotNull(idle);
+            EngineLoop.Run(3);
+
+            // The deck has dealt its three cards; the second is chosen and started.
+            ObjectiveItemOffered[] cards = idle.GetComponentsInChildren<ObjectiveItemOffered>();
+            Assert.Equal(3, cards.Length);
+            idle.ObjectiveClicked(1);
+            idle.OnStartClicked();
+            ObjectiveData active = objectives.GetActiveObjective();
+            Assert.Equal(cards[1].GetObjectiveData.id, active.id);
+            Assert.Equal(ObjectiveMenu.ObjectiveMenuState.InProgress, menu.GetCurrentState());
+            EngineLoop.Run(1);
+
+            while (!objectives.IsCompleted(active))
+            {
+                objectives.DebugIncreaseProgress();
+            }
+            long chips = PlayerManager.Instance.UserChips;
+            Assert.Equal(ObjectiveMenu.ObjectiveMenuState.Completed, menu.GetCurrentState());
+            menu.GetComponentInChildren<ObjectiveCompletedPanel>().OnClaimClicked();
+            Assert.Equal(chips + active.rewardAmount, PlayerManager.Instance.UserChips);
+            EngineLoop.Run(2);
+            Assert.Equal(ObjectiveMenu.ObjectiveMenuState.IdleWithObjectives, menu.GetCurrentState());
+
+            // The next one runs out; its failed panel's continue settles it and offers the rest.
+            EngineLoop.Run(3);
+            idle.ObjectiveClicked(0);
+            idle.OnStartClicked();
+            TimeManager.Instance.RealTime = objectives.GetActiveObjective().endTime + 1;
+            Assert.Equal(ObjectiveMenu.ObjectiveMenuState.Failed, menu.GetCurrentState());
+            EngineLoop.Run(1);
+            menu.GetComponentInChildren<ObjectiveFailedPanel>().OnContinueClicked();
+            Assert.Null(objectives.GetActiveObjective());
+            Assert.Equal(ObjectiveMenu.ObjectiveMenuState.IdleWithObjectives, menu.GetCurrentState());
+            EngineLoop.Run(3);
+            Assert.True(!Errors.Any(), string.Join("\n", Errors));
+        }
+
+        [Fact]
+        public void OneGameServicesManagerWithItsSettingsAndTheHudOpensAchievementsAndLeaderboards()
+        {
+            Boot.ToWorldWithMap();
+            EngineLoop.Run(3);
+            GameServicesManager[] managers = UnityEngine.Object.FindObjectsOfType<GameServicesManager>();
+            Assert.Single(managers);
+            Assert.Equal("World", managers[0].sceneToCheckAutoSignIn);
+            Assert.Single(_log, l => l.Contains("Signing in..."));
+            Assert.DoesNotContain(_log, l => l.Contains("Coroutine couldn't be started"));
+
+            // Signed out, the leaderboards button signs in first; then the achievements open.
+            GameServicesUIManager buttons = HUD.Instance.GPGSButtons.GetComponent<GameServicesUIManager>();
+            GameServicesManager.instance.SignOut();
+            Assert.False(GooglePlayGames.PlayGamesPlatform.Instance.localUser.authenticated);
+            buttons.ShowLeaderboards();
+            Assert.True(GooglePlayGames.PlayGamesPlatform.Instance.localUser.authenticated);
+            buttons.ShowAchievements();
+            Assert.Contains("[GPGS] Showing Achievements", _log);
+        }
+
+        [Fact]
         public void TheDailyChallengeStartsItsMatchMovesOnAfterAWinResetsAfterALossAndNotDuringItsCooldown()
         {
             Boot.ToWorld();
@@ -204,6 +355,17 @@ namespace Game.Tests
             LeaderboardInfo chipsBoard = LeaderboardManager.instance.leaderboardInfo.Find(l => l.type == LeaderboardType.Chips);
             Assert.True(chipsBoard.progress >= PlayerManager.Instance.UserChips);
             Assert.Equal(chipsBoard.progress, GooglePlayGames.PlayGamesPlatform.Instance.ReportedScores[chipsBoard.GPGS_id]);
+        }
+
+        /// <summary>Boots a new player into the World and lets the intro end; the log starts after it.</summary>
+        private void ToWorldPastTheIntro()
+        {
+            Boot.ToWorld();
+            bool ended = false;
+            MapEvents.OnIntroCompleted += () => ended = true;
+            Assert.True(EngineLoop.RunUntil(() => ended, 60), "the intro did not end");
+            EngineLoop.Run(1);
+            _log.Clear();
         }
 
         /// <summary>A daily challenge slot as the free chips menu holds it.</summary>
