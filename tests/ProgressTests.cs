@@ -37,6 +37,7 @@ namespace Game.Tests
         {
             get { return _log.Where(l => l.StartsWith("[Error]") && !new[] { "MIAMI", "DALLAS", "ATLANTICCITY" }.Any(id => l.EndsWith("key= " + id))); }
         }
+
         [Fact]
         public void BuyingAStatusSymbolTakesItsChipsAddsItsReputationAndOneTooDearIsRefused()
         {
@@ -95,7 +96,7 @@ namespace Game.Tests
             Assert.Equal(SponsorState.ACTIVE, sponsors.Load("2").state);
             Assert.Same(winDeal, menu.activeSlots[0].SponsorDeal);
             EngineLoop.Run(1);
-            Assert.True(!Errors.Any(), string.Join("\n", Errors));
+            Assert.False(Errors.Any(), string.Join("\n", Errors));
 
             var rewards = new List<SponsorDeal>();
             System.Action<SponsorDeal> onReward = d => rewards.Add(d);
@@ -216,7 +217,7 @@ namespace Game.Tests
             MenuManager.Instance.Show<StatusSymbolMenu>();
             Assert.Equal(4, menu.contentHolder.childCount);
             player.UserReputation += 10;
-            Assert.True(!Errors.Any(), string.Join("\n", Errors));
+            Assert.False(Errors.Any(), string.Join("\n", Errors));
         }
 
         [Fact]
@@ -273,7 +274,7 @@ namespace Game.Tests
             Assert.Null(objectives.GetActiveObjective());
             Assert.Equal(ObjectiveMenu.ObjectiveMenuState.IdleWithObjectives, menu.GetCurrentState());
             EngineLoop.Run(3);
-            Assert.True(!Errors.Any(), string.Join("\n", Errors));
+            Assert.False(Errors.Any(), string.Join("\n", Errors));
         }
 
         [Fact]
