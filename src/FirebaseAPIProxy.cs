@@ -404,7 +404,12 @@ public class FirebaseAPIProxy : IAPIProxy {
 		Dictionary<string, object> inviter = new Dictionary<string, object>();
 		inviter["code"] = _referralCode;
 		inviter["timeStamp"] = GetTimeStamp();
-		Dictionary<string, object> invitees = new Dictionary<string, object>();
+		// The invitees processed before stay: _inviteesInstalled holds only the latest database change.
+		Dictionary<string, object> current = mutableData.Value as Dictionary<string, object>;
+		Dictionary<string, object> invitees = current != null && current.ContainsKey("invitees") ? current["invitees"] as Dictionary<string, object> : null;
+		if( invitees == null ){
+			invitees = new Dictionary<string, object>();
+		}
 		for( int i=0; i<_inviteesInstalled.Count; ++i ){
 			Debug.Log("FirebaseAPIProxy; UpdateInviterTransaction; Add " + _inviteesInstalled[i] + " to inviter.invitees" );
 			invitees[_inviteesInstalled[i]] = true;
@@ -472,7 +477,8 @@ public class FirebaseAPIProxy : IAPIProxy {
 					Dictionary<string, object> inviter = result.Child(_user.UserId).Value as Dictionary<string, object>;
 					if( inviter != null && inviter.ContainsKey("code") ){
 						ShowDebugLog( "FirebaseAPIProxy; GetReferralCode code: " + inviter["code"] );
-						Singleton<APIManager>.Instance.CompleteAPIAction( "referFriendGetReferralCode", this, string.Empty, inviter["code"] );
+						Dictionary<string, object> processed = inviter.ContainsKey("invitees") ? inviter["invitees"] as Dictionary<string, object> : null;
+						Singleton<APIManager>.Instance.CompleteAPIAction( "referFriendGetReferralCode", this, string.Empty, inviter["code"], processed == null ? new List<string>() : new List<string>( processed.Keys ) );
 					} else {
 						ShowDebugLog("FirebaseAPIProxy; GetReferralCode referral code doesn't exist for user " + _user.UserId );
 						Singleton<APIManager>.Instance.FailAPIAction( "referFriendGetReferralCode", this, "referral code doesn't exist for user " + _user.UserId );

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -30,6 +31,8 @@ public class ReferralManager : Singleton<ReferralManager>
     private int[] _chipsAmountPerCluster = new int[6] { 1000, 6000, 20000, 50000, 100000, 150000 };
 
     private bool _isFeatureAvailable;
+    /// <summary>New invitees whose reward popup has not been shown yet.</summary>
+    private int _unshownInvitees;
 
     public int[] ChipsAmountPerCluster
     {
@@ -183,7 +186,31 @@ public class ReferralManager : Singleton<ReferralManager>
         ReceivedInviterRewardCount += newInvitees;
         Singleton<APIManager>.Instance.ReportAPIAction(APIActionList.REFER_FRIEND_SAVE_PROCESSED_INVITEES_TO_DB);
 
-        int amount = GetRewardAmount() * newInvitees;
+        _unshownInvitees += newInvitees;
+        if (_unshownInvitees == newInvitees)
+        {
+            StartCoroutine(ShowInviterReward());
+        }
+
+        if (OnInviterReceivedReward != null)
+        {
+            OnInviterReceivedReward(newInvitees);
+        }
+    }
+
+    /// <summary>
+    /// One popup pays the invitees not shown yet. It waits for the menus (the database may answer while the game
+    /// starts) and for an open reward popup to close, as showing the menu again would replace its amount.
+    /// </summary>
+    private IEnumerator ShowInviterReward()
+    {
+        while (MenuManager.Instance == null || MenuManager.Instance.MenuOpen("ReferFriendMenu"))
+        {
+            yield return null;
+        }
+
+        int amount = GetRewardAmount() * _unshownInvitees;
+        _unshownInvitees = 0;
 
         MenuManager.Instance.Show<ReferFriendMenu>(
             LanguageManager.GetText("REFER_FRIEND").ToUpper(),
@@ -191,10 +218,29 @@ public class ReferralManager : Singleton<ReferralManager>
             LanguageManager.GetText("REFER_FRIEND_INVITER_REWARD_MESSAGE").Replace("{amount}", UITools.StringFormatCurrency(amount)),
             null,
             amount);
+    }
 
-        if (OnInviterReceivedReward != null)
+    /// <summary>
+    /// Invitees the database says were rewarded before (on this device's earlier save) count as processed, so a
+    /// fresh save pays none of them again.
+    /// </summary>
+    private void AddProcessedInvitees(List<string> invitees)
+    {
+        SavedProcessedInvitees processed = LoadProcessedInvitees();
+        int added = 0;
+        for (int i = 0; i < invitees.Count; i++)
         {
-            OnInviterReceivedReward(newInvitees);
+            if (!processed.list.Contains(invitees[i]))
+            {
+                processed.list.Add(invitees[i]);
+                added++;
+            }
+        }
+
+        if (added > 0)
+        {
+            Singleton<SaveAndLoadProxy>.Instance.Save(SAVE_KEY_PROCESSED_INVITEES, JsonUtility.ToJson(processed));
+            ReceivedInviterRewardCount += added;
         }
     }
 
@@ -211,6 +257,7 @@ public class ReferralManager : Singleton<ReferralManager>
                 break;
             case APIActionList.REFER_FRIEND_GET_REFERRAL_CODE:
                 ReferralCode = (string)args[0];
+                AddProcessedInvitees((List<string>)args[1]);
                 // Saving the inviter again starts listening for its invitees.
                 Singleton<APIManager>.Instance.ReportAPIAction(APIActionList.REFER_FRIEND_SAVE_INVITER_TO_DB, ReferralCode);
                 break;

@@ -16,16 +16,27 @@ namespace Game.Tests
         /// <summary>Backend and social actions as the connectors answered them: name, message, args.</summary>
         private readonly List<Tuple<string, string, object[]>> _answered = new List<Tuple<string, string, object[]>>();
 
+        /// <summary>Exceptions logged after a boot (the social jobs run after it).</summary>
+        private readonly List<string> _exceptions = new List<string>();
+
         /// <summary>Boots, then listens to the connectors' answers first in line, so a later listener's exception cannot hide one.</summary>
         private void Start(string data = null)
         {
+            Application.logMessageReceived -= OnLog;
             Boot.ToWorld(data);
+            Application.logMessageReceived += OnLog;
             APIManager.OnAPIActionComplete = OnAnswered + APIManager.OnAPIActionComplete;
         }
 
         public void Dispose()
         {
             APIManager.OnAPIActionComplete -= OnAnswered;
+            Application.logMessageReceived -= OnLog;
+        }
+
+        private void OnLog(string message, string stack, LogType type)
+        {
+            if (type == LogType.Exception) _exceptions.Add(message);
         }
 
         private void OnAnswered(string action, IAPIProxy proxy, string message, params object[] args)
@@ -115,7 +126,17 @@ namespace Game.Tests
         public void AnIncomingFriendRequestShowsInTheRequestsListAndAcceptingItSendsTheAnswer()
         {
             BootAndLogin();
-            var challenger = new Dictionary<string, object> { { "id", "player-ann" }, { "name", "Ann" }, { "externalIds", new Dictionary<string, object> { { "FB", "fb-ann" } } } };
+            AcceptRequestFromAnn();
+            Assert.Equal(true, Answered("backendCompleteFriendRequest").Single().Item3[0]);
+            Assert.NotEmpty(Answered("backendGetSocialFriendlist"));
+        }
+
+        /// <summary>Ann (with the player data her own saves gave the backend) asks to be a friend; the requests tab accepts.</summary>
+        private void AcceptRequestFromAnn()
+        {
+            var playerData = new Dictionary<string, object> { { "Chips", 12345 }, { "Level", 7 }, { "LastPlayedMatch", "MIAMI" } };
+            var challenger = new Dictionary<string, object> { { "id", "player-ann" }, { "name", "Ann" }, { "externalIds", new Dictionary<string, object> { { "FB", "fb-ann" } } },
+                { "scriptData", new Dictionary<string, object> { { "playerData", playerData } } } };
             var challenge = new Dictionary<string, object> { { "challengeId", "challenge-1" }, { "challenger", challenger } };
             GS.QueueMessage(new ChallengeIssuedMessage(new GSData(new Dictionary<string, object> { { "challenge", challenge } })));
             GS.DeliverQueuedMessages();
@@ -129,36 +150,77 @@ namespace Game.Tests
 
             row.OnClickAccept();
             EngineLoop.Run(1);
-
-            Assert.Equal(true, Answered("backendCompleteFriendRequest").Single().Item3[0]);
-            Assert.NotEmpty(Answered("backendGetSocialFriendlist"));
         }
 
         [Fact]
-        public void TheFriendListAndAFriendsProfileShowWhatTheBackendReturned()
+        public void TheFriendsTabListsTheBackendsFriendsAndOpensAFriendsProfileAndTheirFriends()
         {
             BootAndLogin();
 
             // The backend knows no friends: the list is empty and the friend suggestion shows.
-            Assert.NotEmpty(Answered("backendGetSocialFriendlist"));
             Assert.Empty(FriendManager.Instance.GetPlayerFriendsList);
             Assert.True(FriendManager.Instance.ShowUpsell);
 
-            // A friend as the backend describes one.
-            PlayerItem friend = JsonUtility.FromJson<PlayerItem>("{\"id\":\"player-bob\",\"displayName\":\"Bob\",\"scriptData\":{\"playerData\":{\"Chips\":12345,\"Tickets\":3,\"Level\":7,\"LastPlayedMatch\":\"MIAMI\",\"Statistics\":{\"totalMatchesWon\":4}}}}");
-            SocialMenu social = MenuManager.Instance.GetBottomMenu<SocialMenu>().GetComponent<SocialMenu>();
-            social.Show(SocialMenuTab.FriendProfile, friend, null);
+            AcceptRequestFromAnn();
+            SocialMenu social = MenuManager.Instance.GetMenu<SocialMenu>();
+            social.ClickedTab(1);
+            EngineLoop.Run(1);
+
+            // Ann and the user, as the level leaderboard of friends.
+            FriendPlayerItem[] rows = social.GetComponentsInChildren<FriendPlayerItem>();
+            Assert.Equal(2, rows.Length);
+            FriendPlayerItem ann = rows.Single(r => r.GetComponentsInChildren<Text>(true).Any(t => t.text == "Ann"));
+            ann.OnClick();
             EngineLoop.Run(1);
 
             string[] texts = InMenu<FriendProfileMenuSocial>(social).GetComponentsInChildren<Text>(true).Select(t => t.text).ToArray();
-            Assert.Contains("Bob", texts);
+            Assert.Contains("Ann", texts);
             Assert.Contains(texts, t => t.Contains("12")); // the chips, in the menu's short form
+
+            // Ann's friends, from the backend: the user, who accepted her.
+            social.ClickedTab(1);
+            EngineLoop.Run(1);
+            Assert.Contains("player-ann", Answered("backendGetSocialFriendlist").Select(a => a.Item3[1]));
+            IxdeTo.PokerWorld.FriendsFriendPlayerItem you = social.GetComponentsInChildren<IxdeTo.PokerWorld.FriendsFriendPlayerItem>().Single();
+            Assert.Contains(you.GetComponentsInChildren<Text>(true), t => t.text == LanguageManager.GetText("YOU").ToUpper());
+            Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
         }
 
         [Fact]
-        public void AReferralSendsItsLinkAndPaysTheInvitersRewardOncePerInvitee()
+        public void TheProfileTabsLoginLogsInAndThePlayersFriendCodeShowsAndCopies()
+        {
+            Start();
+            SocialMenu social = MenuManager.Instance.Show<SocialMenu>(SocialMenuTab.Profile);
+            EngineLoop.Run(1);
+
+            InMenu<ProfileMenuSocial>(social).OnClickFacebookLogin();
+            EngineLoop.Run(1);
+
+            Assert.True(SocialManager.Instance.HasAuthentication());
+            string code = FriendRequestManager.Instance.PlayerFriendCode;
+            Assert.Equal(12, code.Length);
+            Assert.Contains(InMenu<ProfileMenuSocial>(social).GetComponentsInChildren<Text>(), t => t.text == code.Substring(0, 4) + " " + code.Substring(4, 4) + " " + code.Substring(8));
+
+            InMenu<ProfileMenuSocial>(social).OnClickFriendCodeInfo();
+            MenuManager.Instance.GetMenu<FriendCodeMenu>().OnCopyClicked();
+            Assert.Equal(code, typeof(UniClipboard).GetField("_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
+
+            // Closing the menu logs nothing.
+            MenuManager.Instance.GetMenu<FriendCodeMenu>().OnCloseClicked();
+            social.Hide();
+            EngineLoop.Run(1);
+            Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
+        }
+
+        [Fact]
+        public void AReferralSendsItsLinkAndPaysTheInvitersRewardOncePerInviteeAlsoAfterARestartAndOnAFreshSave()
         {
             Environment.SetEnvironmentVariable("DYNAMIC_LINKS_URL", LocalServer.Url);
+            FirebaseDatabase.DefaultInstance.GetReference("referralCodes").RunTransaction(d => // this device has no code yet
+            {
+                d.Value = null;
+                return TransactionResult.Success(d);
+            });
             string data = Boot.NewDataPath();
             Start(data);
             LocalServer.Answer("/v1/shortLinks", body => "{\"shortLink\":\"https://short.example/abc\"}");
@@ -174,22 +236,33 @@ namespace Game.Tests
             Assert.Contains(LocalServer.Requests, r => r.StartsWith("/v1/shortLinks") && r.Contains("referral=" + code));
             Assert.Equal("https://short.example/abc", ReferralManager.Instance.ReferralLink);
 
-            // A friend installs with the code; the inviter is paid when the reward popup closes.
+            // Two friends install with the code before the first reward popup is closed: each is paid once, when a popup closes.
             long chips = PlayerManager.Instance.UserChips;
             int reward = ReferralManager.Instance.GetRewardAmount();
-            FirebaseDatabase.DefaultInstance.GetReference("referralCodes/invitees/friend-" + code).RunTransaction(d =>
-            {
-                d.Value = new Dictionary<string, object> { { "installedWith", code } };
-                return TransactionResult.Success(d);
-            });
-            InMenu<ReferFriendMenu>(MenuManager.Instance.GetMenu<ReferFriendMenu>()).OnClick();
+            foreach (string friend in new[] { "friend-1", "friend-2" })
+                FirebaseDatabase.DefaultInstance.GetReference("referralCodes/invitees/" + friend).RunTransaction(d =>
+                {
+                    d.Value = new Dictionary<string, object> { { "installedWith", code } };
+                    return TransactionResult.Success(d);
+                });
+            ReferFriendMenu popup = InMenu<ReferFriendMenu>(MenuManager.Instance.GetMenu<ReferFriendMenu>());
+            popup.OnClick();
             Assert.Equal(chips + reward, PlayerManager.Instance.UserChips);
-
-            // After a restart the database tells of the same invitee again: no second reward.
-            Start(data);
             EngineLoop.Run(1);
-            Assert.False(MenuManager.Instance.MenuOpen("ReferFriendMenu"));
-            Assert.Equal(1, ReferralManager.Instance.ReceivedInviterRewardCount);
+            Assert.True(MenuManager.Instance.MenuOpen("ReferFriendMenu"));
+            popup.OnClick();
+            Assert.Equal(chips + 2 * reward, PlayerManager.Instance.UserChips);
+
+            // After a restart, and on a fresh save of this device, the database tells of the same invitees: nothing more.
+            foreach (string save in new[] { data, Boot.NewDataPath() })
+            {
+                Start(save);
+                EngineLoop.Run(1);
+                Assert.Equal(code, ReferralManager.Instance.ReferralCode);
+                Assert.False(MenuManager.Instance.MenuOpen("ReferFriendMenu"));
+                Assert.Equal(2, ReferralManager.Instance.ReceivedInviterRewardCount);
+            }
+            Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
         }
 
         [Fact]

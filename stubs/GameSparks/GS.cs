@@ -1,6 +1,8 @@
-// Stand-in for the GameSparks SDK: GS (connection state, the local device player, queued errors and messages) and GameSparksUnity.
+// Stand-in for the GameSparks SDK: GS (connection state, the local device player and the friends it accepted, queued errors and messages) and GameSparksUnity.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
 using UnityEngine;
@@ -22,6 +24,9 @@ namespace GameSparks.Core
 
         /// <summary>Challenges issued to the player by delivered messages; a challenge list of state RECEIVED answers them.</summary>
         internal static readonly List<Dictionary<string, object>> ReceivedChallenges = new List<Dictionary<string, object>>();
+
+        /// <summary>Players who became the local player's friends by an accepted request, as a friend list lists them.</summary>
+        internal static readonly List<Dictionary<string, object>> Friends = new List<Dictionary<string, object>>();
 
         public static bool Available { get; internal set; }
 
@@ -57,6 +62,45 @@ namespace GameSparks.Core
             ChallengeDeclinedMessage.Listener = null;
             ChallengeWithdrawnMessage.Listener = null;
             ReceivedChallenges.Clear();
+            Friends.Clear();
+        }
+
+        /// <summary>A player's friend code: twelve characters made from the player id, the same on every run.</summary>
+        internal static string FriendCode(string playerId)
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(playerId))).Replace("-", "").Substring(0, 12);
+            }
+        }
+
+        /// <summary>The challenge leaves the received ones; accepted, its challenger (with "name" as "displayName") is a friend.</summary>
+        internal static void CompleteChallenge(string challengeId, bool accept)
+        {
+            Dictionary<string, object> challenge = ReceivedChallenges.Find(c => c.ContainsKey("challengeId") && (c["challengeId"] as string) == challengeId);
+            if (challenge == null)
+            {
+                return;
+            }
+            ReceivedChallenges.Remove(challenge);
+            IDictionary<string, object> challenger = challenge.ContainsKey("challenger") ? challenge["challenger"] as IDictionary<string, object> : null;
+            if (accept && challenger != null)
+            {
+                Dictionary<string, object> friend = new Dictionary<string, object>(challenger);
+                friend["displayName"] = challenger.ContainsKey("name") ? challenger["name"] : null;
+                Friends.Add(friend);
+            }
+        }
+
+        /// <summary>A friend of the local player has the local player among their friends; others' friends are unknown here.</summary>
+        internal static List<object> FriendsOf(string playerId)
+        {
+            List<object> friends = new List<object>();
+            if (Friends.Exists(f => f.ContainsKey("id") && (f["id"] as string) == playerId))
+            {
+                friends.Add(new Dictionary<string, object> { { "id", LocalPlayerId } });
+            }
+            return friends;
         }
 
         internal static string TakeQueuedError()

@@ -60,11 +60,13 @@ namespace GameSparks.Api.Requests
     public class LogEventRequest : GSTypedRequest<LogEventRequest, LogEventResponse>
     {
         private readonly Dictionary<string, object> _attributes = new Dictionary<string, object>();
+        private string _eventKey;
 
         public LogEventRequest() : base(".LogEventResponse", d => new LogEventResponse(d)) { }
 
         public LogEventRequest SetEventKey(string eventKey)
         {
+            _eventKey = eventKey;
             return this;
         }
 
@@ -86,10 +88,35 @@ namespace GameSparks.Api.Requests
             return this;
         }
 
-        /// <summary>The script data echoes the event's attributes.</summary>
+        /// <summary>
+        /// The script data echoes the event's attributes, plus what the event's caller reads: the local player's friend
+        /// code, an empty declined list, a friend's friends (the local player, who accepted that friend).
+        /// </summary>
         protected override Dictionary<string, object> Answer()
         {
-            return new Dictionary<string, object> { { "scriptData", new Dictionary<string, object>(_attributes) } };
+            Dictionary<string, object> scriptData = new Dictionary<string, object>(_attributes);
+            switch (_eventKey)
+            {
+                case "GET_FRIEND_CODE":
+                    scriptData["playerFriendCode"] = GS.FriendCode(GS.LocalPlayerId);
+                    break;
+                case "GET_DECLINED_FRIEND_REQUESTS":
+                    scriptData["declinedRequests"] = new List<object>();
+                    break;
+                case "GET_FRIENDS_LIST":
+                    scriptData["friends"] = GS.FriendsOf(_attributes["friendId"] as string);
+                    break;
+            }
+            return new Dictionary<string, object> { { "scriptData", scriptData } };
+        }
+
+        /// <summary>An answered friend request leaves the received ones; an accepted one makes its challenger a friend.</summary>
+        protected override void Answered(LogEventResponse response)
+        {
+            if (_eventKey == "ACCEPT_FRIEND_REQUEST" || _eventKey == "DECLINE_FRIEND_REQUEST")
+            {
+                GS.CompleteChallenge(_attributes["friendRequestId"] as string, _eventKey == "ACCEPT_FRIEND_REQUEST");
+            }
         }
     }
 
@@ -205,7 +232,7 @@ namespace GameSparks.Api.Requests
 
         protected override Dictionary<string, object> Answer()
         {
-            return new Dictionary<string, object> { { "friends", new List<object>() } };
+            return new Dictionary<string, object> { { "friends", new List<object>(GS.Friends) } };
         }
     }
 

@@ -261,7 +261,22 @@ namespace UnityEngine
                     }
                 }
             }
+            if (!asset) CreateNested(target, 0);
             return target;
+        }
+
+        /// <summary>As the engine does, a nested [Serializable] class that the JSON leaves out is created, not left null (to its depth limit).</summary>
+        private static void CreateNested(object target, int depth)
+        {
+            if (depth >= MaxDepth) return;
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                Type ft = f.FieldType;
+                if (ft.IsValueType || ft == typeof(string) || ft.IsArray || IsList(ft) || typeof(Object).IsAssignableFrom(ft) || f.GetValue(target) != null) continue;
+                object nested = Create(ft);
+                CreateNested(nested, depth + 1);
+                f.SetValue(target, nested);
+            }
         }
 
         internal static object ReadValue(JToken tok, Type type, object existing, bool asset)
