@@ -83,6 +83,7 @@ namespace Game.Tests
             Start(data);
             Assert.True(SocialManager.Instance.HasAuthentication());
             Assert.Equal(chips + reward, PlayerManager.Instance.UserChips);
+            Assert.NotNull(FriendRequestManager.Instance.PlayerFriendCode); // the backend login ran to its end
         }
 
         [Fact]
@@ -205,7 +206,7 @@ namespace Game.Tests
             MenuManager.Instance.GetMenu<FriendCodeMenu>().OnCopyClicked();
             Assert.Equal(code, typeof(UniClipboard).GetField("_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
 
-            // Closing the menu logs nothing.
+            // Closing the menus (the profile tab's OnDisable) throws nothing.
             MenuManager.Instance.GetMenu<FriendCodeMenu>().OnCloseClicked();
             social.Hide();
             EngineLoop.Run(1);
