@@ -23,8 +23,8 @@ namespace Host
             ["StartScreen"] = new List<string> { "@GameManager", "GoogleAnalyticsV4", "AnalyticsManager", "@GameServicesManager", "StartScreen" },
             ["World"] = new List<string> { "UnityEngine.Camera", "@World/WorldManager", "CameraControl", "@World/HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "ClusterDetector", "@World/ClusterAnimationManager", "TMPFontManager" },
             ["Poker"] = new List<string> { "@GameManager", "UnityEngine.Camera", "@World/HUD", "PokerController", "@Poker/Poker", "IxdeTo.PokerEngine.Core.BotsManager", "PokerNotifications" },
-            ["Blackjack"] = new List<string> { "@Blackjack/BlackjackController", "@Blackjack/BlackjackView" },
-            ["Slots"] = new List<string> { "@Slots/Controller", "IxdeTo.PokerWorld.Slots.BackgroundView", "@Slots/View", "@Slots/TopBar", "@Slots/BottomBar", "@Slots/WinView", "@Slots/Fireworks", "@Slots/Bankruptcy" },
+            ["Blackjack"] = new List<string> { "@World/HUD", "@Blackjack/BlackjackController", "@Blackjack/BlackjackView" },
+            ["Slots"] = new List<string> { "@World/HUD", "@Slots/Controller", "IxdeTo.PokerWorld.Slots.BackgroundView", "@Slots/View", "@Slots/TopBar", "@Slots/BottomBar", "@Slots/WinView", "@Slots/Fireworks", "@Slots/Bankruptcy" },
         };
 
         /// <summary>Registers the scenes with the SceneManager and loads that one.</summary>

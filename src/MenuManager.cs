@@ -80,6 +80,7 @@ public class MenuManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
 
         BaseMenu.OnMenuClosed += OnMenuClosed;
+        GameEvents.OnEscapeClicked += OnEscapeClicked;
     }
 
     private void OnDestroy()
@@ -87,6 +88,7 @@ public class MenuManager : MonoBehaviour
         if (_instance == this)
         {
             BaseMenu.OnMenuClosed -= OnMenuClosed;
+            GameEvents.OnEscapeClicked -= OnEscapeClicked;
             _instance = null;
         }
     }
@@ -244,6 +246,29 @@ public class MenuManager : MonoBehaviour
         menu.transform.SetAsLastSibling();
         menu.Show(args);
         GameEvents.ShownMenu(menu.name);
+    }
+
+    /// <summary>
+    /// Back (the Android key or the menu's quit entry) closes the menu on top; a menu marked
+    /// dontHideOnQuit stays until it is answered. With no menu open it quits the game.
+    /// </summary>
+    private void OnEscapeClicked()
+    {
+        for (int i = m_Canvas.transform.childCount - 1; i >= 0; i--)
+        {
+            BaseMenu menu = m_Canvas.transform.GetChild(i).GetComponent<BaseMenu>();
+            if (menu != null && menu.gameObject.activeSelf)
+            {
+                if (!menu.dontHideOnQuit)
+                {
+                    menu.Hide();
+                }
+
+                return;
+            }
+        }
+
+        Application.Quit();
     }
 
     private void OnMenuClosed(string menuName)

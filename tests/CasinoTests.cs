@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using IxdeTo.PokerWorld.Slots;
+using IxdeTo.PokerWorld.Slots.AutoSpin;
 using IxdeTo.PokerWorld.Slots.Configs;
 using IxdeTo.PokerWorld.Slots.Responses;
 using Xunit;
@@ -32,7 +33,7 @@ namespace Game.Tests
 
         private static void ToBlackjack(long chips)
         {
-            Boot.ToWorld();
+            Boot.ToWorldWithMap(); // the World left for again has its map
             PlayerManager.Instance.UserChips = chips;
             BlackjackEventHandler.SaveGameEvent -= KeepShoe;
             BlackjackEventHandler.SaveGameEvent += KeepShoe;
@@ -177,11 +178,11 @@ namespace Game.Tests
             BetPanel.ClickedBet();
             Click<StandButton>(b => { }, 0); // dealt; the hand waits for the player
 
-            // Leave through the leave menu, then come back to the boat.
-            MenuManager.Instance.Show<LeaveBlackjackMenu>().LeaveClicked();
-            Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 10));
+            // Leave from the HUD, then come back to the boat.
+            LeaveFromHud<LeaveBlackjackMenu>(m => m.LeaveClicked());
             PlayBoat(TournamentID.BLACKJACK_0, "Blackjack");
             Assert.Equal(1000000 - bet, PlayerManager.Instance.UserChips);
+            Assert.Equal(UITools.StringFormatCurrency(1000000 - bet), HUD.Instance.chipsLabel.text);
 
             // Same hand, same bet, not charged twice; standing finishes the round.
             Click<StandButton>(b =>
@@ -205,7 +206,7 @@ namespace Game.Tests
             // A fresh process starts with an empty hub; managers of earlier boots in this one never unsubscribe.
             foreach (var hub in typeof(Events).GetFields().Where(f => f.IsStatic && typeof(Delegate).IsAssignableFrom(f.FieldType)))
                 hub.SetValue(null, null);
-            Boot.ToWorld();
+            Boot.ToWorldWithMap();
             PlayerManager.Instance.UserChips = chips;
             s_spins.Clear();
             s_cantAfford = 0;
@@ -341,9 +342,7 @@ namespace Game.Tests
             Assert.InRange(next, 23 * 3600 - 5, 23 * 3600);
 
             // Back at the world the spin is not granted again.
-            MenuManager.Instance.Show<LeaveSlotsMenu>().LeaveClicked();
-            Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 10));
-            EngineLoop.Run(1);
+            LeaveFromHud<LeaveSlotsMenu>(m => m.LeaveClicked());
             Assert.False(SlotsManager.Instance.IsFreeSpinAvailable);
         }
 
@@ -366,6 +365,50 @@ namespace Game.Tests
             }
             double rtp = simulation.simulationUsersDone.Sum(u => u.GetRTP());
             Assert.Contains("<b>RTP:</b>\n" + rtp, log);
+        }
+
+        // ---- The HUD's leave button, help, auto-spin after a win (issue 19) ----
+
+        [Fact]
+        public void HelpButtonListsTheBuddyTipsSeenSoFar()
+        {
+            Boot.ToWorldWithMap(introDone: false);
+            PersonalMessageMenu message = MenuManager.Instance.GetMenu<PersonalMessageMenu>();
+            Assert.True(EngineLoop.RunUntil(() => message.gameObject.activeSelf, 30), "no buddy intro");
+
+            HUD.Instance.hamburgerMenu.GetComponentInChildren<GameHelpButton>().OnClick();
+            EngineLoop.Run(1);
+            BuddyMessagesMenu help = MenuManager.Instance.GetMenu<BuddyMessagesMenu>();
+            MessageObjectUI row = help.GetComponentsInChildren<MessageObjectUI>(true).Single(r => r.gameObject.activeSelf);
+            Assert.EndsWith("Buddy</b></color> - " + LanguageManager.GetText("BUDDYINTRO_1"), row.messageText.text);
+        }
+
+        /// <summary>The HUD's leave button, then the leave menu's own button; the World's HUD shows the chips.</summary>
+        private static void LeaveFromHud<T>(Action<T> leave) where T : BaseMenu
+        {
+            Assert.True(HUD.Instance.leaveTableButton.activeSelf);
+            HUD.Instance.LeavePokerClicked();
+            T menu = MenuManager.Instance.GetMenu<T>();
+            Assert.True(menu.gameObject.activeSelf);
+            leave(menu);
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 10));
+            EngineLoop.Run(1);
+            Assert.Equal(UITools.StringFormatCurrency(PlayerManager.Instance.UserChips), HUD.Instance.chipsLabel.text);
+        }
+
+        [Fact]
+        public void SlotsAutoSpinChosenWhileAWinShowsPlaysItsSpins()
+        {
+            ToSlots(30000);
+            Spin();
+            UnityEngine.Random.InitState(7);
+            for (int i = 0; i < 20 && s_spins.Last().totalWinAmount == 0; i++) Spin();
+            Assert.True(s_spins.Last().totalWinAmount > 0, "no spin of the seed paid");
+
+            int spins = s_spins.Count;
+            Bar.GetComponentsInChildren<AutoSpinDropdownItem>(true).Single(item => item.value == 5).OnClick();
+            EngineLoop.Run(60);
+            Assert.Equal(spins + 5, s_spins.Count);
         }
 
     }

@@ -37,5 +37,44 @@ namespace Game.Tests
             Assert.Equal(2, GameManager.Instance.SessionCount);
             Assert.Equal(Application.version, GameManager.Instance.BuildVersion);
         }
+
+        private static void Back()
+        {
+            Input.keysDown.Add(KeyCode.Escape);
+            EngineLoop.Frame();
+            EngineLoop.Run(0.5f);
+        }
+
+        [Fact]
+        public void BackClosesTheMenuOnTopButNotTheConsentQuestionAndTheHudsQuitEntryQuits()
+        {
+            Boot.ToWorldWithMap();
+
+            // The consent question stays until it is answered.
+            PrivacyManager.Instance.CheckSaveDataIfConsentIsNeeded(new UserAccountDetails { countryCode = "DE" });
+            PersonalMessageMenu question = MenuManager.Instance.GetMenu<PersonalMessageMenu>();
+            Assert.True(EngineLoop.RunUntil(() => question.gameObject.activeSelf, 10), "no consent question");
+            Back();
+            Assert.True(question.gameObject.activeSelf);
+            question.RightButtonClicked();
+            EngineLoop.Run(1);
+
+            // Accepted, the sign-in offer opens; settings over it: each back closes the menu on top.
+            SettingsMenu settings = MenuManager.Instance.GetMenu<SettingsMenu>();
+            HUD.Instance.SettingsClicked();
+            Back();
+            Assert.False(settings.gameObject.activeSelf);
+            Assert.True(MenuManager.Instance.MenuOpen("GooglePlayStoreSignInMenu"));
+            Back();
+            Assert.False(MenuManager.Instance.IsMenuOpen);
+            Assert.False(Application.isQuitRequested);
+
+            // The side menu's FAQ entry opens the help site; its quit entry, with no menu open, quits.
+            Transform side = HUD.Instance.hamburgerMenu;
+            side.GetComponentInChildren<FAQButton>().OnClick();
+            Assert.Equal(GameConfig.HELPSHIFT_URL, Application.lastOpenedURL);
+            side.GetComponentInChildren<QuitGameButton>().HamburgerQuitPressed();
+            Assert.True(Application.isQuitRequested);
+        }
     }
 }

@@ -410,8 +410,15 @@ namespace IxdeTo.PokerWorld.Slots
             ChangeBet(m_BetOptions.Length - 1);
         }
 
+        /// <summary>
+        /// A choice while the winnings show skips them first, as a spin press does.
+        /// </summary>
         private void OnAutoSpinDropdownItemPressed(int spins)
         {
+            if (spins > 0 && m_State == State.SHOW_WINNINGS && m_Hold)
+            {
+                Events.OnUserSkipWinningsAnimation?.Invoke();
+            }
             if (spins <= 0 || m_State != State.BETTING)
             {
                 return;
