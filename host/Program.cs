@@ -40,6 +40,8 @@ namespace Host
             {
                 EngineLoop.Run(seconds);
             }
+            // The time is up (or the game quit): the player stops.
+            EngineLoop.Quit();
             Console.WriteLine($"Host: stopped after {Time.unscaledTime:0.##} s ({Time.frameCount} frames) in scene {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name}");
             return 0;
         }

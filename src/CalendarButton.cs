@@ -41,6 +41,8 @@ public class CalendarButton : MonoBehaviour
     private void Awake()
     {
         CalendarEvents.OnRemoteSettingsLoaded += OnRemoteSettingsLoaded;    
+        // A HUD made after the settings were loaded (each World load) hears of the calendar at once.
+        OnRemoteSettingsLoaded();
         // Hidden until one of the activation events or the calendar menu closing turns it on.
         gameObject.SetActive(false);
     }

@@ -88,7 +88,8 @@ public class SessionInfo : Singleton<SessionInfo>
 
     private void OnGameActivated(int secondsInactive)
     {
-        if (secondsInactive > SESSION_TIMEOUT)
+        // The focus that comes with the launch finds the launch's session still pending: it is not started twice.
+        if (secondsInactive > SESSION_TIMEOUT && !_sessionPending)
         {
             int previousSessionTime = SessionTime;
             AddToTotal();

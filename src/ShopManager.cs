@@ -31,7 +31,8 @@ public class ShopManager : MonoBehaviour
     private const string SAVE_KEY = "ShopSaveData";
 
     /// <summary>
-    /// Packs a shop page shows; the last shop update index is the last region.
+    /// Packs a shop page shows; the shop update indexes run 0..MAX_SHOP_UPDATE_INDEX, the entries of the spinner's
+    /// multiplier lists.
     /// </summary>
     private const int SHOP_PAGE_SIZE = 6;
     private const int MAX_SHOP_UPDATE_INDEX = 6;
@@ -65,11 +66,11 @@ public class ShopManager : MonoBehaviour
 
     /// <summary>
     /// How far the shop has moved up with the player's region: chip pages start at this pack and
-    /// paid spinner prizes use it as their multiplier index.
+    /// spinner prizes use it as their multiplier index. Region counts from 1, so region 1 is index 0.
     /// </summary>
     public int ShopUpdateIndex
     {
-        get { return Mathf.Clamp(GameProgressInfo.Instance.Region, 0, MAX_SHOP_UPDATE_INDEX); }
+        get { return Mathf.Clamp(GameProgressInfo.Instance.Region - 1, 0, MAX_SHOP_UPDATE_INDEX); }
     }
 
     public float TotalMoneySpend

@@ -46,6 +46,12 @@ namespace Game.Tests
             var menu = MenuManager.Instance.GetMenu<SpinMenu>();
             Assert.True(menu.gameObject.activeSelf);
             EngineLoop.Run(2);
+            // In the first region the free wheel shows its listed prizes x1.
+            Assert.Equal(1, GameProgressInfo.Instance.Region);
+            var shown = new SortedSet<long>();
+            foreach (SpinnerItem item in menu.transform.Find("Spinner/Content").GetComponentsInChildren<SpinnerItem>())
+                shown.Add((long)item.data.amount);
+            Assert.Equal(new long[] { 1, 100, 200, 300, 400, 500, 600, 800, 1100, 2000 }, shown);
             menu.GetComponentInChildren<Spinner>().OnClick();
             EngineLoop.Run(12);
 
@@ -142,7 +148,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DailyBonusPaysOncePerPeriodAndAWatchedVideoPaysItsReward()
+        public void DailyBonusPaysOncePerPeriod()
         {
             string data = Boot.NewDataPath();
             Boot.ToWorld(data);
@@ -159,19 +165,108 @@ namespace Game.Tests
             Assert.Equal(chips + 1000, PlayerManager.Instance.UserChips);
             menu.sectionDailyBonus.OnClick();
             Assert.Equal(chips + 1000, PlayerManager.Instance.UserChips);
+        }
 
-            // The ad stand-in has a video ready and plays it to the end.
-            Assert.True(AdManager.Instance.IncentivedAdAvailable);
-            Assert.True(menu.sectionWatchVideo.button.interactable);
-            menu.sectionWatchVideo.OnClick();
-            EngineLoop.Run(1);
-            Assert.Equal(chips + 1000 + 200, PlayerManager.Instance.UserChips);
+        [Fact]
+        public void TheHudsFreeChipsButtonOpensTheMenuAndTwoVideosInItPayTwice()
+        {
+            Boot.ToWorld();
+            HUD.Instance.freeChipsButton.GetComponent<FreeChipsButton>().OnClick();
+            EngineLoop.Run(2);
+            var menu = MenuManager.Instance.GetMenu<FreeChipsMenu>();
+            Assert.True(menu.gameObject.activeSelf);
+
+            long chips = PlayerManager.Instance.UserChips;
+            for (int video = 1; video <= 2; video++)
+            {
+                Assert.True(menu.sectionWatchVideo.button.interactable);
+                menu.sectionWatchVideo.OnClick();
+                EngineLoop.Run(1);
+                Assert.Equal(chips + video * 200, PlayerManager.Instance.UserChips);
+            }
+        }
+
+        [Fact]
+        public void RateUsPaysOnceAndOnTheReturnFromTheStoreItsSectionPlaysTheReward()
+        {
+            Boot.ToWorld();
+            var exceptions = new List<string>();
+            Application.LogCallback keep = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            Application.logMessageReceived += keep;
+            try
+            {
+                HUD.Instance.freeChipsButton.GetComponent<FreeChipsButton>().OnClick();
+                EngineLoop.Run(2);
+                var menu = MenuManager.Instance.GetMenu<FreeChipsMenu>();
+                Assert.False(menu.sectionReferFriend.gameObject.activeSelf); // no three won matches yet
+                long chips = PlayerManager.Instance.UserChips;
+                menu.sectionRateUs.OnClick();
+                menu.sectionRateUs.OnClick();
+                Assert.Equal(chips + 1000, PlayerManager.Instance.UserChips);
+                Assert.Equal(GameManager.Instance.StoreURL, Application.lastOpenedURL);
+
+                // The store page sent the game away; back in it, every activation listener runs.
+                EngineLoop.SetFocus(false);
+                EngineLoop.SetFocus(true);
+                EngineLoop.Run(3);
+                Assert.Equal("rewarded", SaveAndLoadProxy.Instance.Load(FreeChipsMenu.SAVE_KEY_RATEUS));
+                Assert.Equal(chips + 1000, PlayerManager.Instance.UserChips);
+            }
+            finally
+            {
+                Application.logMessageReceived -= keep;
+            }
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void TheFocusAtStartCountsOneSessionAndTheSessionLengthIsSavedWhenTheGameGoesAwayOrQuits()
+        {
+            string data = Boot.NewDataPath();
+            Boot.ToWorld(data);
+            Assert.Equal(1, SessionInfo.Instance.SessionCount);
+            EngineLoop.Run(60);
+            int played = SessionInfo.Instance.SessionTime;
+            EngineLoop.SetFocus(false);
+            Assert.Equal(played, SaveAndLoadProxy.Instance.LoadInt("SessionInfoTime"));
+
+            // Back within the session timeout, the session goes on; the quit adds it to the total.
+            EngineLoop.SetFocus(true);
+            EngineLoop.Run(10);
+            Assert.Equal(1, SessionInfo.Instance.SessionCount);
+            Application.Quit();
+            Assert.Equal(played + 10, SaveAndLoadProxy.Instance.LoadInt("SessionInfoTimeTotal"));
+
+            Boot.ToWorld(data);
+            Assert.Equal(2, SessionInfo.Instance.SessionCount);
+        }
+
+        [Fact]
+        public void ABackendLoginRegistersThisDevicesPushToken()
+        {
+            Boot.ToWorld();
+            var log = new List<string>();
+            Application.LogCallback keep = (message, stack, type) => log.Add(message);
+            Application.logMessageReceived += keep;
+            try
+            {
+                HUD.Instance.freeChipsButton.GetComponent<FreeChipsButton>().OnClick();
+                EngineLoop.Run(2);
+                MenuManager.Instance.GetMenu<FreeChipsMenu>().sectionFBLogin.OnClick();
+                EngineLoop.Run(1);
+            }
+            finally
+            {
+                Application.logMessageReceived -= keep;
+            }
+            Assert.True(SocialManager.Instance.HasAuthentication());
+            Assert.Contains("GSRegisterPushAPIProxy; FCM try to register token: fcm-" + SystemInfo.deviceUniqueIdentifier, log);
+            Assert.Contains("GSRegisterPushAPIProxy; setup FCM GameSparks push notifications", log);
         }
 
         [Fact]
         public void TodaysCompletedCalendarDayIsClaimedOnceAndAMissedDayCannotBe()
         {
-            Boot.ToWorld();
             // A three-day calendar that began yesterday: day 0 was missed, day 1 is today.
             string start = System.DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
             string end = System.DateTime.Today.AddDays(3).ToString("yyyy-MM-dd");
@@ -182,8 +277,8 @@ namespace Game.Tests
             RemoteSettings.Set("CALENDAR_REWARDS_1", "{\"rewards\":[" + chest + "," + chest + "," + chest + "],\"endReward\":[{\"percentage\":100,\"level\":1,\"items\":[{\"id\":\"custom_avatar_1\",\"amount\":1}]},{\"percentage\":100,\"level\":2,\"items\":[{\"id\":\"custom_avatar_2\",\"amount\":1}]}],\"allClaimsReward\":\"custom_avatar_2\"}");
             try
             {
-                RemoteSettings.ForceUpdate();
-                EngineLoop.Run(1);
+                // The settings fetched at the start load the calendar.
+                Boot.ToWorld();
                 CalendarManager calendar = CalendarManager.Instance;
                 Assert.True(calendar.IsCalendarActive());
                 Assert.Equal(1, calendar.CurrentDayIndex);

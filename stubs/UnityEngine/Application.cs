@@ -57,6 +57,8 @@ namespace UnityEngine
         {
             Debug.Log("Application.Quit");
             isQuitRequested = true;
+            // Within a frame the player quits at its end; called from outside one, at once.
+            if (!EngineLoop.s_inFrame) EngineLoop.Quit();
         }
 
         public static void OpenURL(string url)

@@ -11,7 +11,8 @@ namespace UnityEngine
     /// <summary>
     /// Runs what the Unity player runs: Awake/OnEnable at creation or activation, Start before the first Update,
     /// Update, Invoke calls, coroutines, LateUpdate, end-of-frame coroutines, deferred destroys; then virtual time
-    /// advances by 1/Application.targetFrameRate. Exceptions in messages are logged and the loop goes on.
+    /// advances by 1/Application.targetFrameRate. The first frame tells the game it has the focus and raises
+    /// RemoteSettings.Updated; a quit sends OnApplicationQuit. Exceptions in messages are logged and the loop goes on.
     /// </summary>
     public static class EngineLoop
     {
@@ -35,6 +36,8 @@ namespace UnityEngine
         internal static int s_suspend;
         internal static bool s_inFrame;
         internal static bool s_inEndOfFrame;
+        private static bool s_gameStarted;
+        private static bool s_quitSent;
 
         /// <summary>Seconds one frame lasts (unscaled): 1/Application.targetFrameRate, 60 fps when not set.</summary>
         public static float FrameDuration => 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
@@ -54,6 +57,13 @@ namespace UnityEngine
 
                 SceneManager.ProcessPendingLoads();
                 RunStarts();
+                if (!s_gameStarted)
+                {
+                    // The game has started: it has the focus, and the session's remote settings arrive (from the cache offline).
+                    s_gameStarted = true;
+                    SetFocus(true);
+                    RemoteSettings.ForceUpdate();
+                }
                 foreach (MonoBehaviour b in s_behaviours.ToArray())
                     if (b.m_on && b.m_started && !b.m_destroyed) CallMessage(b, "Update");
                 RunInvokes();
@@ -66,6 +76,7 @@ namespace UnityEngine
                 RunDestroys();
                 s_live.RemoveAll(g => g.m_destroyed);
                 s_behaviours.RemoveAll(b => b.m_destroyed);
+                if (Application.isQuitRequested) Quit();
             }
             finally
             {
@@ -97,6 +108,31 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// The app comes back (true) or goes to the background (false), as the player tells every active behaviour:
+        /// OnApplicationPause(false) then OnApplicationFocus(true), or OnApplicationFocus(false) then OnApplicationPause(true).
+        /// </summary>
+        public static void SetFocus(bool focus)
+        {
+            if (!focus) SendApplicationMessage("OnApplicationFocus", false);
+            SendApplicationMessage("OnApplicationPause", !focus);
+            if (focus) SendApplicationMessage("OnApplicationFocus", true);
+        }
+
+        /// <summary>The player stops (Application.Quit, or the host's time has run out): OnApplicationQuit, once.</summary>
+        public static void Quit()
+        {
+            if (s_quitSent) return;
+            s_quitSent = true;
+            SendApplicationMessage("OnApplicationQuit");
+        }
+
+        private static void SendApplicationMessage(string methodName, params object[] args)
+        {
+            foreach (MonoBehaviour b in s_behaviours.ToArray())
+                if (b.m_on && !b.m_destroyed) CallMessage(b, methodName, args);
+        }
+
         /// <summary>A fresh "process": every object gone at once (no messages), scenes, time, prefs cache, asset cache, quit flag cleared.</summary>
         public static void Reset()
         {
@@ -117,6 +153,8 @@ namespace UnityEngine
             s_suspend = 0;
             s_inFrame = false;
             s_inEndOfFrame = false;
+            s_gameStarted = false;
+            s_quitSent = false;
             Time.ResetAll();
             PlayerPrefs.DropCache();
             SceneManager.ResetAll();
@@ -225,14 +263,14 @@ namespace UnityEngine
 
         // ---- messages ----
 
-        /// <summary>Calls the parameterless instance method of that name (any visibility), if the type has one; logs its exception.</summary>
-        internal static object CallMessage(object target, string methodName)
+        /// <summary>Calls the instance method of that name taking those arguments (any visibility), if the type has one; logs its exception.</summary>
+        internal static object CallMessage(object target, string methodName, params object[] args)
         {
-            MethodInfo m = FindMethod(target.GetType(), methodName, 0);
+            MethodInfo m = FindMethod(target.GetType(), methodName, args.Length);
             if (m == null) return null;
             try
             {
-                return m.Invoke(target, null);
+                return m.Invoke(target, args.Length == 0 ? null : args);
             }
             catch (TargetInvocationException e)
             {

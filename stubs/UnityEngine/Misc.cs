@@ -37,7 +37,10 @@ namespace UnityEngine
         public MissingReferenceException(string message) : base(message) { }
     }
 
-    /// <summary>No remote configuration is fetched: every key answers the default asked for, unless a test set it.</summary>
+    /// <summary>
+    /// No remote configuration is fetched: every key answers the default asked for, unless a test set it. Updated is
+    /// raised once on the first frame (EngineLoop), as when a session's settings have been fetched.
+    /// </summary>
     public static class RemoteSettings
     {
         public delegate void UpdatedEventHandler();
