@@ -21,7 +21,7 @@ namespace Host
         public static readonly Dictionary<string, List<string>> Roots = new Dictionary<string, List<string>>
         {
             ["StartScreen"] = new List<string> { "@GameManager", "GoogleAnalyticsV4", "AnalyticsManager", "@GameServicesManager", "StartScreen" },
-            ["World"] = new List<string> { "UnityEngine.Camera", "@World/WorldManager", "CameraControl", "@World/HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "ClusterDetector", "@World/ClusterAnimationManager", "TMPFontManager" },
+            ["World"] = new List<string> { "@World/CameraControl", "@World/WorldManager", "@World/HUD", "MapCanvas", "LineManager", "CometManager", "ConfettiManager", "@World/ClusterAnimationManager", "TMPFontManager" },
             ["Poker"] = new List<string> { "@GameManager", "UnityEngine.Camera", "@World/HUD", "PokerController", "@Poker/Poker", "IxdeTo.PokerEngine.Core.BotsManager", "PokerNotifications" },
             ["Blackjack"] = new List<string> { "@Blackjack/BlackjackController", "@Blackjack/BlackjackView" },
             ["Slots"] = new List<string> { "@Slots/Controller", "IxdeTo.PokerWorld.Slots.BackgroundView", "@Slots/View", "@Slots/TopBar", "@Slots/BottomBar", "@Slots/WinView", "@Slots/Fireworks", "@Slots/Bankruptcy" },

@@ -145,5 +145,46 @@ namespace Game.Tests
         {
             get { return SceneManager.GetActiveScene().name; }
         }
+
+        /// <summary>
+        /// ToWorldWithMap with a second cluster beside the first: its main spot RIODEJANEIRO, linked from ATLANTICCITY,
+        /// and SAOPAULO, linked from RIODEJANEIRO, on the far side of the globe.
+        /// </summary>
+        public static Dictionary<string, Spot> ToWorldWithTwoClusters(string dataPath = null)
+        {
+            Application.persistentDataPath = dataPath = dataPath ?? NewDataPath();
+            PlayerPrefs.SetInt("IntroAnimationDone", 1);
+            var spots = new Dictionary<string, Spot>();
+            ToWorld(dataPath, scene =>
+            {
+                if (scene != SceneNames.WORLD_SCENE) return;
+                PlaceMap(spots);
+                var cluster = new GameObject("CLUSTER2").AddComponent<WorldCluster>();
+                cluster.clusterId = ClusterID.CLUSTER2;
+                Spot main = NewSpot(cluster, "RIODEJANEIRO", SpotType.MainSpot, 0, new Vector3(0, 0, -27), spots["ATLANTICCITY"]);
+                Spot saoPaulo = NewSpot(cluster, "SAOPAULO", SpotType.Normal, 0, new Vector3(6, 0, -26), main);
+                cluster.AddSpot(saoPaulo);
+                cluster.SetMainSpot(main);
+                WorldManager.Instance.clusters = new[] { WorldManager.Instance.clusters[0], cluster };
+                foreach (Spot[] link in new[] { new[] { spots["ATLANTICCITY"], main }, new[] { main, saoPaulo } })
+                {
+                    var lineObject = new GameObject(link[0].spotId + "_" + link[1].spotId);
+                    lineObject.SetActive(false);
+                    var line = lineObject.AddComponent<LinkedLine>();
+                    line.from = link[0];
+                    line.to = link[1];
+                    line.materialInactive = Resources.Load<Material>("Materials/LineInactive");
+                    line.GetComponent<LineRenderer>().materials = new[] { line.materialInactive, Resources.Load<Material>("Materials/LineActive") };
+                    LineManager.Instance.lines.Add(line);
+                    lineObject.SetActive(true);
+                }
+                foreach (Spot s in new[] { main, saoPaulo })
+                {
+                    s.gameObject.SetActive(true);
+                    spots[s.spotId] = s;
+                }
+            });
+            return spots;
+        }
     }
 }

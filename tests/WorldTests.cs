@@ -119,5 +119,87 @@ namespace Game.Tests
             Assert.Equal(expected, spots[spotId].state);
             Assert.Equal(expected == SpotState.Completed, SaveAndLoadProxy.Instance.HasKey(spotId));
         }
+            /// <summary>Errors and exceptions the engine logs while a job runs.</summary>
+        private static List<string> CollectErrors()
+        {
+            var errors = new List<string>();
+            Application.logMessageReceived += (text, stack, type) =>
+            {
+                if (type == LogType.Error || type == LogType.Exception) errors.Add(text);
+            };
+            return errors;
+        }
+
+        [Fact]
+        public void FirstWonMatchTrophyClickShowsTheNotoriousTipAndFreesTheQueue()
+        {
+            Dictionary<string, Spot> spots = Boot.ToWorldWithMap();
+            Statistics.Instance.data.totalMatchesWon = 1;
+            MatchManager.Instance.LastResult = new MatchResult(1) { spotId = "MIAMI" };
+            List<string> errors = CollectErrors();
+            Boot.ReturnToWorld();
+            EngineLoop.Run(2);
+
+            Object.FindObjectOfType<TrophyAnimationOverlay>().Clicked();
+            EngineLoop.Run(5);
+
+            var tip = Object.FindObjectOfType<ButtonTip>();
+            Assert.NotNull(tip);
+            Assert.Equal("NotoriousButton", tip.transform.parent.name);
+            Assert.Equal("WORLD TOP 10", tip.title.text);
+            var locks = (List<string>)typeof(NotificationManager).GetField("_locks", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(NotificationManager.Instance);
+            Assert.Empty(locks);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void ScrollingOverAClusterRecoloursTheWorldAndTheHomeButtonScrollsBack()
+        {
+            Dictionary<string, Spot> spots = Boot.ToWorldWithTwoClusters();
+            List<string> errors = CollectErrors();
+            Material land = WorldManager.Instance.worldRenderers[0].material;
+            Assert.True(ClusterManager.Instance.GetLandColorOfCluster(ClusterID.CLUSTER1) == land.color);
+            var home = HUD.Instance.homeButton.GetComponent<RectTransform>();
+
+            CameraControl.Instance.ScrollTo(spots["SAOPAULO"].transform, 0.5f);
+            EngineLoop.Run(2);
+            Assert.True(ClusterManager.Instance.GetLandColorOfCluster(ClusterID.CLUSTER2) == land.color);
+            ClusterSpine spine = System.Array.Find(ClusterAnimationManager.Instance.clusterSpines, c => c.clusterId == ClusterID.CLUSTER2);
+            Assert.Equal("REGION 2", spine.clusterDisplayText.text);
+            Assert.True(home.gameObject.activeInHierarchy);
+            Assert.Equal(-145f, home.anchoredPosition.y);
+
+            home.GetComponent<GoToLastClusterButton>().Clicked();
+            EngineLoop.Run(2);
+            Assert.True(ClusterManager.Instance.GetLandColorOfCluster(ClusterID.CLUSTER1) == land.color);
+            Assert.True(home.anchoredPosition.y < -300f);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void MiniMenuBoatButtonsAndBoatLabelsOpenTheBoatPopups()
+        {
+            Boot.ToWorldWithMap();
+            List<string> errors = CollectErrors();
+            var menu = HUD.Instance.GetComponentInChildren<MiniMenuButton>();
+
+            menu.OnClick();
+            EngineLoop.Run(1);
+            Assert.True(HUD.Instance.MiniMenuBgClick.activeSelf);
+            menu.GetComponentInChildren<GoToSlotBoatSpotButton>().OnClick();
+            EngineLoop.Run(1);
+            Assert.Same(WorldManager.Instance.GetBoatSpot("BOAT_2"), MapCanvas._openedPopup.boatSpot);
+            Assert.False(HUD.Instance.MiniMenuBgClick.activeSelf);
+
+            menu.OnClick();
+            EngineLoop.Run(1);
+            menu.GetComponentInChildren<GoToBlackjackBoatSpotButton>().OnClick();
+            EngineLoop.Run(1);
+            Assert.Same(WorldManager.Instance.GetBoatSpot("BOAT_1"), MapCanvas._openedPopup.boatSpot);
+
+            Click(WorldManager.Instance.GetBoatSpot("BOAT_2").GetComponentInChildren<BoatLabel>());
+            Assert.Same(WorldManager.Instance.GetBoatSpot("BOAT_2"), MapCanvas._openedPopup.boatSpot);
+            Assert.Empty(errors);
+        }
     }
 }

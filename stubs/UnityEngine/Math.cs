@@ -284,6 +284,8 @@ namespace UnityEngine
         private Vector3 _direction;
 
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; _direction = direction.normalized; }
+
+        public Vector3 direction => _direction;
     }
 
     public struct RaycastHit

@@ -200,11 +200,59 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>No physics world exists here: every ray misses.</summary>
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+
+        /// <summary>Distance along the ray (unit direction) to where it enters the collider, or null.</summary>
+        internal virtual float? Intersect(Vector3 origin, Vector3 direction, out Vector3 normal) { normal = default; return null; }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+
+        /// <summary>A ray that starts inside the sphere does not hit it, as in the engine.</summary>
+        internal override float? Intersect(Vector3 origin, Vector3 direction, out Vector3 normal)
+        {
+            normal = default;
+            Vector3 scale = transform.lossyScale;
+            float r = radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
+            Vector3 c = transform.TransformPoint(center);
+            Vector3 toCenter = c - origin;
+            if (toCenter.sqrMagnitude <= r * r) return null;
+            float along = toCenter.x * direction.x + toCenter.y * direction.y + toCenter.z * direction.z;
+            float d2 = toCenter.sqrMagnitude - along * along;
+            if (along < 0f || d2 > r * r) return null;
+            float distance = along - (float)Math.Sqrt(r * r - d2);
+            normal = (origin + direction * distance - c).normalized;
+            return distance;
+        }
+    }
+
+    /// <summary>Rays tested against the enabled colliders of the active objects in the scene, on the layers of the mask.</summary>
     public static class Physics
     {
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+        public const int DefaultRaycastLayers = ~(1 << 2);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) =>
+            Raycast(new Ray(origin, direction), out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            bool found = false;
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                float? distance = c.Intersect(ray.origin, ray.direction, out Vector3 normal);
+                if (distance == null || distance.Value > maxDistance || (found && distance.Value >= hitInfo.distance)) continue;
+                hitInfo = new RaycastHit { point = ray.origin + ray.direction * distance.Value, normal = normal, distance = distance.Value };
+                found = true;
+            }
+            return found;
+        }
     }
 
     [RequireComponent(typeof(RectTransform))]
