@@ -201,5 +201,52 @@ namespace Game.Tests
             Assert.Same(WorldManager.Instance.GetBoatSpot("BOAT_2"), MapCanvas._openedPopup.boatSpot);
             Assert.Empty(errors);
         }
+            private static string TextOf(LanguageText part)
+        {
+            return part.GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        [Fact]
+        public void SpotPopupsShowTheirTexts()
+        {
+            Dictionary<string, Spot> spots = Boot.ToWorldWithTwoClusters();
+            List<string> errors = CollectErrors();
+
+            Click(spots["MIAMI"]);
+            var info = (SpotInfoPopup)MapCanvas._openedPopup;
+            Assert.Equal(new[] { "MIAMI", "8 PLAYERS", "TEXAS HOLD'EM", "BUY-IN $100" }, new[] { TextOf(info.topText), TextOf(info.numberOfPlayers), TextOf(info.pokerType), TextOf(info.buyIn) });
+
+            Click(spots["ATLANTICCITY"]);
+            var linked = (SpotLockedByLinkedInfoPopup)MapCanvas._openedPopup;
+            Assert.Equal("Atlantic City", TextOf(linked.topText));
+            Assert.Equal("Win the linked spot to unlock this spot.", TextOf(linked.bottomText));
+
+            Click(spots["SAOPAULO"]);
+            Assert.Equal(SpotState.LockedByCluster, spots["SAOPAULO"].state);
+            var byCluster = (SpotLockedByClusterInfoPopup)MapCanvas._openedPopup;
+            Assert.Equal("Sao Paulo", TextOf(byCluster.topText));
+            Assert.Equal("Region 1", TextOf(byCluster.clusterText));
+            Assert.True(ClusterManager.Instance.GetLandColorOfCluster(ClusterID.CLUSTER1) == byCluster.clusterText.GetComponent<UnityEngine.UI.Text>().color);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void CompletingTheMainSpotUnlocksTheNextCluster()
+        {
+            Dictionary<string, Spot> spots = Boot.ToWorldWithTwoClusters();
+            MatchManager.Instance.LastResult = new MatchResult(1) { spotId = "ATLANTICCITY" };
+            List<string> errors = CollectErrors();
+            Boot.ReturnToWorld();
+            Assert.NotEqual(SpotState.Unlocked, spots["RIODEJANEIRO"].state);
+
+            Object.FindObjectOfType<TrophyAnimationOverlay>().Clicked();
+            EngineLoop.Run(15);
+
+            Assert.Equal(SpotState.Unlocked, spots["RIODEJANEIRO"].state);
+            Assert.Equal(SpotState.LockedByLinks, spots["SAOPAULO"].state);
+            Assert.Equal("REGION 2", System.Array.Find(ClusterAnimationManager.Instance.clusterSpines, c => c.clusterId == ClusterID.CLUSTER2).clusterDisplayText.text);
+            Assert.False(WorldManager.UserInputLocked);
+            Assert.Empty(errors);
+        }
     }
 }
