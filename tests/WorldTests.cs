@@ -119,7 +119,8 @@ namespace Game.Tests
             Assert.Equal(expected, spots[spotId].state);
             Assert.Equal(expected == SpotState.Completed, SaveAndLoadProxy.Instance.HasKey(spotId));
         }
-            /// <summary>Errors and exceptions the engine logs while a job runs.</summary>
+
+        /// <summary>Errors and exceptions the engine logs while a job runs.</summary>
         private static List<string> CollectErrors()
         {
             var errors = new List<string>();
@@ -133,7 +134,8 @@ namespace Game.Tests
         [Fact]
         public void FirstWonMatchTrophyClickShowsTheNotoriousTipAndFreesTheQueue()
         {
-            Dictionary<string, Spot> spots = Boot.ToWorldWithMap();
+            Boot.ToWorldWithMap();
+            // As the end of the first won match leaves it.
             Statistics.Instance.data.totalMatchesWon = 1;
             MatchManager.Instance.LastResult = new MatchResult(1) { spotId = "MIAMI" };
             List<string> errors = CollectErrors();
@@ -201,7 +203,8 @@ namespace Game.Tests
             Assert.Same(WorldManager.Instance.GetBoatSpot("BOAT_2"), MapCanvas._openedPopup.boatSpot);
             Assert.Empty(errors);
         }
-            private static string TextOf(LanguageText part)
+
+        private static string TextOf(LanguageText part)
         {
             return part.GetComponent<UnityEngine.UI.Text>().text;
         }
