@@ -119,5 +119,137 @@ namespace Game.Tests
             Assert.Equal(expected, spots[spotId].state);
             Assert.Equal(expected == SpotState.Completed, SaveAndLoadProxy.Instance.HasKey(spotId));
         }
+
+        /// <summary>Errors and exceptions the engine logs while a job runs.</summary>
+        private static List<string> CollectErrors()
+        {
+            var errors = new List<string>();
+            Application.logMessageReceived += (text, stack, type) =>
+            {
+                if (type == LogType.Error || type == LogType.Exception) errors.Add(text);
+            };
+            return errors;
+        }
+
+        [Fact]
+        public void FirstWonMatchTrophyClickShowsTheNotoriousTipAndFreesTheQueue()
+        {
+            Boot.ToWorldWithMap();
+            // As the end of the first won match leaves it.
+            Statistics.Instance.data.totalMatchesWon = 1;
+            MatchManager.Instance.LastResult = new MatchResult(1) { spotId = "MIAMI" };
+            List<string> errors = CollectErrors();
+            Boot.ReturnToWorld();
+            EngineLoop.Run(2);
+
+            Object.FindObjectOfType<TrophyAnimationOverlay>().Clicked();
+            EngineLoop.Run(5);
+
+            var tip = Object.FindObjectOfType<ButtonTip>();
+            Assert.NotNull(tip);
+            Assert.Equal("NotoriousButton", tip.transform.parent.name);
+            Assert.Equal("WORLD TOP 10", tip.title.text);
+            var locks = (List<string>)typeof(NotificationManager).GetField("_locks", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(NotificationManager.Instance);
+            Assert.Empty(locks);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void ScrollingOverAClusterRecoloursTheWorldAndTheHomeButtonScrollsBack()
+        {
+            Dictionary<string, Spot> spots = Boot.ToWorldWithTwoClusters();
+            List<string> errors = CollectErrors();
+            Material land = WorldManager.Instance.worldRenderers[0].material;
+            Assert.True(ClusterManager.Instance.GetLandColorOfCluster(ClusterID.CLUSTER1) == land.color);
+            var home = HUD.Instance.homeButton.GetComponent<RectTransform>();
+
+            CameraControl.Instance.ScrollTo(spots["SAOPAULO"].transform, 0.5f);
+            EngineLoop.Run(2);
+            Assert.True(ClusterManager.Instance.GetLandColorOfCluster(ClusterID.CLUSTER2) == land.color);
+            ClusterSpine spine = System.Array.Find(ClusterAnimationManager.Instance.clusterSpines, c => c.clusterId == ClusterID.CLUSTER2);
+            Assert.Equal("REGION 2", spine.clusterDisplayText.text);
+            Assert.True(home.gameObject.activeInHierarchy);
+            Assert.Equal(-145f, home.anchoredPosition.y);
+
+            home.GetComponent<GoToLastClusterButton>().Clicked();
+            EngineLoop.Run(2);
+            Assert.True(ClusterManager.Instance.GetLandColorOfCluster(ClusterID.CLUSTER1) == land.color);
+            Assert.True(home.anchoredPosition.y < -300f);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void MiniMenuBoatButtonsAndBoatLabelsOpenTheBoatPopups()
+        {
+            Boot.ToWorldWithMap();
+            List<string> errors = CollectErrors();
+            var menu = HUD.Instance.GetComponentInChildren<MiniMenuButton>();
+
+            menu.OnClick();
+            EngineLoop.Run(1);
+            Assert.True(HUD.Instance.MiniMenuBgClick.activeSelf);
+            menu.GetComponentInChildren<GoToSlotBoatSpotButton>().OnClick();
+            EngineLoop.Run(1);
+            Assert.Same(WorldManager.Instance.GetBoatSpot("BOAT_2"), MapCanvas._openedPopup.boatSpot);
+            Assert.False(HUD.Instance.MiniMenuBgClick.activeSelf);
+
+            menu.OnClick();
+            EngineLoop.Run(1);
+            menu.GetComponentInChildren<GoToBlackjackBoatSpotButton>().OnClick();
+            EngineLoop.Run(1);
+            Assert.Same(WorldManager.Instance.GetBoatSpot("BOAT_1"), MapCanvas._openedPopup.boatSpot);
+
+            Click(WorldManager.Instance.GetBoatSpot("BOAT_2").GetComponentInChildren<BoatLabel>());
+            Assert.Same(WorldManager.Instance.GetBoatSpot("BOAT_2"), MapCanvas._openedPopup.boatSpot);
+            Assert.Empty(errors);
+        }
+
+        private static string TextOf(LanguageText part)
+        {
+            return part.GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        [Fact]
+        public void SpotPopupsShowTheirTexts()
+        {
+            Dictionary<string, Spot> spots = Boot.ToWorldWithTwoClusters();
+            List<string> errors = CollectErrors();
+
+            Click(spots["MIAMI"]);
+            var info = (SpotInfoPopup)MapCanvas._openedPopup;
+            Assert.Equal(new[] { "MIAMI", "8 PLAYERS", "TEXAS HOLD'EM", "BUY-IN $100" }, new[] { TextOf(info.topText), TextOf(info.numberOfPlayers), TextOf(info.pokerType), TextOf(info.buyIn) });
+
+            Click(spots["ATLANTICCITY"]);
+            var linked = (SpotLockedByLinkedInfoPopup)MapCanvas._openedPopup;
+            Assert.Equal("Atlantic City", TextOf(linked.topText));
+            Assert.Equal("Win the linked spot to unlock this spot.", TextOf(linked.bottomText));
+
+            Click(spots["SAOPAULO"]);
+            Assert.Equal(SpotState.LockedByCluster, spots["SAOPAULO"].state);
+            var byCluster = (SpotLockedByClusterInfoPopup)MapCanvas._openedPopup;
+            Assert.Equal("Sao Paulo", TextOf(byCluster.topText));
+            Assert.Equal("Region 1", TextOf(byCluster.clusterText));
+            Assert.True(ClusterManager.Instance.GetLandColorOfCluster(ClusterID.CLUSTER1) == byCluster.clusterText.GetComponent<UnityEngine.UI.Text>().color);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void CompletingTheMainSpotUnlocksTheNextCluster()
+        {
+            Dictionary<string, Spot> spots = Boot.ToWorldWithTwoClusters();
+            MatchManager.Instance.LastResult = new MatchResult(1) { spotId = "ATLANTICCITY" };
+            List<string> errors = CollectErrors();
+            Boot.ReturnToWorld();
+            Assert.NotEqual(SpotState.Unlocked, spots["RIODEJANEIRO"].state);
+
+            Object.FindObjectOfType<TrophyAnimationOverlay>().Clicked();
+            EngineLoop.Run(15);
+
+            Assert.Equal(SpotState.Unlocked, spots["RIODEJANEIRO"].state);
+            Assert.Equal(SpotState.LockedByLinks, spots["SAOPAULO"].state);
+            Assert.Equal("REGION 2", System.Array.Find(ClusterAnimationManager.Instance.clusterSpines, c => c.clusterId == ClusterID.CLUSTER2).clusterDisplayText.text);
+            Assert.False(WorldManager.UserInputLocked);
+            Assert.Empty(errors);
+        }
     }
 }
