@@ -47,21 +47,32 @@ namespace Game.Tests
             EngineLoop.Run(1);
         }
 
+        /// <summary>The static events' first values (an event may start as <c>delegate { }</c>), read before any boot.</summary>
+        private static Dictionary<FieldInfo, object> s_firstEventValues;
+
         /// <summary>
-        /// A new process starts with no subscribers on the program's static events (GameEvents, MapEvents ...), so
-        /// handlers of objects from an earlier boot are dropped; nor with the map's input locked by an intro cut short.
+        /// A new process starts with only the first values on the program's static events (GameEvents, MapEvents ...), so
+        /// handlers of objects from an earlier boot are dropped; nor with the map's input locked by an intro cut short,
+        /// nor with the materials an earlier boot's library shared.
         /// </summary>
         private static void ResetStatics()
         {
             WorldManager.UserInputLocked = false;
             ClusterAnimationManager.IsActive = false;
-            foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+            ((Dictionary<string, Material>)typeof(MaterialLibrary).GetField("dict", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+            if (s_firstEventValues == null)
             {
-                if (type.ContainsGenericParameters) continue;
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.Name.StartsWith("<>"))
-                        field.SetValue(null, null);
+                s_firstEventValues = new Dictionary<FieldInfo, object>();
+                foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+                {
+                    if (type.ContainsGenericParameters) continue;
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.Name.StartsWith("<>"))
+                            s_firstEventValues[field] = field.GetValue(null);
+                }
             }
+            foreach (KeyValuePair<FieldInfo, object> first in s_firstEventValues)
+                first.Key.SetValue(null, first.Value);
         }
 
         /// <summary>
