@@ -376,17 +376,15 @@ public class PokerRoom
         float decisionTime = _data.decisionTimer / Speed;
         PokerEventHandler.WaitingForDecision(player, decisionTime, _data, _skipRound);
 
-        // Bots answer within the decision time; one that does not is checked or folded. The user's
-        // turn ends with the decision time (the view shows no timer of its own), then checks when
-        // that is free and folds otherwise, so a table left alone still plays on to the end.
-        float timeout = player.IsHuman ? decisionTime : decisionTime * 2f + 1f;
+        // Bots answer within the decision time; one that does not is checked. The user's turn
+        // waits for the user's decision: the view shows the user no timer.
+        float timeout = decisionTime * 2f + 1f;
         float waited = 0f;
         while (!_decisionReceived && !_stopped)
         {
-            if (waited > timeout)
+            if (!player.IsHuman && waited > timeout)
             {
-                bool free = _data.CurrentRoundHighestBet <= player.RoundBet;
-                _decisionAction = player.IsHuman && !free ? PokerAction.FOLD : PokerAction.CHECK;
+                _decisionAction = PokerAction.CHECK;
                 _decisionChips = 0;
                 break;
             }

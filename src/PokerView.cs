@@ -156,7 +156,7 @@ public class PokerView : MonoBehaviour {
 
         // loaded from a save
         if (startedFromSaveData) {
-            GameEvents.OnSaveDataFound();
+            GameEvents.SaveDataFound();
 
             AddPlayers(gameInfo.Players, true);
             int tableCardIndex = 0;

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Root of the StartScreen scene: shows the logo while GameManager boots the managers, then moves
-/// on to the world map. LogoStart and LogoEnd mark the first steps of the start-up funnel.
+/// on: a saved poker, blackjack or slots session is taken up again, else the world map loads.
+/// LogoStart and LogoEnd mark the first steps of the start-up funnel.
 /// </summary>
 public class StartScreen : MonoBehaviour
 {
@@ -33,6 +34,9 @@ public class StartScreen : MonoBehaviour
             LogoEnd(this, EventArgs.Empty);
         }
 
-        SceneLoader.Instance.LoadScene(SceneNames.WORLD_SCENE);
+        if (!TournamentManager.Instance.StartSavedTournament())
+        {
+            SceneLoader.Instance.LoadScene(SceneNames.WORLD_SCENE);
+        }
     }
 }

@@ -145,5 +145,23 @@ namespace Game.Tests
         {
             get { return SceneManager.GetActiveScene().name; }
         }
+
+        /// <summary>Boots with the saves of an earlier run and the tests' map, until the start has moved on to that scene.</summary>
+        public static Dictionary<string, Spot> ToSceneWithMap(string dataPath, string scene)
+        {
+            LocalServer.Start();
+            EngineLoop.Reset();
+            ResetStatics();
+            Application.persistentDataPath = dataPath;
+            var spots = new Dictionary<string, Spot>();
+            Host.Scenes.Boot("StartScreen");
+            SceneManager.CreateSceneRoots = s =>
+            {
+                Host.Scenes.CreateRoots(s);
+                if (s == SceneNames.WORLD_SCENE) PlaceMap(spots);
+            };
+            Assert.True(EngineLoop.RunUntil(() => Active == scene, 60), "the start never moved on to " + scene);
+            return spots;
+        }
     }
 }

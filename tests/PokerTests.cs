@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using IxdeTo.PokerEngine.Core;
 using UnityEngine;
 using Xunit;
@@ -14,12 +15,14 @@ namespace Game.Tests
             return new CardInfo { Value = value, Suit = suit };
         }
 
-        /// <summary>Boots to the World and starts a poker spot of the map as its popup does, through TournamentManager.</summary>
+        /// <summary>Boots to the World, taps a poker spot of the map and starts it from its popup.</summary>
         private static Spot StartSpotMatch(string dataPath = null)
         {
             Spot spot = Boot.ToWorldWithMap(dataPath)["MIAMI"];
             PlayerManager.Instance.UserChips += spot.matchInfo.buyinChips * 2;
-            Assert.True(TournamentManager.Instance.StartTournament(spot.matchInfo));
+            spot.GetType().GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(spot, null);
+            EngineLoop.Run(0.5f);
+            ((SpotInfoPopup)MapCanvas._openedPopup).StartClicked();
             Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30), "the table never filled");
             return spot;
         }
@@ -75,22 +78,41 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
         }
 
-        [Fact]
-        public void SavedMatchResumesWhereItStopped()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SavedMatchResumesAtTheStartAndPlaysToItsEndOrIsLeft(bool leave)
         {
             string dataPath = Boot.NewDataPath();
             StartSpotMatch(dataPath);
             EngineLoop.RunUntil(() => PokerController.Instance.GetPlayers().Any(p => p.IsHuman && p.AvailableActions.Count > 0), 600);
             PokerGameData saved = JsonUtility.FromJson<PokerGameSaveData>(SaveAndLoadProxy.Instance.Load("PokerGameSaveData")).pokerGameData;
 
-            Boot.ToWorld(dataPath);
-            Assert.True(TournamentManager.Instance.StartSavedTournament());
-            Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30));
-
+            // The program starts again and takes the saved match up where it stopped.
+            Boot.ToSceneWithMap(dataPath, "Poker");
+            Assert.True(EngineLoop.RunUntil(() => PokerController.Instance != null && PokerController.Instance.GetPlayers().Count > 0, 30));
             List<PokerPlayerInfo> players = PokerController.Instance.GetPlayers();
             Assert.Equal(saved.Players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet), players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet));
-            Assert.Equal(saved.RoundNumber, MatchManager.Instance.GetPokerGameSaveData().pokerGameData.RoundNumber);
             Assert.True(EngineLoop.RunUntil(() => players.First(p => p.IsHuman).AvailableActions.Count > 0, 120), "the resumed table did not ask the user again");
+
+            if (leave)
+            {
+                UnityEngine.Object.FindObjectOfType<HUD>().LeavePokerClicked();
+                EngineLoop.Run(1);
+                UnityEngine.Object.FindObjectOfType<LeavePokerMenu>().LeaveClicked();
+                Assert.Equal(-1, MatchManager.Instance.LastResult.placeNumber);
+            }
+            else
+            {
+                List<PokerPlayerInfo> ranking = PlayToEnd(() => UnityEngine.Object.FindObjectOfType<CheckButton>().ButtonClicked());
+                Assert.Equal(ranking.First(p => p.IsHuman).Rank, MatchManager.Instance.LastResult.placeNumber);
+                EngineLoop.Run(10);
+                EndPokerPopup won = UnityEngine.Object.FindObjectOfType<EndPokerPopup>();
+                if (won != null) won.OkClicked();
+                else UnityEngine.Object.FindObjectOfType<EndPokerLostPopup>().OkClicked();
+            }
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "the resumed match did not go back to the World");
+            Assert.True(string.IsNullOrEmpty(SaveAndLoadProxy.Instance.Load("PokerGameSaveData")), "the save outlived the match");
         }
 
         [Fact]
