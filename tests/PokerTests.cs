@@ -31,17 +31,32 @@ namespace Game.Tests
         private static List<PokerPlayerInfo> PlayToEnd(Action userTurn, float maxSeconds = 20000)
         {
             List<PokerPlayerInfo> ranking = null;
-            bool userAsked = false;
-            Action<PokerPlayerInfo, float, PokerGameData, bool> asked = (p, t, d, s) => { if (p.IsHuman) userAsked = true; };
             Action<List<PokerPlayerInfo>, bool> ended = (r, left) => ranking = r;
-            PokerEventHandler.PokerRoomWaitingForDecisionEvent += asked;
             PokerEventHandler.PokerRoomEndGameEvent += ended;
             try
             {
+                PlayUntil(() => ranking != null, userTurn, maxSeconds);
+            }
+            finally
+            {
+                PokerEventHandler.PokerRoomEndGameEvent -= ended;
+            }
+            Assert.NotNull(ranking);
+            return ranking;
+        }
+
+        /// <summary>Plays on, answering each of the user's turns with the given button, until done or the time is up.</summary>
+        private static void PlayUntil(Func<bool> done, Action userTurn, float maxSeconds)
+        {
+            bool userAsked = false;
+            Action<PokerPlayerInfo, float, PokerGameData, bool> asked = (p, t, d, s) => { if (p.IsHuman) userAsked = true; };
+            PokerEventHandler.PokerRoomWaitingForDecisionEvent += asked;
+            try
+            {
                 float start = Time.time;
-                while (ranking == null && Time.time - start < maxSeconds)
+                while (!done() && Time.time - start < maxSeconds)
                 {
-                    EngineLoop.RunUntil(() => userAsked || ranking != null, maxSeconds);
+                    EngineLoop.RunUntil(() => userAsked || done(), maxSeconds);
                     if (userAsked)
                     {
                         userAsked = false;
@@ -52,10 +67,36 @@ namespace Game.Tests
             finally
             {
                 PokerEventHandler.PokerRoomWaitingForDecisionEvent -= asked;
-                PokerEventHandler.PokerRoomEndGameEvent -= ended;
             }
-            Assert.NotNull(ranking);
-            return ranking;
+        }
+
+        private static void Check()
+        {
+            UnityEngine.Object.FindObjectOfType<CheckButton>().ButtonClicked();
+        }
+
+        private static void Fold()
+        {
+            UnityEngine.Object.FindObjectOfType<FoldButton>().ButtonClicked();
+        }
+
+        /// <summary>The exceptions logged while a job runs: the engine logs one thrown in a frame and goes on.</summary>
+        private sealed class LoggedExceptions : List<string>, IDisposable
+        {
+            public LoggedExceptions()
+            {
+                Application.logMessageReceived += Keep;
+            }
+
+            private void Keep(string message, string stack, LogType type)
+            {
+                if (type == LogType.Exception) Add(message);
+            }
+
+            public void Dispose()
+            {
+                Application.logMessageReceived -= Keep;
+            }
         }
 
         [Fact]
@@ -64,7 +105,7 @@ namespace Game.Tests
             Spot spot = StartSpotMatch();
             long chipsAtTable = PlayerManager.Instance.UserInfo.TotalChips;
 
-            List<PokerPlayerInfo> ranking = PlayToEnd(() => UnityEngine.Object.FindObjectOfType<CheckButton>().ButtonClicked());
+            List<PokerPlayerInfo> ranking = PlayToEnd(Check);
 
             int place = ranking.First(p => p.IsHuman).Rank;
             Assert.Equal(place, MatchManager.Instance.LastResult.placeNumber);
@@ -104,7 +145,7 @@ namespace Game.Tests
             }
             else
             {
-                List<PokerPlayerInfo> ranking = PlayToEnd(() => UnityEngine.Object.FindObjectOfType<CheckButton>().ButtonClicked());
+                List<PokerPlayerInfo> ranking = PlayToEnd(Check);
                 Assert.Equal(ranking.First(p => p.IsHuman).Rank, MatchManager.Instance.LastResult.placeNumber);
                 EngineLoop.Run(10);
                 EndPokerPopup won = UnityEngine.Object.FindObjectOfType<EndPokerPopup>();
@@ -113,6 +154,65 @@ namespace Game.Tests
             }
             Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "the resumed match did not go back to the World");
             Assert.True(string.IsNullOrEmpty(SaveAndLoadProxy.Instance.Load("PokerGameSaveData")), "the save outlived the match");
+        }
+
+        [Fact]
+        public void UserTurnWaitsForTheUser()
+        {
+            StartSpotMatch();
+            PokerPlayerInfo user = PokerController.Instance.GetPlayers().First(p => p.IsHuman);
+            Assert.True(EngineLoop.RunUntil(() => user.AvailableActions.Count > 0, 600), "the user was never asked");
+            EngineLoop.Run(120);
+            Assert.NotEmpty(user.AvailableActions);
+            Assert.False(user.Folded);
+        }
+
+        [Fact]
+        public void RankingHandRankingAndLastHandMenusOpenFromTheirButtonsWhileTheMatchGoesOn()
+        {
+            StartSpotMatch();
+            string you = LanguageManager.GetText("YOU").ToUpper();
+            int hands = 0;
+            List<string> byStack = null;
+            Action<PokerGameData> newRound = d =>
+            {
+                hands++;
+                byStack = d.TotalPlayers.OrderByDescending(p => p.Stack).Select(p => p.IsHuman ? you : p.Name).ToList();
+            };
+            PokerEventHandler.PokerRoomNewRoundEvent += newRound;
+            using (var exceptions = new LoggedExceptions())
+            {
+                try
+                {
+                    UnityEngine.Object.FindObjectOfType<RankingMenuButton>().OnClick();
+                    EngineLoop.Run(2);
+                    PokerRankingMenu ranking = UnityEngine.Object.FindObjectOfType<PokerRankingMenu>();
+                    Assert.NotNull(ranking);
+                    HUD.Instance.CloseMenuClicked();
+                    UnityEngine.Object.FindObjectOfType<HandRankingMenuButton>().OnClick();
+                    EngineLoop.Run(1);
+                    HandRankingMenu handRanking = UnityEngine.Object.FindObjectOfType<HandRankingMenu>();
+                    Assert.NotNull(handRanking);
+                    handRanking.Hide();
+
+                    // The match goes on to a hand shown down, the last hand: its results, best first.
+                    LastHandResultDataList last = MatchManager.Instance.GetLastHandResultData();
+                    PlayUntil(() => last.lastHandResultDataList.Count > 0 && hands >= 2, Fold, 3000);
+                    Assert.True(last.lastHandResultDataList.Count > 0 && hands >= 2, "the match stopped after the menus");
+                    UnityEngine.Object.FindObjectOfType<LastHandMenuButton>().OnClick();
+                    EngineLoop.Run(1);
+                    LastHandMenu lastHand = UnityEngine.Object.FindObjectOfType<LastHandMenu>();
+                    Assert.Equal(last.lastHandResultDataList.Count, lastHand.GetComponentsInChildren<LastHandResult>().Length);
+
+                    // The ranking, kept from its first showing, lists the players by stack as each hand starts.
+                    Assert.Equal(byStack, ranking.entries.Where(e => e.gameObject.activeSelf).Select(e => e.playerName.text));
+                }
+                finally
+                {
+                    PokerEventHandler.PokerRoomNewRoundEvent -= newRound;
+                }
+                Assert.Empty(exceptions);
+            }
         }
 
         [Fact]
@@ -152,7 +252,7 @@ namespace Game.Tests
             List<PokerPlayerInfo> ranking;
             try
             {
-                ranking = PlayToEnd(() => UnityEngine.Object.FindObjectOfType<FoldButton>().ButtonClicked());
+                ranking = PlayToEnd(Fold);
             }
             finally
             {
