@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The World Top-10 ladder: one NotoriousBar per rival plus the player's own row, placed between
@@ -46,6 +47,7 @@ public class NotoriousMenu : BaseMenu
         }
 
         NotoriousPlayer playerAbove = list.GetPlayerAboveUser();
+        bool inWorld = SceneManager.GetActiveScene().name == SceneNames.WORLD_SCENE;
 
         for (int row = 0; row < rowCount; row++)
         {
@@ -62,8 +64,9 @@ public class NotoriousMenu : BaseMenu
             NotoriousPlayer player = players[index];
             bar.UpdateInfo(list.GetCurrentNotoriousPlayerPlacement(index) + 1, index, player.avatar, player.playerName);
 
-            // Only the next rival up can be challenged, once its requirement is met.
-            bar.ShowChallengeButton(player == playerAbove && list.GetPlayerState(player) == NotoriousPlayerState.AVAILABLE);
+            // Only the next rival up can be challenged, once its requirement is met, and only on the
+            // world map, where its spot is (the ladder also opens after a won match at the table).
+            bar.ShowChallengeButton(inWorld && player == playerAbove && list.GetPlayerState(player) == NotoriousPlayerState.AVAILABLE);
         }
     }
 }

@@ -230,6 +230,128 @@ namespace Game.Tests
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<EndPokerPopup>());
         }
 
+        /// <summary>
+        /// Boots to the World with the rivals' spots placed in the map's cluster as the World scene holds them, opens the
+        /// ladder from the HUD's notorious button, challenges the last rival, accepts, and taps the start popup away.
+        /// </summary>
+        private static Spot StartNotoriousMatch()
+        {
+            // The HUD shows the notorious button from the first match won.
+            Boot.ToWorldWithMap();
+            Singleton<Statistics>.Instance.data.totalMatchesWon = 1;
+            Boot.ReturnToWorld();
+            Spot spot = null;
+            Transform holder = WorldManager.Instance.clusters[0].transform;
+            for (int i = 1; i <= 10; i++)
+            {
+                spot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("World/Spot"), holder)).GetComponent<Spot>();
+                spot.spotId = "NOTORIOUS_" + i;
+                spot.spotType = SpotType.NotoriousSpot;
+                spot.matchInfo = new MatchInfo(spot.spotId, PokerType.TEXAS_HOLDEM, 0, 1000, 0, 2, 0, false, TableSize.FIVE, 2, 100, 5000);
+                spot.data = new SpotData();
+                WorldManager.Instance.notoriousSpots.Add(spot);
+                spot.gameObject.SetActive(true);
+            }
+            PlayerManager.Instance.UserChips += 1000;
+            EngineLoop.Run(1);
+
+            UnityEngine.Object.FindObjectOfType<NotoriousButton>().Clicked();
+            EngineLoop.Run(1);
+            UnityEngine.Object.FindObjectOfType<NotoriousMenu>().GetComponentsInChildren<NotoriousBar>()
+                .Single(b => b.notoriousIndex >= 0 && b.challengeButton.gameObject.activeSelf).Challenge();
+            EngineLoop.Run(0.5f);
+            Assert.IsType<NotoriousChallengePopup>(MapCanvas._openedPopup).AcceptPressed();
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && UnityEngine.Object.FindObjectOfType<StartNotoriousPokerPopup>() != null, 30), "the notorious match did not start");
+            UnityEngine.Object.FindObjectOfType<StartNotoriousPokerPopup>().HidePanel();
+            return spot;
+        }
+
+        [Fact]
+        public void LostNotoriousMatchShowsItsPopupAndOkGoesBackToTheWorld()
+        {
+            StartNotoriousMatch();
+            int position = NotoriousList.Instance.UserNotoriousPosition;
+            long chips = PlayerManager.Instance.UserChips;
+            int finished = MatchManager.Instance.AmountMatchesFinished;
+            using (var exceptions = new LoggedExceptions())
+            {
+                PlayToEnd(Fold);
+                EngineLoop.Run(5);
+                UnityEngine.Object.FindObjectOfType<EndNotoriousPokerLostPopup>().OkClicked();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
+                Assert.Empty(exceptions);
+            }
+            Assert.Equal(2, MatchManager.Instance.LastResult.placeNumber);
+            Assert.Equal(finished + 1, MatchManager.Instance.AmountMatchesFinished);
+            Assert.Equal(position, NotoriousList.Instance.UserNotoriousPosition);
+            Assert.Equal(chips, PlayerManager.Instance.UserChips);
+        }
+
+        [Fact]
+        public void WonNotoriousMatchClimbsTheLadderPaysItsPrizeAndOkOpensTheLadder()
+        {
+            Spot spot = StartNotoriousMatch();
+            int position = NotoriousList.Instance.UserNotoriousPosition;
+            long chips = PlayerManager.Instance.UserChips;
+            int tickets = PlayerManager.Instance.UserTickets;
+            int finished = MatchManager.Instance.AmountMatchesFinished;
+            using (var exceptions = new LoggedExceptions())
+            {
+                EngineLoop.Run(5);
+                new GameObject("Cheats").AddComponent<CheatMenu>().WinPoker(1);
+                EngineLoop.Run(5);
+                EndNotoriousPokerPopup popup = UnityEngine.Object.FindObjectOfType<EndNotoriousPokerPopup>();
+                Assert.Equal("YOU DEFEATED NUMBER 10", popup.title.GetComponent<UnityEngine.UI.Text>().text);
+                popup.OkClicked();
+                Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<NotoriousMenu>() != null, 30), "OK did not open the ladder");
+
+                // The ladder closed, the user leaves the table for the World.
+                HUD.Instance.CloseMenuClicked();
+                HUD.Instance.LeavePokerClicked();
+                EngineLoop.Run(1);
+                UnityEngine.Object.FindObjectOfType<LeavePokerMenu>().LeaveClicked();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "leaving did not go back to the World");
+                Assert.Empty(exceptions);
+            }
+            Assert.Equal(finished + 1, MatchManager.Instance.AmountMatchesFinished);
+            Assert.Equal(position - 1, NotoriousList.Instance.UserNotoriousPosition);
+            Assert.Equal(chips + MatchManager.Instance.GetChipsPrize(spot, 1), PlayerManager.Instance.UserChips);
+            Assert.Equal(tickets + 2, PlayerManager.Instance.UserTickets);
+            Assert.Equal(1, MatchManager.Instance.LastResult.placeNumber);
+        }
+
+        [Fact]
+        public void SeventhDailyChallengeStartsFromTheFreeChipsMenuAndItsTicketPrizeIsPaidAndOkGoesBackToTheWorld()
+        {
+            Boot.ToWorldWithMap();
+            DailyChallengeData data = DailyChallengeManager.Instance.GetDailyChallengeData();
+            // The first six were won on earlier days and the cooldown since is over (the clock is the device's).
+            data.challengeIndex = 6;
+            data.cooldownEndTime = TimeManager.Instance.RealTime - 1;
+            long chips = PlayerManager.Instance.UserChips;
+            int tickets = PlayerManager.Instance.UserTickets;
+            using (var exceptions = new LoggedExceptions())
+            {
+                MenuManager.Instance.Show<FreeChipsMenu>(); // as the HUD's free chips button does
+                EngineLoop.Run(1);
+                DailyChallenge seventh = UnityEngine.Object.FindObjectOfType<FreeChipsDailyChallenge>().challenges[6];
+                Assert.Equal(ChallengeState.Playable, seventh.challengeState);
+                seventh.OnClick();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30), "the daily challenge did not start its match");
+                Assert.Equal(SpotType.DailyChallengeSpot, MatchManager.Instance.CurrentSpot.spotType);
+                EngineLoop.Run(10);
+
+                new GameObject("Cheats").AddComponent<CheatMenu>().WinPoker(1);
+                EngineLoop.Run(5);
+                UnityEngine.Object.FindObjectOfType<EndPokerPopup>().OkClicked();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
+                Assert.Empty(exceptions);
+            }
+            Assert.Equal(tickets + 1, PlayerManager.Instance.UserTickets);
+            Assert.Equal(chips, PlayerManager.Instance.UserChips); // a free match; the last prize is the ticket alone
+            Assert.Equal(0, data.challengeIndex);
+        }
+
         [Fact]
         public void BotsDecideEveryTurnAndOneWinnerRemainsWhenTheUserOnlyFolds()
         {
