@@ -736,12 +736,13 @@ public class PokerRoom
 
     /// <summary>
     /// Ends the match at once with the user at the given place; the others fill the other places
-    /// in their current order (still playing by chips, then busted by rank).
+    /// in their current order (still playing by chips, then busted by rank). A match that has
+    /// already ended keeps its result (the user leaves the table after the end).
     /// </summary>
     public void ForceEnd(int place, bool leftTable)
     {
         Stop();
-        if (_data == null)
+        if (_data == null || _data.pokerState == PokerState.EndGame)
         {
             return;
         }

@@ -131,28 +131,32 @@ namespace Game.Tests
 
             // The program starts again and takes the saved match up where it stopped.
             Boot.ToSceneWithMap(dataPath, "Poker");
-            Assert.True(EngineLoop.RunUntil(() => PokerController.Instance != null && PokerController.Instance.GetPlayers().Count > 0, 30));
-            List<PokerPlayerInfo> players = PokerController.Instance.GetPlayers();
-            Assert.Equal(saved.Players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet), players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet));
-            Assert.True(EngineLoop.RunUntil(() => players.First(p => p.IsHuman).AvailableActions.Count > 0, 120), "the resumed table did not ask the user again");
+            using (var exceptions = new LoggedExceptions())
+            {
+                Assert.True(EngineLoop.RunUntil(() => PokerController.Instance != null && PokerController.Instance.GetPlayers().Count > 0, 30));
+                List<PokerPlayerInfo> players = PokerController.Instance.GetPlayers();
+                Assert.Equal(saved.Players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet), players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet));
+                Assert.True(EngineLoop.RunUntil(() => players.First(p => p.IsHuman).AvailableActions.Count > 0, 120), "the resumed table did not ask the user again");
 
-            if (leave)
-            {
-                UnityEngine.Object.FindObjectOfType<HUD>().LeavePokerClicked();
-                EngineLoop.Run(1);
-                UnityEngine.Object.FindObjectOfType<LeavePokerMenu>().LeaveClicked();
-                Assert.Equal(-1, MatchManager.Instance.LastResult.placeNumber);
+                if (leave)
+                {
+                    UnityEngine.Object.FindObjectOfType<HUD>().LeavePokerClicked();
+                    EngineLoop.Run(1);
+                    UnityEngine.Object.FindObjectOfType<LeavePokerMenu>().LeaveClicked();
+                    Assert.Equal(-1, MatchManager.Instance.LastResult.placeNumber);
+                }
+                else
+                {
+                    List<PokerPlayerInfo> ranking = PlayToEnd(Check);
+                    Assert.Equal(ranking.First(p => p.IsHuman).Rank, MatchManager.Instance.LastResult.placeNumber);
+                    EngineLoop.Run(10);
+                    EndPokerPopup won = UnityEngine.Object.FindObjectOfType<EndPokerPopup>();
+                    if (won != null) won.OkClicked();
+                    else UnityEngine.Object.FindObjectOfType<EndPokerLostPopup>().OkClicked();
+                }
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "the resumed match did not go back to the World");
+                Assert.Empty(exceptions);
             }
-            else
-            {
-                List<PokerPlayerInfo> ranking = PlayToEnd(Check);
-                Assert.Equal(ranking.First(p => p.IsHuman).Rank, MatchManager.Instance.LastResult.placeNumber);
-                EngineLoop.Run(10);
-                EndPokerPopup won = UnityEngine.Object.FindObjectOfType<EndPokerPopup>();
-                if (won != null) won.OkClicked();
-                else UnityEngine.Object.FindObjectOfType<EndPokerLostPopup>().OkClicked();
-            }
-            Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "the resumed match did not go back to the World");
             Assert.True(string.IsNullOrEmpty(SaveAndLoadProxy.Instance.Load("PokerGameSaveData")), "the save outlived the match");
         }
 
@@ -213,6 +217,21 @@ namespace Game.Tests
                 }
                 Assert.Empty(exceptions);
             }
+        }
+
+        [Fact]
+        public void LeavingTheTableAfterTheMatchEndedKeepsItsResult()
+        {
+            StartSpotMatch();
+            int finished = MatchManager.Instance.AmountMatchesFinished;
+            int place = PlayToEnd(Fold).First(p => p.IsHuman).Rank;
+
+            HUD.Instance.LeavePokerClicked();
+            EngineLoop.Run(1);
+            UnityEngine.Object.FindObjectOfType<LeavePokerMenu>().LeaveClicked();
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "leaving did not go back to the World");
+            Assert.Equal(place, MatchManager.Instance.LastResult.placeNumber);
+            Assert.Equal(finished + 1, MatchManager.Instance.AmountMatchesFinished);
         }
 
         [Fact]
