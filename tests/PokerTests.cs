@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using IxdeTo.PokerEngine.Core;
 using UnityEngine;
 using Xunit;
@@ -14,12 +15,14 @@ namespace Game.Tests
             return new CardInfo { Value = value, Suit = suit };
         }
 
-        /// <summary>Boots to the World and starts a poker spot of the map as its popup does, through TournamentManager.</summary>
+        /// <summary>Boots to the World, taps a poker spot of the map and starts it from its popup.</summary>
         private static Spot StartSpotMatch(string dataPath = null)
         {
             Spot spot = Boot.ToWorldWithMap(dataPath)["MIAMI"];
             PlayerManager.Instance.UserChips += spot.matchInfo.buyinChips * 2;
-            Assert.True(TournamentManager.Instance.StartTournament(spot.matchInfo));
+            spot.GetType().GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(spot, null);
+            EngineLoop.Run(0.5f);
+            ((SpotInfoPopup)MapCanvas._openedPopup).StartClicked();
             Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30), "the table never filled");
             return spot;
         }
@@ -28,17 +31,32 @@ namespace Game.Tests
         private static List<PokerPlayerInfo> PlayToEnd(Action userTurn, float maxSeconds = 20000)
         {
             List<PokerPlayerInfo> ranking = null;
-            bool userAsked = false;
-            Action<PokerPlayerInfo, float, PokerGameData, bool> asked = (p, t, d, s) => { if (p.IsHuman) userAsked = true; };
             Action<List<PokerPlayerInfo>, bool> ended = (r, left) => ranking = r;
-            PokerEventHandler.PokerRoomWaitingForDecisionEvent += asked;
             PokerEventHandler.PokerRoomEndGameEvent += ended;
             try
             {
+                PlayUntil(() => ranking != null, userTurn, maxSeconds);
+            }
+            finally
+            {
+                PokerEventHandler.PokerRoomEndGameEvent -= ended;
+            }
+            Assert.NotNull(ranking);
+            return ranking;
+        }
+
+        /// <summary>Plays on, answering each of the user's turns with the given button, until done or the time is up.</summary>
+        private static void PlayUntil(Func<bool> done, Action userTurn, float maxSeconds)
+        {
+            bool userAsked = false;
+            Action<PokerPlayerInfo, float, PokerGameData, bool> asked = (p, t, d, s) => { if (p.IsHuman) userAsked = true; };
+            PokerEventHandler.PokerRoomWaitingForDecisionEvent += asked;
+            try
+            {
                 float start = Time.time;
-                while (ranking == null && Time.time - start < maxSeconds)
+                while (!done() && Time.time - start < maxSeconds)
                 {
-                    EngineLoop.RunUntil(() => userAsked || ranking != null, maxSeconds);
+                    EngineLoop.RunUntil(() => userAsked || done(), maxSeconds);
                     if (userAsked)
                     {
                         userAsked = false;
@@ -49,10 +67,36 @@ namespace Game.Tests
             finally
             {
                 PokerEventHandler.PokerRoomWaitingForDecisionEvent -= asked;
-                PokerEventHandler.PokerRoomEndGameEvent -= ended;
             }
-            Assert.NotNull(ranking);
-            return ranking;
+        }
+
+        private static void Check()
+        {
+            UnityEngine.Object.FindObjectOfType<CheckButton>().ButtonClicked();
+        }
+
+        private static void Fold()
+        {
+            UnityEngine.Object.FindObjectOfType<FoldButton>().ButtonClicked();
+        }
+
+        /// <summary>The exceptions logged while a job runs: the engine logs one thrown in a frame and goes on.</summary>
+        private sealed class LoggedExceptions : List<string>, IDisposable
+        {
+            public LoggedExceptions()
+            {
+                Application.logMessageReceived += Keep;
+            }
+
+            private void Keep(string message, string stack, LogType type)
+            {
+                if (type == LogType.Exception) Add(message);
+            }
+
+            public void Dispose()
+            {
+                Application.logMessageReceived -= Keep;
+            }
         }
 
         [Fact]
@@ -61,7 +105,7 @@ namespace Game.Tests
             Spot spot = StartSpotMatch();
             long chipsAtTable = PlayerManager.Instance.UserInfo.TotalChips;
 
-            List<PokerPlayerInfo> ranking = PlayToEnd(() => UnityEngine.Object.FindObjectOfType<CheckButton>().ButtonClicked());
+            List<PokerPlayerInfo> ranking = PlayToEnd(Check);
 
             int place = ranking.First(p => p.IsHuman).Rank;
             Assert.Equal(place, MatchManager.Instance.LastResult.placeNumber);
@@ -75,22 +119,119 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
         }
 
-        [Fact]
-        public void SavedMatchResumesWhereItStopped()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SavedMatchResumesAtTheStartAndPlaysToItsEndOrIsLeft(bool leave)
         {
             string dataPath = Boot.NewDataPath();
             StartSpotMatch(dataPath);
             EngineLoop.RunUntil(() => PokerController.Instance.GetPlayers().Any(p => p.IsHuman && p.AvailableActions.Count > 0), 600);
             PokerGameData saved = JsonUtility.FromJson<PokerGameSaveData>(SaveAndLoadProxy.Instance.Load("PokerGameSaveData")).pokerGameData;
 
-            Boot.ToWorld(dataPath);
-            Assert.True(TournamentManager.Instance.StartSavedTournament());
-            Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30));
+            // The program starts again and takes the saved match up where it stopped.
+            Boot.ToSceneWithMap(dataPath, "Poker");
+            using (var exceptions = new LoggedExceptions())
+            {
+                Assert.True(EngineLoop.RunUntil(() => PokerController.Instance != null && PokerController.Instance.GetPlayers().Count > 0, 30));
+                List<PokerPlayerInfo> players = PokerController.Instance.GetPlayers();
+                Assert.Equal(saved.Players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet), players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet));
+                Assert.True(EngineLoop.RunUntil(() => players.First(p => p.IsHuman).AvailableActions.Count > 0, 120), "the resumed table did not ask the user again");
 
-            List<PokerPlayerInfo> players = PokerController.Instance.GetPlayers();
-            Assert.Equal(saved.Players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet), players.Select(p => p.PlayerId + ":" + p.Stack + ":" + p.RoundBet));
-            Assert.Equal(saved.RoundNumber, MatchManager.Instance.GetPokerGameSaveData().pokerGameData.RoundNumber);
-            Assert.True(EngineLoop.RunUntil(() => players.First(p => p.IsHuman).AvailableActions.Count > 0, 120), "the resumed table did not ask the user again");
+                if (leave)
+                {
+                    UnityEngine.Object.FindObjectOfType<HUD>().LeavePokerClicked();
+                    EngineLoop.Run(1);
+                    UnityEngine.Object.FindObjectOfType<LeavePokerMenu>().LeaveClicked();
+                    Assert.Equal(-1, MatchManager.Instance.LastResult.placeNumber);
+                }
+                else
+                {
+                    List<PokerPlayerInfo> ranking = PlayToEnd(Check);
+                    Assert.Equal(ranking.First(p => p.IsHuman).Rank, MatchManager.Instance.LastResult.placeNumber);
+                    EngineLoop.Run(10);
+                    EndPokerPopup won = UnityEngine.Object.FindObjectOfType<EndPokerPopup>();
+                    if (won != null) won.OkClicked();
+                    else UnityEngine.Object.FindObjectOfType<EndPokerLostPopup>().OkClicked();
+                }
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "the resumed match did not go back to the World");
+                Assert.Empty(exceptions);
+            }
+            Assert.True(string.IsNullOrEmpty(SaveAndLoadProxy.Instance.Load("PokerGameSaveData")), "the save outlived the match");
+        }
+
+        [Fact]
+        public void UserTurnWaitsForTheUser()
+        {
+            StartSpotMatch();
+            PokerPlayerInfo user = PokerController.Instance.GetPlayers().First(p => p.IsHuman);
+            Assert.True(EngineLoop.RunUntil(() => user.AvailableActions.Count > 0, 600), "the user was never asked");
+            EngineLoop.Run(120);
+            Assert.NotEmpty(user.AvailableActions);
+            Assert.False(user.Folded);
+        }
+
+        [Fact]
+        public void RankingHandRankingAndLastHandMenusOpenFromTheirButtonsWhileTheMatchGoesOn()
+        {
+            StartSpotMatch();
+            string you = LanguageManager.GetText("YOU").ToUpper();
+            int hands = 0;
+            List<string> byStack = null;
+            Action<PokerGameData> newRound = d =>
+            {
+                hands++;
+                byStack = d.TotalPlayers.OrderByDescending(p => p.Stack).Select(p => p.IsHuman ? you : p.Name).ToList();
+            };
+            PokerEventHandler.PokerRoomNewRoundEvent += newRound;
+            using (var exceptions = new LoggedExceptions())
+            {
+                try
+                {
+                    UnityEngine.Object.FindObjectOfType<RankingMenuButton>().OnClick();
+                    EngineLoop.Run(2);
+                    PokerRankingMenu ranking = UnityEngine.Object.FindObjectOfType<PokerRankingMenu>();
+                    Assert.NotNull(ranking);
+                    HUD.Instance.CloseMenuClicked();
+                    UnityEngine.Object.FindObjectOfType<HandRankingMenuButton>().OnClick();
+                    EngineLoop.Run(1);
+                    HandRankingMenu handRanking = UnityEngine.Object.FindObjectOfType<HandRankingMenu>();
+                    Assert.NotNull(handRanking);
+                    handRanking.Hide();
+
+                    // The match goes on to a hand shown down, the last hand: its results, best first.
+                    LastHandResultDataList last = MatchManager.Instance.GetLastHandResultData();
+                    PlayUntil(() => last.lastHandResultDataList.Count > 0 && hands >= 2, Fold, 3000);
+                    Assert.True(last.lastHandResultDataList.Count > 0 && hands >= 2, "the match stopped after the menus");
+                    UnityEngine.Object.FindObjectOfType<LastHandMenuButton>().OnClick();
+                    EngineLoop.Run(1);
+                    LastHandMenu lastHand = UnityEngine.Object.FindObjectOfType<LastHandMenu>();
+                    Assert.Equal(last.lastHandResultDataList.Count, lastHand.GetComponentsInChildren<LastHandResult>().Length);
+
+                    // The ranking, kept from its first showing, lists the players by stack as each hand starts.
+                    Assert.Equal(byStack, ranking.entries.Where(e => e.gameObject.activeSelf).Select(e => e.playerName.text));
+                }
+                finally
+                {
+                    PokerEventHandler.PokerRoomNewRoundEvent -= newRound;
+                }
+                Assert.Empty(exceptions);
+            }
+        }
+
+        [Fact]
+        public void LeavingTheTableAfterTheMatchEndedKeepsItsResult()
+        {
+            StartSpotMatch();
+            int finished = MatchManager.Instance.AmountMatchesFinished;
+            int place = PlayToEnd(Fold).First(p => p.IsHuman).Rank;
+
+            HUD.Instance.LeavePokerClicked();
+            EngineLoop.Run(1);
+            UnityEngine.Object.FindObjectOfType<LeavePokerMenu>().LeaveClicked();
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "leaving did not go back to the World");
+            Assert.Equal(place, MatchManager.Instance.LastResult.placeNumber);
+            Assert.Equal(finished + 1, MatchManager.Instance.AmountMatchesFinished);
         }
 
         [Fact]
@@ -106,6 +247,128 @@ namespace Game.Tests
             Assert.Equal(1, MatchManager.Instance.LastResult.placeNumber);
             Assert.Equal(chipsAtTable + MatchManager.Instance.GetChipsPrize(spot, 1), PlayerManager.Instance.UserInfo.TotalChips);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<EndPokerPopup>());
+        }
+
+        /// <summary>
+        /// Boots to the World with the rivals' spots placed in the map's cluster as the World scene holds them, opens the
+        /// ladder from the HUD's notorious button, challenges the last rival, accepts, and taps the start popup away.
+        /// </summary>
+        private static Spot StartNotoriousMatch()
+        {
+            // The HUD shows the notorious button from the first match won.
+            Boot.ToWorldWithMap();
+            Singleton<Statistics>.Instance.data.totalMatchesWon = 1;
+            Boot.ReturnToWorld();
+            Spot spot = null;
+            Transform holder = WorldManager.Instance.clusters[0].transform;
+            for (int i = 1; i <= 10; i++)
+            {
+                spot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("World/Spot"), holder)).GetComponent<Spot>();
+                spot.spotId = "NOTORIOUS_" + i;
+                spot.spotType = SpotType.NotoriousSpot;
+                spot.matchInfo = new MatchInfo(spot.spotId, PokerType.TEXAS_HOLDEM, 0, 1000, 0, 2, 0, false, TableSize.FIVE, 2, 100, 5000);
+                spot.data = new SpotData();
+                WorldManager.Instance.notoriousSpots.Add(spot);
+                spot.gameObject.SetActive(true);
+            }
+            PlayerManager.Instance.UserChips += 1000;
+            EngineLoop.Run(1);
+
+            UnityEngine.Object.FindObjectOfType<NotoriousButton>().Clicked();
+            EngineLoop.Run(1);
+            UnityEngine.Object.FindObjectOfType<NotoriousMenu>().GetComponentsInChildren<NotoriousBar>()
+                .Single(b => b.notoriousIndex >= 0 && b.challengeButton.gameObject.activeSelf).Challenge();
+            EngineLoop.Run(0.5f);
+            Assert.IsType<NotoriousChallengePopup>(MapCanvas._openedPopup).AcceptPressed();
+            Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && UnityEngine.Object.FindObjectOfType<StartNotoriousPokerPopup>() != null, 30), "the notorious match did not start");
+            UnityEngine.Object.FindObjectOfType<StartNotoriousPokerPopup>().HidePanel();
+            return spot;
+        }
+
+        [Fact]
+        public void LostNotoriousMatchShowsItsPopupAndOkGoesBackToTheWorld()
+        {
+            StartNotoriousMatch();
+            int position = NotoriousList.Instance.UserNotoriousPosition;
+            long chips = PlayerManager.Instance.UserChips;
+            int finished = MatchManager.Instance.AmountMatchesFinished;
+            using (var exceptions = new LoggedExceptions())
+            {
+                PlayToEnd(Fold);
+                EngineLoop.Run(5);
+                UnityEngine.Object.FindObjectOfType<EndNotoriousPokerLostPopup>().OkClicked();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
+                Assert.Empty(exceptions);
+            }
+            Assert.Equal(2, MatchManager.Instance.LastResult.placeNumber);
+            Assert.Equal(finished + 1, MatchManager.Instance.AmountMatchesFinished);
+            Assert.Equal(position, NotoriousList.Instance.UserNotoriousPosition);
+            Assert.Equal(chips, PlayerManager.Instance.UserChips);
+        }
+
+        [Fact]
+        public void WonNotoriousMatchClimbsTheLadderPaysItsPrizeAndOkOpensTheLadder()
+        {
+            Spot spot = StartNotoriousMatch();
+            int position = NotoriousList.Instance.UserNotoriousPosition;
+            long chips = PlayerManager.Instance.UserChips;
+            int tickets = PlayerManager.Instance.UserTickets;
+            int finished = MatchManager.Instance.AmountMatchesFinished;
+            using (var exceptions = new LoggedExceptions())
+            {
+                EngineLoop.Run(5);
+                new GameObject("Cheats").AddComponent<CheatMenu>().WinPoker(1);
+                EngineLoop.Run(5);
+                EndNotoriousPokerPopup popup = UnityEngine.Object.FindObjectOfType<EndNotoriousPokerPopup>();
+                Assert.Equal("YOU DEFEATED NUMBER 10", popup.title.GetComponent<UnityEngine.UI.Text>().text);
+                popup.OkClicked();
+                Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<NotoriousMenu>() != null, 30), "OK did not open the ladder");
+
+                // The ladder closed, the user leaves the table for the World.
+                HUD.Instance.CloseMenuClicked();
+                HUD.Instance.LeavePokerClicked();
+                EngineLoop.Run(1);
+                UnityEngine.Object.FindObjectOfType<LeavePokerMenu>().LeaveClicked();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "leaving did not go back to the World");
+                Assert.Empty(exceptions);
+            }
+            Assert.Equal(finished + 1, MatchManager.Instance.AmountMatchesFinished);
+            Assert.Equal(position - 1, NotoriousList.Instance.UserNotoriousPosition);
+            Assert.Equal(chips + MatchManager.Instance.GetChipsPrize(spot, 1), PlayerManager.Instance.UserChips);
+            Assert.Equal(tickets + 2, PlayerManager.Instance.UserTickets);
+            Assert.Equal(1, MatchManager.Instance.LastResult.placeNumber);
+        }
+
+        [Fact]
+        public void SeventhDailyChallengeStartsFromTheFreeChipsMenuAndItsTicketPrizeIsPaidAndOkGoesBackToTheWorld()
+        {
+            Boot.ToWorldWithMap();
+            DailyChallengeData data = DailyChallengeManager.Instance.GetDailyChallengeData();
+            // The first six were won on earlier days and the cooldown since is over (the clock is the device's).
+            data.challengeIndex = 6;
+            data.cooldownEndTime = TimeManager.Instance.RealTime - 1;
+            long chips = PlayerManager.Instance.UserChips;
+            int tickets = PlayerManager.Instance.UserTickets;
+            using (var exceptions = new LoggedExceptions())
+            {
+                MenuManager.Instance.Show<FreeChipsMenu>(); // as the HUD's free chips button does
+                EngineLoop.Run(1);
+                DailyChallenge seventh = UnityEngine.Object.FindObjectOfType<FreeChipsDailyChallenge>().challenges[6];
+                Assert.Equal(ChallengeState.Playable, seventh.challengeState);
+                seventh.OnClick();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30), "the daily challenge did not start its match");
+                Assert.Equal(SpotType.DailyChallengeSpot, MatchManager.Instance.CurrentSpot.spotType);
+                EngineLoop.Run(10);
+
+                new GameObject("Cheats").AddComponent<CheatMenu>().WinPoker(1);
+                EngineLoop.Run(5);
+                UnityEngine.Object.FindObjectOfType<EndPokerPopup>().OkClicked();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
+                Assert.Empty(exceptions);
+            }
+            Assert.Equal(tickets + 1, PlayerManager.Instance.UserTickets);
+            Assert.Equal(chips, PlayerManager.Instance.UserChips); // a free match; the last prize is the ticket alone
+            Assert.Equal(0, data.challengeIndex);
         }
 
         [Fact]
@@ -130,7 +393,7 @@ namespace Game.Tests
             List<PokerPlayerInfo> ranking;
             try
             {
-                ranking = PlayToEnd(() => UnityEngine.Object.FindObjectOfType<FoldButton>().ButtonClicked());
+                ranking = PlayToEnd(Fold);
             }
             finally
             {
