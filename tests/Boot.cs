@@ -229,4 +229,26 @@ namespace Game.Tests
             return spots;
         }
     }
+
+    /// <summary>
+    /// The errors and exceptions the engine logs while a job runs, from its creation until it is disposed: the engine
+    /// logs an exception thrown in a frame and goes on, so a job that broke may still seem to have done its work.
+    /// </summary>
+    public sealed class LoggedErrors : List<string>, IDisposable
+    {
+        public LoggedErrors()
+        {
+            Application.logMessageReceived += Keep;
+        }
+
+        private void Keep(string message, string stack, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception) Add(message);
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Keep;
+        }
+    }
 }

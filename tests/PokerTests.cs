@@ -80,25 +80,6 @@ namespace Game.Tests
             UnityEngine.Object.FindObjectOfType<FoldButton>().ButtonClicked();
         }
 
-        /// <summary>The exceptions logged while a job runs: the engine logs one thrown in a frame and goes on.</summary>
-        private sealed class LoggedExceptions : List<string>, IDisposable
-        {
-            public LoggedExceptions()
-            {
-                Application.logMessageReceived += Keep;
-            }
-
-            private void Keep(string message, string stack, LogType type)
-            {
-                if (type == LogType.Exception) Add(message);
-            }
-
-            public void Dispose()
-            {
-                Application.logMessageReceived -= Keep;
-            }
-        }
-
         [Fact]
         public void MatchFromWorldPlaysToEndPaysPlacePrizeAndReturnsToWorld()
         {
@@ -131,7 +112,7 @@ namespace Game.Tests
 
             // The program starts again and takes the saved match up where it stopped.
             Boot.ToSceneWithMap(dataPath, "Poker");
-            using (var exceptions = new LoggedExceptions())
+            using (var errors = new LoggedErrors())
             {
                 Assert.True(EngineLoop.RunUntil(() => PokerController.Instance != null && PokerController.Instance.GetPlayers().Count > 0, 30));
                 List<PokerPlayerInfo> players = PokerController.Instance.GetPlayers();
@@ -155,7 +136,7 @@ namespace Game.Tests
                     else UnityEngine.Object.FindObjectOfType<EndPokerLostPopup>().OkClicked();
                 }
                 Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "the resumed match did not go back to the World");
-                Assert.Empty(exceptions);
+                Assert.Empty(errors);
             }
             Assert.True(string.IsNullOrEmpty(SaveAndLoadProxy.Instance.Load("PokerGameSaveData")), "the save outlived the match");
         }
@@ -184,7 +165,7 @@ namespace Game.Tests
                 byStack = d.TotalPlayers.OrderByDescending(p => p.Stack).Select(p => p.IsHuman ? you : p.Name).ToList();
             };
             PokerEventHandler.PokerRoomNewRoundEvent += newRound;
-            using (var exceptions = new LoggedExceptions())
+            using (var errors = new LoggedErrors())
             {
                 try
                 {
@@ -215,7 +196,7 @@ namespace Game.Tests
                 {
                     PokerEventHandler.PokerRoomNewRoundEvent -= newRound;
                 }
-                Assert.Empty(exceptions);
+                Assert.Empty(errors);
             }
         }
 
@@ -292,13 +273,13 @@ namespace Game.Tests
             int position = NotoriousList.Instance.UserNotoriousPosition;
             long chips = PlayerManager.Instance.UserChips;
             int finished = MatchManager.Instance.AmountMatchesFinished;
-            using (var exceptions = new LoggedExceptions())
+            using (var errors = new LoggedErrors())
             {
                 PlayToEnd(Fold);
                 EngineLoop.Run(5);
                 UnityEngine.Object.FindObjectOfType<EndNotoriousPokerLostPopup>().OkClicked();
                 Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
-                Assert.Empty(exceptions);
+                Assert.Empty(errors);
             }
             Assert.Equal(2, MatchManager.Instance.LastResult.placeNumber);
             Assert.Equal(finished + 1, MatchManager.Instance.AmountMatchesFinished);
@@ -314,7 +295,7 @@ namespace Game.Tests
             long chips = PlayerManager.Instance.UserChips;
             int tickets = PlayerManager.Instance.UserTickets;
             int finished = MatchManager.Instance.AmountMatchesFinished;
-            using (var exceptions = new LoggedExceptions())
+            using (var errors = new LoggedErrors())
             {
                 EngineLoop.Run(5);
                 new GameObject("Cheats").AddComponent<CheatMenu>().WinPoker(1);
@@ -330,7 +311,7 @@ namespace Game.Tests
                 EngineLoop.Run(1);
                 UnityEngine.Object.FindObjectOfType<LeavePokerMenu>().LeaveClicked();
                 Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "leaving did not go back to the World");
-                Assert.Empty(exceptions);
+                Assert.Empty(errors);
             }
             Assert.Equal(finished + 1, MatchManager.Instance.AmountMatchesFinished);
             Assert.Equal(position - 1, NotoriousList.Instance.UserNotoriousPosition);
@@ -349,7 +330,7 @@ namespace Game.Tests
             data.cooldownEndTime = TimeManager.Instance.RealTime - 1;
             long chips = PlayerManager.Instance.UserChips;
             int tickets = PlayerManager.Instance.UserTickets;
-            using (var exceptions = new LoggedExceptions())
+            using (var errors = new LoggedErrors())
             {
                 MenuManager.Instance.Show<FreeChipsMenu>(); // as the HUD's free chips button does
                 EngineLoop.Run(1);
@@ -364,7 +345,7 @@ namespace Game.Tests
                 EngineLoop.Run(5);
                 UnityEngine.Object.FindObjectOfType<EndPokerPopup>().OkClicked();
                 Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
-                Assert.Empty(exceptions);
+                Assert.Empty(errors);
             }
             Assert.Equal(tickets + 1, PlayerManager.Instance.UserTickets);
             Assert.Equal(chips, PlayerManager.Instance.UserChips); // a free match; the last prize is the ticket alone

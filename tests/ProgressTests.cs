@@ -14,6 +14,9 @@ namespace Game.Tests
         /// <summary>The log as a user reads it: each line, errors and exceptions marked "[Error]".</summary>
         private readonly List<string> _log = new List<string>();
 
+        /// <summary>The errors logged since the job began (they are cleared when it begins).</summary>
+        private readonly LoggedErrors _errors = new LoggedErrors();
+
         public ProgressTests()
         {
             Application.logMessageReceived += Keep;
@@ -22,20 +25,12 @@ namespace Game.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= Keep;
+            _errors.Dispose();
         }
 
         private void Keep(string message, string stack, LogType type)
         {
             _log.Add((type == LogType.Error || type == LogType.Exception ? "[Error] " : "") + message);
-        }
-
-        /// <summary>
-        /// The errors logged since the job began (the log is cleared when it begins), but for the test map's spot
-        /// names, whose texts the scene's spots carry.
-        /// </summary>
-        private IEnumerable<string> Errors
-        {
-            get { return _log.Where(l => l.StartsWith("[Error]") && !new[] { "MIAMI", "DALLAS", "ATLANTICCITY" }.Any(id => l.EndsWith("key= " + id))); }
         }
 
         [Fact]
@@ -96,7 +91,7 @@ namespace Game.Tests
             Assert.Equal(SponsorState.ACTIVE, sponsors.Load("2").state);
             Assert.Same(winDeal, menu.activeSlots[0].SponsorDeal);
             EngineLoop.Run(1);
-            Assert.False(Errors.Any(), string.Join("\n", Errors));
+            Assert.Empty(_errors);
 
             var rewards = new List<SponsorDeal>();
             System.Action<SponsorDeal> onReward = d => rewards.Add(d);
@@ -190,7 +185,7 @@ namespace Game.Tests
         {
             Boot.ToWorldWithMap();
             PlayerManager player = PlayerManager.Instance;
-            _log.Clear();
+            _errors.Clear();
 
             StatusSymbolMenu menu = MenuManager.Instance.Show<StatusSymbolMenu>();
             Assert.Equal(4, menu.contentHolder.childCount);
@@ -217,7 +212,7 @@ namespace Game.Tests
             MenuManager.Instance.Show<StatusSymbolMenu>();
             Assert.Equal(4, menu.contentHolder.childCount);
             player.UserReputation += 10;
-            Assert.False(Errors.Any(), string.Join("\n", Errors));
+            Assert.Empty(_errors);
         }
 
         [Fact]
@@ -274,7 +269,7 @@ namespace Game.Tests
             Assert.Null(objectives.GetActiveObjective());
             Assert.Equal(ObjectiveMenu.ObjectiveMenuState.IdleWithObjectives, menu.GetCurrentState());
             EngineLoop.Run(3);
-            Assert.False(Errors.Any(), string.Join("\n", Errors));
+            Assert.Empty(_errors);
         }
 
         [Fact]
@@ -358,7 +353,7 @@ namespace Game.Tests
             Assert.Equal(chipsBoard.progress, GooglePlayGames.PlayGamesPlatform.Instance.ReportedScores[chipsBoard.GPGS_id]);
         }
 
-        /// <summary>Boots a new player into the World and lets the intro end; the log starts after it.</summary>
+        /// <summary>Boots a new player into the World and lets the intro end; the errors are kept from after it.</summary>
         private void ToWorldPastTheIntro()
         {
             Boot.ToWorld();
@@ -366,7 +361,7 @@ namespace Game.Tests
             MapEvents.OnIntroCompleted += () => ended = true;
             Assert.True(EngineLoop.RunUntil(() => ended, 60), "the intro did not end");
             EngineLoop.Run(1);
-            _log.Clear();
+            _errors.Clear();
         }
 
         /// <summary>A daily challenge slot as the free chips menu holds it.</summary>

@@ -190,10 +190,7 @@ namespace Game.Tests
         public void RateUsPaysOnceAndOnTheReturnFromTheStoreItsSectionPlaysTheReward()
         {
             Boot.ToWorld();
-            var exceptions = new List<string>();
-            Application.LogCallback keep = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
-            Application.logMessageReceived += keep;
-            try
+            using (var errors = new LoggedErrors())
             {
                 HUD.Instance.freeChipsButton.GetComponent<FreeChipsButton>().OnClick();
                 EngineLoop.Run(2);
@@ -211,12 +208,8 @@ namespace Game.Tests
                 EngineLoop.Run(3);
                 Assert.Equal("rewarded", SaveAndLoadProxy.Instance.Load(FreeChipsMenu.SAVE_KEY_RATEUS));
                 Assert.Equal(chips + 1000, PlayerManager.Instance.UserChips);
+                Assert.Empty(errors);
             }
-            finally
-            {
-                Application.logMessageReceived -= keep;
-            }
-            Assert.Empty(exceptions);
         }
 
         [Fact]

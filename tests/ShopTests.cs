@@ -82,21 +82,6 @@ namespace Game.Tests
             Assert.False(menu.gameObject.activeSelf);
         }
 
-        private static readonly List<string> s_errors = new List<string>();
-
-        private static void KeepErrors(string message, string stack, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception) s_errors.Add(message);
-        }
-
-        /// <summary>From here on the test's errors and exceptions are kept in s_errors.</summary>
-        private static void WatchErrors()
-        {
-            s_errors.Clear();
-            Application.logMessageReceived -= KeepErrors;
-            Application.logMessageReceived += KeepErrors;
-        }
-
         /// <summary>The player has no chips left and comes back from a table: the out-of-chips offer shows.</summary>
         private static OfferMenu ComeBackWithoutChips()
         {
@@ -122,7 +107,7 @@ namespace Game.Tests
             Boot.ToWorldWithMap();
             OfferMenu menu = ComeBackWithoutChips();
             EngineLoop.Run(2);
-            WatchErrors();
+            using var errors = new LoggedErrors();
 
             menu.Hide();
             EngineLoop.Run(2);
@@ -137,7 +122,7 @@ namespace Game.Tests
 
             Assert.Equal(panel.OfferData.product.chips, PlayerManager.Instance.UserChips);
             Assert.False(OfferManager.Instance.HasActiveOffer());
-            Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
+            Assert.Empty(errors);
         }
 
         [Fact]

@@ -16,27 +16,24 @@ namespace Game.Tests
         /// <summary>Backend and social actions as the connectors answered them: name, message, args.</summary>
         private readonly List<Tuple<string, string, object[]>> _answered = new List<Tuple<string, string, object[]>>();
 
-        /// <summary>Exceptions logged after a boot (the social jobs run after it).</summary>
-        private readonly List<string> _exceptions = new List<string>();
+        /// <summary>Errors logged after each boot (the social jobs run after it), those after an earlier boot kept.</summary>
+        private LoggedErrors _errors;
 
         /// <summary>Boots, then listens to the connectors' answers first in line, so a later listener's exception cannot hide one.</summary>
         private void Start(string data = null)
         {
-            Application.logMessageReceived -= OnLog;
+            LoggedErrors before = _errors;
+            before?.Dispose();
             Boot.ToWorld(data);
-            Application.logMessageReceived += OnLog;
+            _errors = new LoggedErrors();
+            if (before != null) _errors.AddRange(before);
             APIManager.OnAPIActionComplete = OnAnswered + APIManager.OnAPIActionComplete;
         }
 
         public void Dispose()
         {
             APIManager.OnAPIActionComplete -= OnAnswered;
-            Application.logMessageReceived -= OnLog;
-        }
-
-        private void OnLog(string message, string stack, LogType type)
-        {
-            if (type == LogType.Exception) _exceptions.Add(message);
+            _errors?.Dispose();
         }
 
         private void OnAnswered(string action, IAPIProxy proxy, string message, params object[] args)
@@ -184,7 +181,7 @@ namespace Game.Tests
             Assert.Contains("player-ann", Answered("backendGetSocialFriendlist").Select(a => a.Item3[1]));
             IxdeTo.PokerWorld.FriendsFriendPlayerItem you = social.GetComponentsInChildren<IxdeTo.PokerWorld.FriendsFriendPlayerItem>().Single();
             Assert.Contains(you.GetComponentsInChildren<Text>(true), t => t.text == LanguageManager.GetText("YOU").ToUpper());
-            Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
+            Assert.Empty(_errors);
         }
 
         [Fact]
@@ -210,7 +207,7 @@ namespace Game.Tests
             MenuManager.Instance.GetMenu<FriendCodeMenu>().OnCloseClicked();
             social.Hide();
             EngineLoop.Run(1);
-            Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
+            Assert.Empty(_errors);
         }
 
         [Fact]
@@ -263,7 +260,7 @@ namespace Game.Tests
                 Assert.False(MenuManager.Instance.MenuOpen("ReferFriendMenu"));
                 Assert.Equal(2, ReferralManager.Instance.ReceivedInviterRewardCount);
             }
-            Assert.True(_exceptions.Count == 0, string.Join("\n", _exceptions));
+            Assert.Empty(_errors);
         }
 
         [Fact]

@@ -120,17 +120,6 @@ namespace Game.Tests
             Assert.Equal(expected == SpotState.Completed, SaveAndLoadProxy.Instance.HasKey(spotId));
         }
 
-        /// <summary>Errors and exceptions the engine logs while a job runs.</summary>
-        private static List<string> CollectErrors()
-        {
-            var errors = new List<string>();
-            Application.logMessageReceived += (text, stack, type) =>
-            {
-                if (type == LogType.Error || type == LogType.Exception) errors.Add(text);
-            };
-            return errors;
-        }
-
         [Fact]
         public void FirstWonMatchTrophyClickShowsTheNotoriousTipAndFreesTheQueue()
         {
@@ -138,7 +127,7 @@ namespace Game.Tests
             // As the end of the first won match leaves it.
             Statistics.Instance.data.totalMatchesWon = 1;
             MatchManager.Instance.LastResult = new MatchResult(1) { spotId = "MIAMI" };
-            List<string> errors = CollectErrors();
+            using var errors = new LoggedErrors();
             Boot.ReturnToWorld();
             EngineLoop.Run(2);
 
@@ -158,7 +147,7 @@ namespace Game.Tests
         public void ScrollingOverAClusterRecoloursTheWorldAndTheHomeButtonScrollsBack()
         {
             Dictionary<string, Spot> spots = Boot.ToWorldWithTwoClusters();
-            List<string> errors = CollectErrors();
+            using var errors = new LoggedErrors();
             Material land = WorldManager.Instance.worldRenderers[0].material;
             Assert.True(ClusterManager.Instance.GetLandColorOfCluster(ClusterID.CLUSTER1) == land.color);
             var home = HUD.Instance.homeButton.GetComponent<RectTransform>();
@@ -182,7 +171,7 @@ namespace Game.Tests
         public void MiniMenuBoatButtonsAndBoatLabelsOpenTheBoatPopups()
         {
             Boot.ToWorldWithMap();
-            List<string> errors = CollectErrors();
+            using var errors = new LoggedErrors();
             var menu = HUD.Instance.GetComponentInChildren<MiniMenuButton>();
 
             menu.OnClick();
@@ -213,7 +202,7 @@ namespace Game.Tests
         public void SpotPopupsShowTheirTexts()
         {
             Dictionary<string, Spot> spots = Boot.ToWorldWithTwoClusters();
-            List<string> errors = CollectErrors();
+            using var errors = new LoggedErrors();
 
             Click(spots["MIAMI"]);
             var info = (SpotInfoPopup)MapCanvas._openedPopup;
@@ -238,7 +227,7 @@ namespace Game.Tests
         {
             Dictionary<string, Spot> spots = Boot.ToWorldWithTwoClusters();
             MatchManager.Instance.LastResult = new MatchResult(1) { spotId = "ATLANTICCITY" };
-            List<string> errors = CollectErrors();
+            using var errors = new LoggedErrors();
             Boot.ReturnToWorld();
             Assert.NotEqual(SpotState.Unlocked, spots["RIODEJANEIRO"].state);
 
