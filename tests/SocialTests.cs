@@ -129,13 +129,18 @@ namespace Game.Tests
             Assert.NotEmpty(Answered("backendGetSocialFriendlist"));
         }
 
-        /// <summary>Ann (with the player data her own saves gave the backend) asks to be a friend; the requests tab accepts.</summary>
-        private void AcceptRequestFromAnn()
+        /// <summary>Ann as the backend tells of her, with the player data her own saves gave it; her name under that key.</summary>
+        private static Dictionary<string, object> Ann(string nameKey)
         {
             var playerData = new Dictionary<string, object> { { "Chips", 12345 }, { "Level", 7 }, { "LastPlayedMatch", "MIAMI" } };
-            var challenger = new Dictionary<string, object> { { "id", "player-ann" }, { "name", "Ann" }, { "externalIds", new Dictionary<string, object> { { "FB", "fb-ann" } } },
+            return new Dictionary<string, object> { { "id", "player-ann" }, { nameKey, "Ann" }, { "externalIds", new Dictionary<string, object> { { "FB", "fb-ann" } } },
                 { "scriptData", new Dictionary<string, object> { { "playerData", playerData } } } };
-            var challenge = new Dictionary<string, object> { { "challengeId", "challenge-1" }, { "challenger", challenger } };
+        }
+
+        /// <summary>Ann asks to be a friend; the requests tab accepts.</summary>
+        private void AcceptRequestFromAnn()
+        {
+            var challenge = new Dictionary<string, object> { { "challengeId", "challenge-1" }, { "challenger", Ann("name") } };
             GS.QueueMessage(new ChallengeIssuedMessage(new GSData(new Dictionary<string, object> { { "challenge", challenge } })));
             GS.DeliverQueuedMessages();
             EngineLoop.Run(1);
@@ -159,6 +164,8 @@ namespace Game.Tests
             Assert.Empty(FriendManager.Instance.GetPlayerFriendsList);
             Assert.True(FriendManager.Instance.ShowUpsell);
 
+            // Once Ann is accepted, the backend lists her among the friends.
+            GS.QueueAnswer("ListGameFriendsRequest", new Dictionary<string, object> { { "friends", new List<object> { Ann("displayName") } } });
             AcceptRequestFromAnn();
             SocialMenu social = MenuManager.Instance.GetMenu<SocialMenu>();
             social.ClickedTab(1);
@@ -176,11 +183,13 @@ namespace Game.Tests
             Assert.Contains(texts, t => t.Contains("12")); // the chips, in the menu's short form
 
             // Ann's friends, from the backend: the user, who accepted her.
+            var you = new Dictionary<string, object> { { "id", GS.LocalPlayerId } };
+            GS.QueueAnswer("GET_FRIENDS_LIST", new Dictionary<string, object> { { "scriptData", new Dictionary<string, object> { { "friends", new List<object> { you } } } } });
             social.ClickedTab(1);
             EngineLoop.Run(1);
             Assert.Contains("player-ann", Answered("backendGetSocialFriendlist").Select(a => a.Item3[1]));
-            IxdeTo.PokerWorld.FriendsFriendPlayerItem you = social.GetComponentsInChildren<IxdeTo.PokerWorld.FriendsFriendPlayerItem>().Single();
-            Assert.Contains(you.GetComponentsInChildren<Text>(true), t => t.text == LanguageManager.GetText("YOU").ToUpper());
+            IxdeTo.PokerWorld.FriendsFriendPlayerItem row = social.GetComponentsInChildren<IxdeTo.PokerWorld.FriendsFriendPlayerItem>().Single();
+            Assert.Contains(row.GetComponentsInChildren<Text>(true), t => t.text == LanguageManager.GetText("YOU").ToUpper());
             Assert.Empty(_errors);
         }
 

@@ -1,6 +1,7 @@
-// Stand-in for the GameSparks SDK: GS (connection state, the local device player and the friends it accepted, queued errors and messages) and GameSparksUnity.
+// Stand-in for the GameSparks SDK: GS (connection state, the local device player, queued errors, answers and messages) and GameSparksUnity.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using GameSparks.Api.Messages;
@@ -11,8 +12,8 @@ namespace GameSparks.Core
 {
     /// <summary>
     /// The server connection. The stand-in has one local device player who is always
-    /// authenticated; requests answer at once. A test may queue an error for the next response
-    /// or a message for the listeners.
+    /// authenticated; requests answer at once. A test may queue an error for the next response,
+    /// the data of the next answer to one kind of request, or a message for the listeners.
     /// </summary>
     public static class GS
     {
@@ -21,12 +22,10 @@ namespace GameSparks.Core
 
         private static readonly Queue<string> _queuedErrors = new Queue<string>();
         private static readonly Queue<GSMessage> _queuedMessages = new Queue<GSMessage>();
+        private static readonly List<KeyValuePair<string, Dictionary<string, object>>> _queuedAnswers = new List<KeyValuePair<string, Dictionary<string, object>>>();
 
         /// <summary>Challenges issued to the player by delivered messages; a challenge list of state RECEIVED answers them.</summary>
         internal static readonly List<Dictionary<string, object>> ReceivedChallenges = new List<Dictionary<string, object>>();
-
-        /// <summary>Players who became the local player's friends by an accepted request, as a friend list lists them.</summary>
-        internal static readonly List<Dictionary<string, object>> Friends = new List<Dictionary<string, object>>();
 
         public static bool Available { get; internal set; }
 
@@ -37,6 +36,15 @@ namespace GameSparks.Core
         public static void QueueError(string message)
         {
             _queuedErrors.Enqueue(message);
+        }
+
+        /// <summary>
+        /// The next successful answer to a request of that kind (its class name, or a LogEventRequest's event key)
+        /// carries this data: what other players gave the server, which the stand-in has no rules to make up.
+        /// </summary>
+        public static void QueueAnswer(string kind, Dictionary<string, object> data)
+        {
+            _queuedAnswers.Add(new KeyValuePair<string, Dictionary<string, object>>(kind, data));
         }
 
         /// <summary>The message reaches its listeners on the next Send or DeliverQueuedMessages.</summary>
@@ -62,7 +70,7 @@ namespace GameSparks.Core
             ChallengeDeclinedMessage.Listener = null;
             ChallengeWithdrawnMessage.Listener = null;
             ReceivedChallenges.Clear();
-            Friends.Clear();
+            _queuedAnswers.Clear();
         }
 
         /// <summary>A player's friend code: twelve characters made from the player id, the same on every run.</summary>
@@ -74,38 +82,16 @@ namespace GameSparks.Core
             }
         }
 
-        /// <summary>The challenge leaves the received ones; accepted, its challenger (with "name" as "displayName") is a friend.</summary>
-        internal static void CompleteChallenge(string challengeId, bool accept)
-        {
-            Dictionary<string, object> challenge = ReceivedChallenges.Find(c => c.ContainsKey("challengeId") && (c["challengeId"] as string) == challengeId);
-            if (challenge == null)
-            {
-                return;
-            }
-            ReceivedChallenges.Remove(challenge);
-            IDictionary<string, object> challenger = challenge.ContainsKey("challenger") ? challenge["challenger"] as IDictionary<string, object> : null;
-            if (accept && challenger != null)
-            {
-                Dictionary<string, object> friend = new Dictionary<string, object>(challenger);
-                friend["displayName"] = challenger.ContainsKey("name") ? challenger["name"] : null;
-                Friends.Add(friend);
-            }
-        }
-
-        /// <summary>A friend of the local player has the local player among their friends; others' friends are unknown here.</summary>
-        internal static List<object> FriendsOf(string playerId)
-        {
-            List<object> friends = new List<object>();
-            if (Friends.Exists(f => f.ContainsKey("id") && (f["id"] as string) == playerId))
-            {
-                friends.Add(new Dictionary<string, object> { { "id", LocalPlayerId } });
-            }
-            return friends;
-        }
-
         internal static string TakeQueuedError()
         {
             return _queuedErrors.Count > 0 ? _queuedErrors.Dequeue() : null;
+        }
+
+        internal static Dictionary<string, object> TakeQueuedAnswer(string kind)
+        {
+            KeyValuePair<string, Dictionary<string, object>> answer = _queuedAnswers.FirstOrDefault(a => a.Key == kind);
+            _queuedAnswers.Remove(answer);
+            return answer.Value;
         }
 
         internal static void RaiseAuthenticated(string userId)

@@ -8,8 +8,8 @@ namespace GameSparks.Api.Requests
 {
     /// <summary>
     /// A request builder. Send answers synchronously: a queued error if a test queued one, else a
-    /// successful response whose data is what the request gave (else empty); queued messages are
-    /// delivered after the callback.
+    /// successful response whose data is an answer a test queued for its kind, else what the request
+    /// gave (else empty); queued messages are delivered after the callback.
     /// </summary>
     public abstract class GSTypedRequest<TRequest, TResponse>
         where TRequest : GSTypedRequest<TRequest, TResponse>
@@ -27,6 +27,9 @@ namespace GameSparks.Api.Requests
         /// <summary>The data of a successful response.</summary>
         protected abstract Dictionary<string, object> Answer();
 
+        /// <summary>The kind of request a test's queued answer is for.</summary>
+        protected virtual string Kind { get { return GetType().Name; } }
+
         /// <summary>Runs before the callback when the response has no error.</summary>
         protected virtual void Answered(TResponse response) { }
 
@@ -40,7 +43,7 @@ namespace GameSparks.Api.Requests
             }
             else
             {
-                data = Answer();
+                data = GS.TakeQueuedAnswer(Kind) ?? Answer();
             }
             data["@class"] = _responseClass;
 
@@ -88,9 +91,11 @@ namespace GameSparks.Api.Requests
             return this;
         }
 
+        protected override string Kind { get { return _eventKey; } }
+
         /// <summary>
         /// The script data echoes the event's attributes, plus what the event's caller reads: the local player's friend
-        /// code, an empty declined list, a friend's friends (the local player, who accepted that friend).
+        /// code, an empty declined list, an empty list of a friend's friends.
         /// </summary>
         protected override Dictionary<string, object> Answer()
         {
@@ -104,19 +109,10 @@ namespace GameSparks.Api.Requests
                     scriptData["declinedRequests"] = new List<object>();
                     break;
                 case "GET_FRIENDS_LIST":
-                    scriptData["friends"] = GS.FriendsOf(_attributes["friendId"] as string);
+                    scriptData["friends"] = new List<object>();
                     break;
             }
             return new Dictionary<string, object> { { "scriptData", scriptData } };
-        }
-
-        /// <summary>An answered friend request leaves the received ones; an accepted one makes its challenger a friend.</summary>
-        protected override void Answered(LogEventResponse response)
-        {
-            if (_eventKey == "ACCEPT_FRIEND_REQUEST" || _eventKey == "DECLINE_FRIEND_REQUEST")
-            {
-                GS.CompleteChallenge(_attributes["friendRequestId"] as string, _eventKey == "ACCEPT_FRIEND_REQUEST");
-            }
         }
     }
 
@@ -232,7 +228,7 @@ namespace GameSparks.Api.Requests
 
         protected override Dictionary<string, object> Answer()
         {
-            return new Dictionary<string, object> { { "friends", new List<object>(GS.Friends) } };
+            return new Dictionary<string, object> { { "friends", new List<object>() } };
         }
     }
 
