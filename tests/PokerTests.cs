@@ -80,6 +80,27 @@ namespace Game.Tests
             UnityEngine.Object.FindObjectOfType<FoldButton>().ButtonClicked();
         }
 
+        /// <summary>
+        /// The user's play on the program's test deck (PokerController.useTestDeck), whose hand with the ace wins each
+        /// showdown: all-in with that hand; with the other, check when it is free and fold otherwise.
+        /// </summary>
+        private static void AllInWithTheAce()
+        {
+            PokerPlayerInfo user = PokerController.Instance.GetPlayers().First(p => p.IsHuman);
+            DecisionInterface decision = UnityEngine.Object.FindObjectOfType<DecisionInterface>();
+            if (!user.HandCards.Any(c => c.Value == 14))
+            {
+                if (user.AvailableActions.Contains(PokerAction.CHECK)) Check();
+                else Fold();
+            }
+            else if (user.AvailableActions.Contains(PokerAction.BET) || user.AvailableActions.Contains(PokerAction.RAISE))
+            {
+                decision.AllInPresetClicked();
+                decision.betButton.ButtonClicked();
+            }
+            else Check();
+        }
+
         [Fact]
         public void MatchFromWorldPlaysToEndPaysPlacePrizeAndReturnsToWorld()
         {
@@ -291,14 +312,14 @@ namespace Game.Tests
         public void WonNotoriousMatchClimbsTheLadderPaysItsPrizeAndOkOpensTheLadder()
         {
             Spot spot = StartNotoriousMatch();
+            PokerController.Instance.useTestDeck = true;
             int position = NotoriousList.Instance.UserNotoriousPosition;
             long chips = PlayerManager.Instance.UserChips;
             int tickets = PlayerManager.Instance.UserTickets;
             int finished = MatchManager.Instance.AmountMatchesFinished;
             using (var errors = new LoggedErrors())
             {
-                EngineLoop.Run(5);
-                new GameObject("Cheats").AddComponent<CheatMenu>().WinPoker(1);
+                Assert.Equal(1, PlayToEnd(AllInWithTheAce).First(p => p.IsHuman).Rank);
                 EngineLoop.Run(5);
                 EndNotoriousPokerPopup popup = UnityEngine.Object.FindObjectOfType<EndNotoriousPokerPopup>();
                 Assert.Equal("YOU DEFEATED NUMBER 10", popup.title.GetComponent<UnityEngine.UI.Text>().text);
@@ -332,16 +353,16 @@ namespace Game.Tests
             int tickets = PlayerManager.Instance.UserTickets;
             using (var errors = new LoggedErrors())
             {
-                MenuManager.Instance.Show<FreeChipsMenu>(); // as the HUD's free chips button does
+                HUD.Instance.freeChipsButton.GetComponent<FreeChipsButton>().OnClick();
                 EngineLoop.Run(1);
                 DailyChallenge seventh = UnityEngine.Object.FindObjectOfType<FreeChipsDailyChallenge>().challenges[6];
                 Assert.Equal(ChallengeState.Playable, seventh.challengeState);
                 seventh.OnClick();
                 Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30), "the daily challenge did not start its match");
                 Assert.Equal(SpotType.DailyChallengeSpot, MatchManager.Instance.CurrentSpot.spotType);
-                EngineLoop.Run(10);
+                PokerController.Instance.useTestDeck = true;
 
-                new GameObject("Cheats").AddComponent<CheatMenu>().WinPoker(1);
+                Assert.Equal(1, PlayToEnd(AllInWithTheAce).First(p => p.IsHuman).Rank);
                 EngineLoop.Run(5);
                 UnityEngine.Object.FindObjectOfType<EndPokerPopup>().OkClicked();
                 Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");

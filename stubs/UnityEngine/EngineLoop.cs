@@ -234,6 +234,8 @@ namespace UnityEngine
         {
             if (s_suspend > 0 || go.m_template || go.m_destroyed) return;
             bool active = go.activeInHierarchy;
+            bool deactivating = go.m_deactivating;
+            go.m_deactivating = !active && go.m_activeSelf;
             foreach (Component c in go.m_components.ToArray())
             {
                 if (!(c is MonoBehaviour mb)) continue;
@@ -242,6 +244,7 @@ namespace UnityEngine
             }
             foreach (Transform child in go.m_transform.m_children.ToArray())
                 SyncTree(child.m_gameObject);
+            go.m_deactivating = deactivating;
         }
 
         private static void RunStarts()

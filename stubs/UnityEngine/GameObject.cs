@@ -15,6 +15,8 @@ namespace UnityEngine
         internal int m_sceneHandle;
         /// <summary>Part of a loaded prefab: an asset, no lifecycle, not found by Find.</summary>
         internal bool m_template;
+        /// <summary>Set while the object goes inactive with a parent (its OnDisable runs): as in the engine, it cannot then be deactivated itself.</summary>
+        internal bool m_deactivating;
 
         public GameObject() : this("New Game Object") { }
 
@@ -66,7 +68,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (m_activeSelf == value) return;
+            if (m_activeSelf == value || (!value && m_deactivating)) return;
             m_activeSelf = value;
             EngineLoop.SyncTree(this);
         }
