@@ -41,8 +41,10 @@ public class CalendarButton : MonoBehaviour
     private void Awake()
     {
         CalendarEvents.OnRemoteSettingsLoaded += OnRemoteSettingsLoaded;    
-        // A HUD made after the settings were loaded (each World load) hears of the calendar at once.
+        // A HUD made after the settings were loaded (each World load) hears of the calendar at once, and keeps its
+        // button once the calendar has been brought up this session.
         OnRemoteSettingsLoaded();
+        _active = Singleton<CalendarManager>.Instance.IsCalendarActive() && Singleton<CalendarManager>.Instance.ShownOnStartUp;
         // Hidden until one of the activation events or the calendar menu closing turns it on.
         gameObject.SetActive(false);
     }

@@ -36,6 +36,14 @@ public class CalendarManager : Singleton<CalendarManager>
     {
         get { return _claimsAvailable; }
     }
+    /// <summary>
+    /// True once this session's first scene after the start has brought the calendar up (its menu or its button), so
+    /// a HUD made by a later scene shows the button at once.
+    /// </summary>
+    public bool ShownOnStartUp
+    {
+        get { return shownOnStartUp; }
+    }
     private DateTime _startDateTime;
     private DateTime _endDateTime;
     private bool shownOnStartUp;

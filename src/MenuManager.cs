@@ -268,6 +268,12 @@ public class MenuManager : MonoBehaviour
             }
         }
 
+        // The map's mini menu takes back to close itself (MiniMenuButton), so the game stays.
+        if (HUD.Instance != null && HUD.Instance.MiniMenuBgClick.activeSelf)
+        {
+            return;
+        }
+
         Application.Quit();
     }
 

@@ -268,16 +268,18 @@ namespace Game.Tests
             RemoteSettings.Set("CALENDAR_OBJECTIVES", "{\"objectives\":[{\"type\":3,\"target\":1},{\"type\":3,\"target\":1},{\"type\":3,\"target\":1}]}");
             RemoteSettings.Set("CALENDAR_TRANSLATIONS", "{}");
             RemoteSettings.Set("CALENDAR_REWARDS_1", "{\"rewards\":[" + chest + "," + chest + "," + chest + "],\"endReward\":[{\"percentage\":100,\"level\":1,\"items\":[{\"id\":\"custom_avatar_1\",\"amount\":1}]},{\"percentage\":100,\"level\":2,\"items\":[{\"id\":\"custom_avatar_2\",\"amount\":1}]}],\"allClaimsReward\":\"custom_avatar_2\"}");
+            var errors = new LoggedErrors();
             try
             {
-                // The settings fetched at the start load the calendar.
-                Boot.ToWorld();
+                // The settings fetched at the start load the calendar, which opens on the map.
+                Boot.ToWorldWithMap();
                 CalendarManager calendar = CalendarManager.Instance;
                 Assert.True(calendar.IsCalendarActive());
                 Assert.Equal(1, calendar.CurrentDayIndex);
 
-                // The calendar shown and closed leaves its button on the map.
-                var menu = MenuManager.Instance.Show<CalendarMenu>();
+                // The calendar closed leaves its button on the map.
+                var menu = MenuManager.Instance.GetMenu<CalendarMenu>();
+                Assert.True(menu.gameObject.activeSelf);
                 EngineLoop.Run(3);
                 menu.CloseClicked();
                 EngineLoop.Run(1);
@@ -288,6 +290,9 @@ namespace Game.Tests
                 GameEvents.UserWonRound();
                 Assert.Equal(CalendarDayState.COMPLETED, calendar.GetDay(1).state);
 
+                // Back on the map from the table, its new HUD has the button.
+                Boot.ReturnToWorld();
+                Assert.True(HUD.Instance.calendarButton.gameObject.activeSelf);
                 HUD.Instance.calendarButton.OnClick();
                 EngineLoop.Run(3);
                 Assert.True(menu.gameObject.activeSelf);
@@ -304,6 +309,7 @@ namespace Game.Tests
                 Assert.Equal(1, Inventory.Instance.GetItem("superSpinToken").amount);
                 Assert.True(MenuManager.Instance.MenuOpen("ChestPopupMenu"));
                 Assert.True(calendar.GetDay(1).claimed);
+                Assert.Empty(errors);
 
                 // Opened again, the calendar offers no claim for the claimed day, and a claim anyway pays nothing.
                 HUD.Instance.calendarButton.OnClick();
@@ -318,6 +324,7 @@ namespace Game.Tests
             }
             finally
             {
+                errors.Dispose();
                 foreach (string key in new[] { "CALENDAR", "CALENDAR_OBJECTIVES", "CALENDAR_TRANSLATIONS", "CALENDAR_REWARDS_1" })
                     RemoteSettings.Set(key, null);
             }

@@ -10,7 +10,12 @@ namespace Game.Tests
         public void BootCreatesEachManagerOnceAndARestartReadsTheSavesBack()
         {
             string data = Boot.NewDataPath();
-            Boot.ToWorld(data);
+            using (var errors = new LoggedErrors())
+            {
+                // The start's focus and remote settings reach their listeners; none of them fails.
+                Boot.ToWorld(data);
+                Assert.Empty(errors);
+            }
 
             Assert.Single(Object.FindObjectsOfType<GameManager>());
             Assert.Single(Object.FindObjectsOfType<MenuManager>());
@@ -67,6 +72,12 @@ namespace Game.Tests
             Assert.True(MenuManager.Instance.MenuOpen("GooglePlayStoreSignInMenu"));
             Back();
             Assert.False(MenuManager.Instance.IsMenuOpen);
+            Assert.False(Application.isQuitRequested);
+
+            // Back with the map's mini menu open closes only that.
+            Object.FindObjectOfType<MiniMenuButton>().OnClick();
+            Back();
+            Assert.False(HUD.Instance.MiniMenuBgClick.activeSelf);
             Assert.False(Application.isQuitRequested);
 
             // The side menu's FAQ entry opens the help site; its quit entry, with no menu open, quits.
