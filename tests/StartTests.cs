@@ -54,6 +54,7 @@ namespace Game.Tests
         public void BackClosesTheMenuOnTopButNotTheConsentQuestionAndTheHudsQuitEntryQuits()
         {
             Boot.ToWorldWithMap();
+            var errors = new LoggedErrors();
 
             // The consent question stays until it is answered.
             PrivacyManager.Instance.CheckSaveDataIfConsentIsNeeded(new UserAccountDetails { countryCode = "DE" });
@@ -86,6 +87,8 @@ namespace Game.Tests
             Assert.Equal(GameConfig.HELPSHIFT_URL, Application.lastOpenedURL);
             side.GetComponentInChildren<QuitGameButton>().HamburgerQuitPressed();
             Assert.True(Application.isQuitRequested);
+            errors.Dispose();
+            Assert.Empty(errors);
         }
     }
 }
