@@ -201,7 +201,12 @@ namespace Game.Tests
             Assert.Equal("Einstellungen", title.text);
             Assert.Equal(new[] { "Englisch", "Deutsch" }, dropdown.options.Select(o => o.text));
 
-            Boot.ToWorld(data);
+            // Started again in German: every text the start shows is in the German file.
+            using (var errors = new LoggedErrors())
+            {
+                Boot.ToWorld(data);
+                Assert.Empty(errors);
+            }
             Assert.Equal(SystemLanguage.German, LanguageManager.SelectedLanguage);
         }
 
