@@ -165,25 +165,12 @@ public class ReferralManager : Singleton<ReferralManager>
     /// </summary>
     public void OnReferralCodeUsed(List<string> invitees)
     {
-        SavedProcessedInvitees processed = LoadProcessedInvitees();
-        int newInvitees = 0;
-
-        for (int i = 0; i < invitees.Count; i++)
-        {
-            if (!processed.list.Contains(invitees[i]))
-            {
-                processed.list.Add(invitees[i]);
-                newInvitees++;
-            }
-        }
-
+        int newInvitees = AddProcessedInvitees(invitees);
         if (newInvitees == 0)
         {
             return;
         }
 
-        Singleton<SaveAndLoadProxy>.Instance.Save(SAVE_KEY_PROCESSED_INVITEES, JsonUtility.ToJson(processed));
-        ReceivedInviterRewardCount += newInvitees;
         Singleton<APIManager>.Instance.ReportAPIAction(APIActionList.REFER_FRIEND_SAVE_PROCESSED_INVITEES_TO_DB);
 
         _unshownInvitees += newInvitees;
@@ -221,10 +208,11 @@ public class ReferralManager : Singleton<ReferralManager>
     }
 
     /// <summary>
-    /// Invitees the database says were rewarded before (on this device's earlier save) count as processed, so a
-    /// fresh save pays none of them again.
+    /// Saves the invitees not processed before as processed and counts them as rewarded; returns how many. Also used
+    /// for the invitees the database says were rewarded before (on this device's earlier save), so a fresh save pays
+    /// none of them again.
     /// </summary>
-    private void AddProcessedInvitees(List<string> invitees)
+    private int AddProcessedInvitees(List<string> invitees)
     {
         SavedProcessedInvitees processed = LoadProcessedInvitees();
         int added = 0;
@@ -242,6 +230,7 @@ public class ReferralManager : Singleton<ReferralManager>
             Singleton<SaveAndLoadProxy>.Instance.Save(SAVE_KEY_PROCESSED_INVITEES, JsonUtility.ToJson(processed));
             ReceivedInviterRewardCount += added;
         }
+        return added;
     }
 
     private void OnAPIActionComplete(string actionName, IAPIProxy apiProxy, string message, params object[] args)
