@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Opens and closes the game's menus, made from the "MenuManager" prefab by GameManager and kept
@@ -81,6 +82,7 @@ public class MenuManager : MonoBehaviour
 
         BaseMenu.OnMenuClosed += OnMenuClosed;
         GameEvents.OnEscapeClicked += OnEscapeClicked;
+        SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
     private void OnDestroy()
@@ -89,6 +91,7 @@ public class MenuManager : MonoBehaviour
         {
             BaseMenu.OnMenuClosed -= OnMenuClosed;
             GameEvents.OnEscapeClicked -= OnEscapeClicked;
+            SceneManager.sceneLoaded -= OnSceneLoaded;
             _instance = null;
         }
     }
@@ -275,6 +278,22 @@ public class MenuManager : MonoBehaviour
         }
 
         Application.Quit();
+    }
+
+    /// <summary>
+    /// Reward particles fly to the HUD's chips, tickets and level; each scene has its own HUD, while
+    /// this manager is kept, so the paths are taken from the scene's HUD when it loads.
+    /// </summary>
+    private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (HUD.Instance == null)
+        {
+            return;
+        }
+
+        chipParticlesPath = new[] { HUD.Instance.chipsIcon.transform };
+        ticketParticlesPath = new[] { HUD.Instance.ticketsIcon.transform };
+        reputationParticlesPath = new[] { HUD.Instance.levelLabel.transform };
     }
 
     private void OnMenuClosed(string menuName)

@@ -62,6 +62,9 @@ namespace Game.Tests
                 Assert.Equal(chips + landed.amount, PlayerManager.Instance.UserChips);
             else
                 Assert.Equal(tickets + landed.amount, PlayerManager.Instance.UserTickets);
+            // The HUD counts up to the new total once the reward particles reach it.
+            Assert.Equal(UITools.StringFormatCurrency(PlayerManager.Instance.UserInfo.TotalChips), HUD.Instance.chipsLabel.text);
+            Assert.Equal(PlayerManager.Instance.UserInfo.TotalTickets.ToString(), HUD.Instance.ticketsLabel.text);
             Assert.Equal(1, spinner.progressData.index);
             Assert.Equal(SpinState.Cooldown, spinner.spinButtonState);
             Assert.True(spinner.progressData.cooldownEndTime > TimeManager.Instance.RealTime + 3 * 3600);

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: ParticleSystem keeps its settings and play state; no particle is simulated (particleCount is 0).
+// Stand-in for the Unity engine: ParticleSystem keeps its settings and play state; playing with emission on, it holds a burst of particles (nothing is simulated or drawn).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -16,9 +17,11 @@ namespace UnityEngine
         [SerializeField] internal MinMaxGradient _startColor = Color.white;
         [SerializeField] internal MinMaxCurve _gravityModifier = 0f;
         [SerializeField] internal bool _emissionEnabled = true;
+        [SerializeField] internal int _burstCount = 10;
+        private readonly List<Particle> _particles = new List<Particle>();
 
         public bool isPlaying => _playing && !_paused;
-        public int particleCount => 0;
+        public int particleCount => _particles.Count;
         public uint randomSeed { get; set; }
 
         public MainModule main => new MainModule(this);
@@ -30,13 +33,34 @@ namespace UnityEngine
         public bool enableEmission { get => _emissionEnabled; set => _emissionEnabled = value; }
 
         public void Play() => Play(true);
-        public void Play(bool withChildren) => ForEach(withChildren, p => { p._playing = true; p._paused = false; });
+        public void Play(bool withChildren) => ForEach(withChildren, p => { if (!p._playing) p.Burst(); p._playing = true; p._paused = false; });
         public void Stop() => Stop(true);
-        public void Stop(bool withChildren) => ForEach(withChildren, p => { p._playing = false; p._paused = false; });
+        public void Stop(bool withChildren) => ForEach(withChildren, p => { p._playing = false; p._paused = false; p._particles.Clear(); });
 
-        /// <summary>No particles are alive: copies nothing and answers 0.</summary>
-        public int GetParticles(Particle[] particles) => 0;
-        public void SetParticles(Particle[] particles, int size) { }
+        /// <summary>Copies the live particles into the array, as many as fit, and answers how many it copied.</summary>
+        public int GetParticles(Particle[] particles)
+        {
+            int count = Math.Min(particles.Length, _particles.Count);
+            _particles.CopyTo(0, particles, 0, count);
+            return count;
+        }
+
+        /// <summary>The first size entries become the live particles.</summary>
+        public void SetParticles(Particle[] particles, int size)
+        {
+            _particles.Clear();
+            for (int i = 0; i < size && i < particles.Length; i++) _particles.Add(particles[i]);
+        }
+
+        /// <summary>Starting to play with emission on emits the burst at the system's position; they live until it stops.</summary>
+        private void Burst()
+        {
+            if (!_emissionEnabled) return;
+            for (int i = 0; i < _burstCount; i++)
+            {
+                _particles.Add(new Particle { position = transform.position, startLifetime = _startLifetime.constant, remainingLifetime = _startLifetime.constant });
+            }
+        }
 
         private void ForEach(bool withChildren, Action<ParticleSystem> action)
         {
