@@ -171,6 +171,10 @@ public class EndNotoriousPokerLostPopup : BaseMenu
 		{
 			MatchManager.Instance.ExitMatch();
 		}
+
+		yield return new WaitForSeconds(0.6f);
+
+		Hide();
 	}
 
 	public override void Hide()

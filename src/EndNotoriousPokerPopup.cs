@@ -310,6 +310,8 @@ public class EndNotoriousPokerPopup : BaseMenu
 
 		if(MatchManager.Instance.CurrentSpot.spotType == SpotType.NotoriousSpot && _matchWon)
 		{
+			// Closed before the ladder opens, so the HUD's close button goes to the ladder.
+			Hide();
 			MenuManager.Instance.Show<NotoriousMenu>(true);
 		}
 		else
@@ -322,6 +324,7 @@ public class EndNotoriousPokerPopup : BaseMenu
 		// The lock is held 0.6 s past navigation, so notifications stay blocked while the next
 		// menu opens.
 		NotificationManager.Instance.RemoveLock(name);
+		Hide();
 	}
 
 	public override void Hide()

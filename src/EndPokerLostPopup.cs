@@ -208,6 +208,10 @@ public class EndPokerLostPopup : BaseMenu
 
 		NotificationManager.Instance.RemoveLock(name);
 		MatchManager.Instance.ExitMatch();
+
+		yield return new WaitForSeconds(0.6f);
+
+		Hide();
 	}
 
 	public override void Hide()

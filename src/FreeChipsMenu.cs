@@ -135,15 +135,26 @@ public class FreeChipsMenu : BaseMenu
 
     void OnEnable()
     {
+        DailyChallengeManager.OnChallengeStarted += OnChallengeStarted;
     }
 
     void OnDisable()
     {
+        DailyChallengeManager.OnChallengeStarted -= OnChallengeStarted;
         // Animate() here creates a new enumerator, not the one started in Show, so this call does
         // not stop the running coroutine. Disabling the object stops it anyway.
         StopCoroutine(Animate());
 
         KillTweens();
+    }
+
+    /// <summary>
+    /// The daily challenge card starts its match from this menu, which closes so it is not left
+    /// open over the table.
+    /// </summary>
+    void OnChallengeStarted()
+    {
+        Hide();
     }
 
     void KillTweens()

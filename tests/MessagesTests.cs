@@ -228,6 +228,7 @@ namespace Game.Tests
 
             Assert.Equal(LanguageManager.GetText("NEW_VERSION").ToUpper(), menu.titleText.text);
             Press(KeyCode.Escape);
+            Assert.True(menu.gameObject.activeSelf);
             menu.OnClickedButton();
             Assert.Equal(GameConfig.PLAY_STORE_URL, Application.lastOpenedURL);
             Boot.Scene(SceneNames.WORLD_SCENE);

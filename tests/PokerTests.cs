@@ -121,6 +121,23 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
         }
 
+        [Fact]
+        public void LostMatchsOkGoesBackToTheWorldWithNoMenuLeftOpen()
+        {
+            StartSpotMatch();
+            MenuManager.Instance.GetMenu<GooglePlayStoreSignInMenu>().OnClickExit(); // the first start's sign-in offer
+            using (var errors = new LoggedErrors())
+            {
+                PlayToEnd(Fold);
+                EngineLoop.Run(5);
+                UnityEngine.Object.FindObjectOfType<EndPokerLostPopup>().OkClicked();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
+                EngineLoop.Run(1);
+                Assert.False(MenuManager.Instance.IsMenuOpen);
+                Assert.Empty(errors);
+            }
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -312,6 +329,7 @@ namespace Game.Tests
         public void WonNotoriousMatchClimbsTheLadderPaysItsPrizeAndOkOpensTheLadder()
         {
             Spot spot = StartNotoriousMatch();
+            MenuManager.Instance.GetMenu<GooglePlayStoreSignInMenu>().OnClickExit(); // the first start's sign-in offer
             PokerController.Instance.useTestDeck = true;
             int position = NotoriousList.Instance.UserNotoriousPosition;
             long chips = PlayerManager.Instance.UserChips;
@@ -325,13 +343,15 @@ namespace Game.Tests
                 Assert.Equal("YOU DEFEATED NUMBER 10", popup.title.GetComponent<UnityEngine.UI.Text>().text);
                 popup.OkClicked();
                 Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<NotoriousMenu>() != null, 30), "OK did not open the ladder");
+                EngineLoop.Run(1);
 
-                // The ladder closed, the user leaves the table for the World.
+                // The laurel played and the ladder closed, the user leaves the table for the World.
                 HUD.Instance.CloseMenuClicked();
                 HUD.Instance.LeavePokerClicked();
                 EngineLoop.Run(1);
                 UnityEngine.Object.FindObjectOfType<LeavePokerMenu>().LeaveClicked();
                 Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "leaving did not go back to the World");
+                Assert.False(MenuManager.Instance.IsMenuOpen);
                 Assert.Empty(errors);
             }
             Assert.Equal(finished + 1, MatchManager.Instance.AmountMatchesFinished);
@@ -363,6 +383,7 @@ namespace Game.Tests
                 PokerController.Instance.useTestDeck = true;
 
                 Assert.Equal(1, PlayToEnd(AllInWithTheAce).First(p => p.IsHuman).Rank);
+                Assert.False(MenuManager.Instance.MenuOpen("FreeChipsMenu"));
                 EngineLoop.Run(5);
                 UnityEngine.Object.FindObjectOfType<EndPokerPopup>().OkClicked();
                 Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -103,6 +104,35 @@ namespace Game.Tests
 
             Assert.Equal(SpotState.Unlocked, main.state);
             Assert.Null(MatchManager.Instance.LastResult);
+        }
+
+        [Fact]
+        public void BeatenRivalsSpotPlaysItsFireworksOnTheMap()
+        {
+            Boot.ToWorldWithMap();
+            // As the end of a won rival match leaves it; the World holds the rival's spot on the globe.
+            MatchManager.Instance.LastResult = new MatchResult(1) { spotId = "NOTORIOUS_10" };
+            System.Action<string> roots = SceneManager.CreateSceneRoots;
+            Spot rival = null;
+            SceneManager.CreateSceneRoots = scene =>
+            {
+                roots(scene);
+                if (scene != SceneNames.WORLD_SCENE) return;
+                rival = ((GameObject)Object.Instantiate(Resources.Load("World/Spot"), WorldManager.Instance.clusters[0].transform)).GetComponent<Spot>();
+                rival.transform.localPosition = new Vector3(0, -6, 26);
+                rival.spotId = "NOTORIOUS_10";
+                rival.spotType = SpotType.NotoriousSpot;
+                rival.matchInfo = new MatchInfo(rival.spotId, PokerType.TEXAS_HOLDEM, 0, 1000, 0, 2, 0, false, TableSize.FIVE, 2, 100, 5000);
+                rival.data = new SpotData();
+                WorldManager.Instance.notoriousSpots.Add(rival);
+                rival.gameObject.SetActive(true);
+            };
+            Boot.ReturnToWorld();
+
+            using var errors = new LoggedErrors();
+            EngineLoop.Run(10);
+            Assert.NotEqual(0, rival.avatarAnimation.fireworkContainer.childCount);
+            Assert.Empty(errors);
         }
 
         /// <summary>An ordinary spot is won only in first place, a cluster's main spot in the top three; a loss leaves the map as it was.</summary>
