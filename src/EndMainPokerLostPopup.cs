@@ -201,6 +201,10 @@ public class EndMainPokerLostPopup : BaseMenu
         // The profile button comes back here, but the shop buttons disabled in ShowMatchLost are
         // not re-enabled in this class.
         Singleton<MatchManager>.Instance.ExitMatch();
+
+        yield return new WaitForSeconds(0.6f);
+
+        Hide();
     }
 
     public override void Hide()
