@@ -10,6 +10,7 @@ namespace UnityEngine
     [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
+        private const int BurstCount = 10;
         private bool _playing;
         private bool _paused;
         [SerializeField] internal MinMaxCurve _startLifetime = 5f;
@@ -17,7 +18,6 @@ namespace UnityEngine
         [SerializeField] internal MinMaxGradient _startColor = Color.white;
         [SerializeField] internal MinMaxCurve _gravityModifier = 0f;
         [SerializeField] internal bool _emissionEnabled = true;
-        [SerializeField] internal int _burstCount = 10;
         private readonly List<Particle> _particles = new List<Particle>();
 
         public bool isPlaying => _playing && !_paused;
@@ -49,14 +49,14 @@ namespace UnityEngine
         public void SetParticles(Particle[] particles, int size)
         {
             _particles.Clear();
-            for (int i = 0; i < size && i < particles.Length; i++) _particles.Add(particles[i]);
+            for (int i = 0; i < size; i++) _particles.Add(particles[i]);
         }
 
         /// <summary>Starting to play with emission on emits the burst at the system's position; they live until it stops.</summary>
         private void Burst()
         {
             if (!_emissionEnabled) return;
-            for (int i = 0; i < _burstCount; i++)
+            for (int i = 0; i < BurstCount; i++)
             {
                 _particles.Add(new Particle { position = transform.position, startLifetime = _startLifetime.constant, remainingLifetime = _startLifetime.constant });
             }
