@@ -46,6 +46,7 @@ public class APIManager:Singleton<APIManager>
     public void Init()
     {
         var idCounter = 0;
+        var firstNewIndex = _apiList.Count;
 
         //Create API classes
 
@@ -64,10 +65,15 @@ public class APIManager:Singleton<APIManager>
                     iInstance.instanceId = idCounter;
                     _apiList.Add(iInstance);
                     Debug.Log("APIManager; Init; Started API: "+iInstance+", instanceId:"+iInstance.instanceId);
-                    iInstance.Start();
                     break;   
                 }
             }
+        }
+
+        // Start only after every connector exists, so a synchronous APIReady sees the full count.
+        for (var i = firstNewIndex; i < _apiList.Count; i++)
+        {
+            _apiList[i].Start();
         }
 
         // With no connectors, no APIReady call will ever arrive, so readiness is raised here
