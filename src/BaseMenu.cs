@@ -71,7 +71,7 @@ public class BaseMenu : MonoBehaviour
                 menuCanvas.alpha = 1;
                 transform.DOScale(1f, 0.3f);
             }
-            else if (touchAlpha)
+            else if (menuCanvas != null && touchAlpha)
                 menuCanvas.alpha = 1;
             
             if (HUD.Instance != null)
