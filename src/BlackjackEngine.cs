@@ -906,11 +906,16 @@ public class BlackjackEngine : MonoBehaviour
 
     /// <summary>
     /// Rebuilds the engine for a fresh game. mForceHold and mStartedFromEndRound are not cleared
-    /// here. StartBlackjack subscribes the handlers again without removing the earlier
-    /// subscriptions.
+    /// here. Earlier subscriptions are removed before StartBlackjack subscribes the handlers again.
     /// </summary>
     public void Reset()
     {
+        BlackjackEventHandler.ContinueEvent -= HandleContinue;
+        BlackjackEventHandler.HoldEvent -= HandleHold;
+
+        BlackjackEventHandler.BlackjackPlayerBetEvent -= HandleBetAction;
+        BlackjackEventHandler.BlackjackPlayerActionEvent -= HandlePlayHandAction;
+        GameEvents.OnUserChipsChanged -= OnUserChipsChanged;
         mGameData = new BlackjackGameData();
         mCardData = new BlackjackCardData();
 
