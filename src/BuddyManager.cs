@@ -520,6 +520,7 @@ public class BuddyManager : Singleton<BuddyManager>
             case BuddyTipId.NOT_ENOUGH_REPUTATION:
             case BuddyTipId.NOT_ENOUGH_REPUTATION_2:
                 bottomButtonAction = Singleton<PersonalMessageManager>.Instance.ButtonActions[PersonalMessageButtonAction.CloseMessage];
+                topButtonAction = Singleton<PersonalMessageManager>.Instance.ButtonActions[PersonalMessageButtonAction.OpenStatusSymbolMenu];
                 bottomButtonTitle = "REPLAY";
                 topButtonTitle = "GET_REPUTATION";
                 break;
