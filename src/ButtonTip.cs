@@ -58,11 +58,14 @@ public class ButtonTips : Singleton<ButtonTips>
 
         if (tipType == ButtonTipType.Notorious)
         {
-            // GameObject.Find returns null when no active object has this name, so this line
-            // throws then. The instantiated tip is left unparented if the button is inactive.
+            // GameObject.Find returns null when no active object has this name, so that case
+            // is checked. The instantiated tip is destroyed if the button is missing or inactive.
             GameObject rank = GameObject.Find("NotoriousButton");
-            if (!rank.activeInHierarchy)
+            if (rank == null || !rank.activeInHierarchy)
+            {
+                Destroy(obj);
                 return;
+            }
             obj.transform.SetParent(rank.transform, false);
             tip.ShowTexts(LanguageManager.GetText("TIP_TITLE_NOTORIOUS").ToUpper(), LanguageManager.GetText("TIP_CONTENT_NOTORIOUS"));
             // The tip is marked shown before its delayed display, so if the object is destroyed
@@ -72,8 +75,11 @@ public class ButtonTips : Singleton<ButtonTips>
         else if (tipType == ButtonTipType.StatusSymbol)
         {
             GameObject buddy = GameObject.Find("StatusSymbolsButton");
-            if (!buddy.activeInHierarchy)
+            if (buddy == null || !buddy.activeInHierarchy)
+            {
+                Destroy(obj);
                 return;
+            }
             obj.transform.SetParent(buddy.transform, false);
             tip.ShowTexts(LanguageManager.GetText("TIP_TITLE_STATUS").ToUpper(), LanguageManager.GetText("TIP_CONTENT_STATUS"));
             data.shownStatus = true;
