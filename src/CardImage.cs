@@ -31,6 +31,8 @@ public class CardImage : MonoBehaviour
 
     public CardInfo _cardInfo = new CardInfo();
 
+    private Color? _frontColor;
+
     // Update is called once per frame
     void Update()
     {
@@ -241,6 +243,8 @@ public class CardImage : MonoBehaviour
         if (active)
         {
             GetComponent<CanvasGroup>().alpha = 1.0f;
+            if (_frontColor.HasValue)
+                frontImage.color = _frontColor.Value;
         }
         else
         {
@@ -257,7 +261,9 @@ public class CardImage : MonoBehaviour
                 var c = suitImage.color;
                 // Color alpha is 0 to 1, so 76.5 here is clamped to full opacity when rendered.
                 c.a = 0.3f * 255;
-                frontImage.color = new Color(0, 0, 0, 0.3f * 255);
+                if (!_frontColor.HasValue)
+                    _frontColor = frontImage.color;
+                frontImage.color = new Color(0, 0, 0, 0.3f);
                 suitImage.color = c;
                 valueImage.color = c;
                 if (smallSuitImage != null)
