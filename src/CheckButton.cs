@@ -45,7 +45,7 @@ public class CheckButton : MonoBehaviour
                 callText.SetActive(true);
                 checkText.SetActive(false);
                 allinText.SetActive(false);
-                // Only a call updates the amount; check and all-in keep the previous value.
+                // Each of call, check and all-in updates the amount to this turn's value.
                 _callAmount = callAmount;
                 break;
             }
@@ -56,6 +56,7 @@ public class CheckButton : MonoBehaviour
                 callText.SetActive(false);
                 checkText.SetActive(true);
                 allinText.SetActive(false);
+                _callAmount = callAmount;
                 break;
             }
             else if (PokerAction.ALLIN == actions[i])
@@ -65,6 +66,7 @@ public class CheckButton : MonoBehaviour
                 checkText.SetActive(false);
                 callText.SetActive(false);
                 allinText.SetActive(true);
+                _callAmount = callAmount;
                 break;
             }
         }
