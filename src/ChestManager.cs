@@ -135,7 +135,7 @@ public class ChestManager : Singleton<ChestManager>
 
     public void OpenChest(Reward reward, SkinName skin, string openedBy, int region)
     {
-        Chest openedChest = new Chest(reward.level, reward.items);
+        Chest openedChest = GetChestFromReward(reward);
         OpenChest(openedChest, skin, openedBy, region);
     }
 
