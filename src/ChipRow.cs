@@ -77,7 +77,7 @@ public class ChipRow : MonoBehaviour {
             _chipRowValue = 0;
 
             //tally value of each chip in the row
-            for (int i = 0; i < _chips.Count; i++)
+            for (int i = 0; i < Chips.Count; i++)
             {
                 _chipRowValue += _chips[i].ChipValue;
             }
