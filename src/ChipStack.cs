@@ -189,7 +189,9 @@ public class ChipStack : MonoBehaviour {
 		
 		// Walks backwards because MergeChipInRow removes merged chips from _chipsToMerge.
 		for(int i = _chipsToMerge.Count - 1; i >= 0; i--) { //backwards order 
-			MergeChipInRow(cRow, _chipsToMerge[i]);
+			if(_chipsToMerge[i].transform.parent == cRow.transform && _chipsToMerge[i].GetComponent<RectTransform>().anchoredPosition == (Vector2)_chipsToMerge[i].TargetPosition) {
+				MergeChipInRow(cRow, _chipsToMerge[i]);
+			}
 		}
 	}
 
@@ -244,7 +246,7 @@ public class ChipStack : MonoBehaviour {
 	public void AddListOfChipsToStack(List<Chip> chips, bool animateChips) {
 		if(_stackIsSorted) {
 			for(int i = 0; i < chips.Count; i++) {
-				StartCoroutine(MoveChipToRow(GetSortedRowOfType(chips[i].ChipValue), animateChips, chips[i]));
+				StartCoroutine(MoveChipToRow(GetSortedRowOfType(ChipManager.Instance.GetChipValueIndex(chips[i].ChipValue)), animateChips, chips[i]));
 			}
 		} else {
 			for(int i = 0; i < chips.Count; i++) {
@@ -350,6 +352,9 @@ public class ChipStack : MonoBehaviour {
 		}
 
 		_chipRows.Remove(chipRow);
+		for(int j = 0; j < _chipRows.Count; j++) {
+			_chipRows[j].RowIndex = j;
+		}
 		Destroy(chipRow.gameObject);
 	}
 
@@ -474,6 +479,9 @@ public class ChipStack : MonoBehaviour {
 		int equalRows = 0;
 
 		for(int i = 0; i < _chipRows.Count; i++) {
+			if(_chipRows[i].AmountOfChipsInRow < leastChips) {
+				equalRows = 0;
+			}
 			if(_chipRows[i].AmountOfChipsInRow <= leastChips) {
 				leastChips = _chipRows[i].AmountOfChipsInRow;
 				c = _chipRows[i];
@@ -530,13 +538,13 @@ public class ChipStack : MonoBehaviour {
 		ChipRow chipRow = null;
 
 		for(int i = 0; i < _chipRows.Count; i++) {
-			// A matching row is returned; a non-matching first row, with dynamic rows, makes the
+			// A matching row is returned; no matching row, with dynamic rows, makes the
 			// method add a row and retry, or fall back to the row with fewest chips once the
 			// maximum is reached.
 			if(_chipRows[i].ChipIndex == chipIndex) {
 				chipRow = _chipRows[i];
 				break;
-			} else if(_dynamicChipRows) {
+			} else if(_dynamicChipRows && i == _chipRows.Count - 1) {
 				if(_chipRows.Count < _maxChipRows) {
 					AddRowToStack(1);
 					return GetSortedRowOfType(chipIndex);
