@@ -18,6 +18,8 @@ public class ChipStackManager : MonoBehaviour
 
     private List<ChipStack> chipStacks = new List<ChipStack>();
 
+    private Dictionary<ChipStack, List<Coroutine>> _pendingChipRoutines = new Dictionary<ChipStack, List<Coroutine>>();
+
     private void Awake()
     {
         // The first instance survives scene loads; any later copy destroys itself so only one
@@ -108,6 +110,21 @@ public class ChipStackManager : MonoBehaviour
 
         float count = 0.2f;
 
+        List<Coroutine> routines;
+        if (_pendingChipRoutines.TryGetValue(stack, out routines))
+        {
+            foreach (Coroutine routine in routines)
+            {
+                if (routine != null) StopCoroutine(routine);
+            }
+            routines.Clear();
+        }
+        else
+        {
+            routines = new List<Coroutine>();
+            _pendingChipRoutines[stack] = routines;
+        }
+
         stack.RemoveAllChips();
 
         for (int i = 0; i < neededChipsLen; i++)
@@ -119,7 +136,7 @@ public class ChipStackManager : MonoBehaviour
             for (int j = 0; j < len; j++)
             {
                 count = count + Random.Range(0.005f, 0.03f);
-                StartCoroutine(AddChipDelayed(count, stack, ChipManager.Instance.chipValues[neededChips[i].chipValueIndex], neededChips[i].rowIndex));
+                routines.Add(StartCoroutine(AddChipDelayed(count, stack, ChipManager.Instance.chipValues[neededChips[i].chipValueIndex], neededChips[i].rowIndex)));
             }
         }
     }
@@ -313,6 +330,7 @@ public class ChipStackManager : MonoBehaviour
         chipstack.RemoveAllChips();
 
         chipStacks.Remove(chipstack);
+        _pendingChipRoutines.Remove(chipstack);
         Destroy(chipstack.gameObject);
     }
 }
