@@ -91,8 +91,7 @@ public class ClusterDetector : MonoBehaviour
 				Pointer = hit.point;
 				// A spot is considered only inside its own triggerDistance; closestDistance of 0
 				// doubles as "nothing found yet".
-				if(spotDistance < spots[i].triggerDistance && closestSpot == null || 
-				   spotDistance < spots[i].triggerDistance && spots[i].clusterId != closestSpot.clusterId)
+				if(spotDistance < spots[i].triggerDistance)
 				{
 					if (closestDistance == 0 || spotDistance < closestDistance)
 					{ 
