@@ -89,7 +89,8 @@ public class ClusterSpine : MonoBehaviour
 			SkeletonGraphic spine = spines[i];
 			// Queues "empty" after the current animation with a 0.1 s delay, so an anim_out just
 			// set by Hide still plays.
-			spine.AnimationState.AddAnimation(0, "empty", false, 0.1f);
+			TrackEntry current = spine.AnimationState.GetCurrent(0);
+			spine.AnimationState.AddAnimation(0, "empty", false, current != null ? current.Animation.Duration + 0.1f : 0.1f);
 		}
 
 		active = false;

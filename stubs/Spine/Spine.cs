@@ -72,6 +72,7 @@ namespace Spine
         }
 
         public string Name { get; }
+        public float Duration => duration;
 
         public override string ToString() => Name;
     }
