@@ -80,9 +80,8 @@ public class CrossPromotionManager : Singleton<CrossPromotionManager> {
 				return;
 			}
 
-			// m_CurrentPayingSegment is only refreshed by ShowCrossPromotion or
-			// ShowEndGameCrossPromotion, so here it holds the last value read, or 0 before either
-			// has run.
+			// m_CurrentPayingSegment is read fresh here so the gate uses the current segment.
+			m_CurrentPayingSegment = ShopManager.Instance.GetUserPayingSegment();
 			if (SaveAndLoadProxy.Instance.LoadInt(ClusterAnimationManager.GetSaveKeyGameCompleted) == 1 &&
 				m_CrossPromotionData.endGameCrossPromotion.enabled &&
 				m_CurrentPayingSegment >= m_CrossPromotionData.endGameCrossPromotion.minPayingSegment &&
