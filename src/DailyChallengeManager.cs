@@ -216,6 +216,7 @@ public class DailyChallengeManager : Singleton<DailyChallengeManager> {
 	private void ResetAll(bool challegeExpired = false) {
 		// data is used before the null check below, so data must never be null on this path.
 		data.challengeIndex = 0;
+		data.showNotifications = true;
 
 		if (challegeExpired && data != null) {
 			data.cooldownEndTime = data.dailyChallengeEndTime + CHALLENGE_WON_COOLDOWN_DURATION;
