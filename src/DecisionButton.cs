@@ -93,7 +93,7 @@ public class DecisionButton : MonoBehaviour {
             break;
         case "pot":
             // Pot shortcuts only set the amount and keep the gestures open for a confirming press.
-            newBetBar.SetChipBet(buttonPanel.totalChipsPot);
+            newBetBar.SetChipBet(buttonPanel.totalChipsPot > buttonPanel.pokerPlayer.Stack ? buttonPanel.pokerPlayer.Stack : buttonPanel.totalChipsPot);
 			closeGeasture = false;
             break;
         case "halfpot":
