@@ -197,6 +197,8 @@ public class DecisionGestures : MonoBehaviour
 
 		case TouchPhase.Ended:
 
+			this._cardTouched = false;
+
 			bool actionComplete = true;
 
 			// A release with less total travel than the tolerance counts as a tap and closes the
