@@ -306,24 +306,24 @@ public class DecisionInterface : MonoBehaviour
         // fixed id of 10.
         foreach (Touch t in Input.touches)
         {
-            HandleTouch(t.fingerId, m_MainCamera.ScreenToWorldPoint(t.position), t.phase);
+            HandleTouch(t.fingerId, t.position, t.phase);
         }
 
         if (Input.touchCount == 0)
         {
             if (Input.GetMouseButtonDown(0))
             {
-                HandleTouch(10, m_MainCamera.ScreenToWorldPoint(Input.mousePosition), TouchPhase.Began);
+                HandleTouch(10, Input.mousePosition, TouchPhase.Began);
             }
 
             if (Input.GetMouseButton(0))
             {
-                HandleTouch(10, m_MainCamera.ScreenToWorldPoint(Input.mousePosition), TouchPhase.Moved);
+                HandleTouch(10, Input.mousePosition, TouchPhase.Moved);
             }
 
             if (Input.GetMouseButtonUp(0))
             {
-                HandleTouch(10, m_MainCamera.ScreenToWorldPoint(Input.mousePosition), TouchPhase.Ended);
+                HandleTouch(10, Input.mousePosition, TouchPhase.Ended);
             }
         }
 
