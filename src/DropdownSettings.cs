@@ -59,8 +59,8 @@ public class DropdownSettings : MonoBehaviour
             m_OptionData.Add(data);
         }
 
-        // The whole stored list is appended each call: adding ["A","B"] then ["C"] without
-        // ClearItems shows A, B, A, B, C.
-        m_Dropdown.AddOptions(m_OptionData);
+        // Only the options created by this call are appended: adding ["A","B"] then ["C"] without
+        // ClearItems shows A, B, C.
+        m_Dropdown.AddOptions(m_OptionData.GetRange(m_OptionData.Count - itemNames.Count, itemNames.Count));
     }
 }
