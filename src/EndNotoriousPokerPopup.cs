@@ -306,6 +306,7 @@ public class EndNotoriousPokerPopup : BaseMenu
 
 		yield return new WaitForSeconds(0.3f);
 
+		HUD.Instance.EnableShopButtons(true);
 		HUD.Instance.EnableProfileButton(true);
 
 		if(MatchManager.Instance.CurrentSpot.spotType == SpotType.NotoriousSpot && _matchWon)
