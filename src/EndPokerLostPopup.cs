@@ -205,6 +205,7 @@ public class EndPokerLostPopup : BaseMenu
 		yield return new WaitForSeconds(0.5f);
 
 		HUD.Instance.EnableProfileButton(true);
+		HUD.Instance.EnableShopButtons(true);
 
 		NotificationManager.Instance.RemoveLock(name);
 		MatchManager.Instance.ExitMatch();
