@@ -316,7 +316,7 @@ public class EndPokerPopup : BaseMenu
 
         // Lerp works in float, so very large chip totals lose precision. The clamp to percent 1
         // lets amount reach targetAmount so the loop can end.
-        long amount = (long)Mathf.Lerp(0, targetAmount, percent);
+        long amount = percent >= 1 ? targetAmount : (long)Mathf.Lerp(0, targetAmount, percent);
         chipsWonText.text = UITools.ShortFormatNumber(amount) + " " + LanguageManager.GetText("CHIPS");
 
         // Particles are added once, when the count lands on the exact target.
