@@ -17,12 +17,13 @@ public static class Extensions
 
         while (n > 1)
         {
-            byte[] box = new byte[1];
+            byte[] box = new byte[4];
+            uint r;
 
-            do provider.GetBytes(box);
-            while (!(box[0] < n * (Byte.MaxValue / n)));
+            do { provider.GetBytes(box); r = BitConverter.ToUInt32(box, 0); }
+            while (!(r < (uint)n * (UInt32.MaxValue / (uint)n)));
 
-            int k = (box[0] % n);
+            int k = (int)(r % (uint)n);
             --n;
 
             T value = list[k];
