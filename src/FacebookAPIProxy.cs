@@ -158,6 +158,11 @@ public class FacebookAPIProxy : IAPIProxy
         {
             FB.LogInWithReadPermissions(permissions, LoginResult);
         }
+        else
+        {
+            AccessToken accessToken = AccessToken.CurrentAccessToken;
+            Singleton<APIManager>.Instance.CompleteAPIAction("facebookLogin", this, "facebook login success", accessToken.UserId, GetProfilePictureURL(accessToken.UserId), accessToken.TokenString);
+        }
     }
 
     private void HandleRefreshAccessToken(IAccessTokenRefreshResult result)
