@@ -31,11 +31,14 @@ public class FicheManager : MonoBehaviour
 		GameObject obj = ResourcePool.Instance.Spawn("FicheStack");
 		FicheStack stack = obj.GetComponent<FicheStack>();
 
-		// A value of zero or less skips SetStackValue, so the stack comes back with no new
-		// contents.
+		// A value of zero or less sets an empty stack, so a reused stack shows no chips.
 		if (value > 0)
 		{
 			stack.SetStackValue(FichesCalculator.GetFichesStackData(value, maxRowHeight, maxRows, useAvailableFiches));
+		}
+		else
+		{
+			stack.SetStackValue(new List<List<Sprite>>());
 		}
 
 		if (attachTo != null)
