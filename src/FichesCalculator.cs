@@ -313,7 +313,7 @@ public class FichesCalculator
         {
             // Mathf.RoundToInt returns an int, so the quotient must stay inside int range; float
             // precision also limits how exact large amounts are.
-            return Mathf.RoundToInt((float)amount / 1000000f) * 1000000;
+            return (long)Mathf.RoundToInt((float)amount / 1000000f) * 1000000;
         }
 
         if (amount > 10000000) //10 million
