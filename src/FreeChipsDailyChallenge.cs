@@ -96,9 +96,9 @@ public class FreeChipsDailyChallenge : MonoBehaviour
 
         for (int i = 0; i < challenges.Length; i++)
         {
-            // X scales to -1, leaving each card horizontally mirrored after the pop-in; cards
+            // X scales to 1, restoring each card to normal scale after the pop-in; cards
             // animate 0.05s apart.
-            challenges[i].transform.DOScaleX(-1, 0.5f).SetEase(Ease.OutBack);
+            challenges[i].transform.DOScaleX(1, 0.5f).SetEase(Ease.OutBack);
             challenges[i].transform.DOScaleY(1, 0.5f).SetEase(Ease.OutBack);
 
             yield return new WaitForSeconds(0.05f);
