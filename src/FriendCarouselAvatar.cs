@@ -62,8 +62,7 @@ public class FriendCarouselAvatar : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Replaces the picture when it finishes loading; scale still comes from the sprite stored in
-	/// _playerItem, not the new one.
+	/// Replaces the picture when it finishes loading; scale comes from the newly loaded sprite.
 	/// </summary>
 	private void OnFriendAvatarLoaded(Sprite facebookAvatar, string playerId)
 	{
@@ -74,8 +73,8 @@ public class FriendCarouselAvatar : MonoBehaviour
 		if (_playerItem != null && _playerItem.id == playerId)
 		{
 			avatar.sprite = facebookAvatar;
-			float scaleX = _divider / _playerItem.facebookAvatar.rect.width;
-			float scaleY = _divider / _playerItem.facebookAvatar.rect.height;
+			float scaleX = _divider / facebookAvatar.rect.width;
+			float scaleY = _divider / facebookAvatar.rect.height;
 			avatar.transform.localScale = new Vector3(scaleX, scaleY);
 		}
 	}
