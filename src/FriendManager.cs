@@ -160,9 +160,10 @@ public class FriendManager : Singleton<FriendManager>
                 }
                 
                 LoadAvatarInQueue();
-                // Returns null if the queried id is not among the user's friends, and the next
-                // assignment relies on it being found.
+                // Returns null if the queried id is not among the user's friends; the response
+                // is then not stored.
                 var player = GetFriend(fetchedPlayerId);
+                if (player == null) return;
                 tempList = tempList.OrderBy(a => a.displayName).ToList();
                 player.friendList = new List<PlayerItem>(tempList);
                 if (OnFriendsFriendListLoaded != null)
@@ -387,7 +388,8 @@ public class FriendManager : Singleton<FriendManager>
 
         if (string.IsNullOrEmpty(www.error))
         {
-            Sprite fetchedSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+            Texture2D fetchedTexture = www.texture;
+            Sprite fetchedSprite = Sprite.Create(fetchedTexture, new Rect(0, 0, fetchedTexture.width, fetchedTexture.height), new Vector2(0.5f, 0.5f));
             playerItem.facebookAvatar = fetchedSprite;
             byte[] bytes = playerItem.facebookAvatar.texture.EncodeToPNG();
             string image = System.Convert.ToBase64String(bytes);
