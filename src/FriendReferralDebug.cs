@@ -14,6 +14,11 @@ public class FriendReferralDebug : MonoBehaviour
         FirebaseAPIProxy.OnDebugUpdate += OnDebugUpdate;
     }
 
+    void OnDestroy()
+    {
+        FirebaseAPIProxy.OnDebugUpdate -= OnDebugUpdate;
+    }
+
     void OnDebugUpdate( string text )
     {
         // Updates that arrive while the object is inactive are dropped, not queued.
