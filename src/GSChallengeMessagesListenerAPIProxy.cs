@@ -77,11 +77,6 @@ public class GSChallengeMessagesListenerAPIProxy : IAPIProxy {
     {
         Debug.Log("ScriptMessagesListener; message.summary:" + message.Summary);
 
-        if (OnFriendRequestWithdrawn != null)
-        {
-            OnFriendRequestWithdrawn.Invoke();
-        }
-
         switch (message.ExtCode)
         {
             case FRIEND_REQUEST_ACCEPTED_MESSAGE:
