@@ -51,13 +51,14 @@ public class GameServicesManager : MonoBehaviour
 		if (instance == null)
 		{
 			instance = this;
-			// Only the first instance survives scene loads. Later copies destroy themselves but
-			// still run the subscriptions below.
+			// Only the first instance survives scene loads. Later copies destroy themselves and
+			// skip the subscriptions below.
 			DontDestroyOnLoad(gameObject);
 		}
 		else
 		{
 			Destroy(gameObject);
+			return;
 		}
 		
 		// Passes GPGS sign-in state on to its own events and keeps signedIn in step for UI that
