@@ -175,6 +175,10 @@ public class HeyzapAPIProxy : IAPIProxy
         {
             HZIncentivizedAd.Show();
         }
+        else
+        {
+            APIManager.Instance.FailAPIAction( "showIncentivizedAd", this, string.Empty );
+        }
 
         FetchIncentivized();
     }
