@@ -75,10 +75,9 @@ public class ItemActiveChecker : MonoBehaviour
 
     private void OnShopProductBought(ShopProduct shopProduct)
     {
-        for (int i = 0; i < m_ListWithOffers.Count; i++)
+        for (int i = m_ListWithOffers.Count - 1; i >= 0; i--)
         {
-            // Matches on the type name, not the id; removing while counting upward skips the item
-            // after each removed one.
+            // Matches on the type name, not the id; counts downward so removal skips no item.
             if (shopProduct.type == m_ListWithOffers[i].type.ToString())
             {
                 m_ListWithOffers.RemoveAt(i);
@@ -88,29 +87,25 @@ public class ItemActiveChecker : MonoBehaviour
     }
 
     /// <summary>
-    /// The last item the reverse loop visits decides m_OfferIsShortest, so the result follows index
-    /// 0 and not all offers.
+    /// Any live offer with less time left than the discount, or any offer when no discount runs,
+    /// sets m_OfferIsShortest.
     /// </summary>
     private void Check()
     {        
         m_ShortestTimePos = 0;
+        m_OfferIsShortest = false;
 
         for (int i = m_ListWithOffers.Count - 1; i >= 0; i--)
         {
             if (m_ListWithOffers[i].expireTime <= TimeManager.Instance.RealTime)
             {
                 m_ListWithOffers.RemoveAt(i);
-                m_OfferIsShortest = false;
             }
             else if (ScheduledDiscountManager.Instance.GetDiscountActiveTimer > 0 && i < m_ListWithOffers.Count)
             {                
                 if (m_ListWithOffers[i].expireTime - TimeManager.Instance.RealTime < ScheduledDiscountManager.Instance.GetDiscountActiveTimer)
                 {
                     m_OfferIsShortest = true;                    
-                }
-                else
-                {
-                    m_OfferIsShortest = false;
                 }
             }
             else
