@@ -178,6 +178,7 @@ namespace IxdeTo.PokerEngine.Core
 				// when a recalculation is forced.
 				if (this.chance_array.Count == 0)
 					this.chance_array = this.GetChanceArray();
+				this.playerAction = new PlayerAction();
 				ProcessRankObject processRankObject = this.processRanking(this.chance_array);
 				PlayerFeelObject feelObj = processRankObject.feelObj;
 				this.winFeel = feelObj.winFeelPerc;
@@ -271,7 +272,7 @@ namespace IxdeTo.PokerEngine.Core
 			{
 				// If no opponent still in the hand could cover the raise, the bot goes all-in
 				// instead.
-				var shouldBeAllin = this.CheckIfRaiseCanBeAllin(pokerPlayerInfo.SeatIndex, (long)betAmount);
+				var shouldBeAllin = this.CheckIfRaiseCanBeAllin(pokerPlayerInfo.PlayerId, (long)betAmount);
 				if (shouldBeAllin)
 				{
 					betAmount = (long)pokerPlayerInfo.Stack;
@@ -364,7 +365,7 @@ namespace IxdeTo.PokerEngine.Core
 		private bool CheckIfRaiseCanBeAllin(int ownPlayerId, long __betToAdd)
 		{
 			// The bet is counted against other players' round bet plus stack, and players who
-			// folded are ignored. The check compares PlayerId with the seat index passed in.
+			// folded are ignored. The check compares PlayerId with the player id passed in.
 			var ownTotalBet = pokerPlayerInfo.TotalBet + __betToAdd;
 			long currentPlayerRoundBet = 0,
 				currentPlayerStack = 0;
@@ -406,7 +407,7 @@ namespace IxdeTo.PokerEngine.Core
 				++num2;
 				if (index >= this.pokerGameData.Players.Count)
 				{
-					if (!flag)
+					if (!flag && playerIndex != 0)
 					{
 						index = 0;
 						flag = true;
@@ -855,8 +856,7 @@ namespace IxdeTo.PokerEngine.Core
 				double num3 = 100.0 - (double)num4 * 100.0 / 20.0;
 				num1 -= num3 * num2 / 100.0;
 			}
-			// This state holds in playerAction and is never reset, so once set to probe or steal
-			// it blocks every later bluff.
+			// This state holds in playerAction and is reset when the street or hand changes.
 			return (double)this.cat > num1 || (__stateKind == "river" && this.possCat > 6);
 		}
 
@@ -870,7 +870,7 @@ namespace IxdeTo.PokerEngine.Core
 			if (this.conf != null)
 				doRaise *= this.conf.raiseModifier;
 			// Slow play subtracts a random amount from the ranking. When it happens it also sets
-			// playerAction.slowPlay, which then blocks every later bluff raise from this bot.
+			// playerAction.slowPlay, which then blocks bluff raises until the street or hand changes.
 			double num1 = calculateSlowPlay(raiseRanking, doRaise, __stateKind, __infoObj);
 			raiseRanking -= num1;
 			if (raiseRanking <= 0.0)
@@ -881,10 +881,9 @@ namespace IxdeTo.PokerEngine.Core
 			int raisedThisTurn = __infoObj.raisedThisTurn;
 			if (raisedThisTurn > 1)
 			{
-				// raisedThisTurn / CONSIDERED_BIG_IRRITATION_INCREASE is integer division, so this
-				// cut is zero until ten raises have been made this turn, and then it removes the
-				// whole ranking.
-				double num2 = raiseRanking * (double)(raisedThisTurn / Bot.CONSIDERED_BIG_IRRITATION_INCREASE);
+				// Each raise made this turn cuts a tenth of the ranking, so ten or more raises
+				// remove the whole ranking.
+				double num2 = raiseRanking * ((double)raisedThisTurn / Bot.CONSIDERED_BIG_IRRITATION_INCREASE);
 				raiseRanking -= num2;
 				if (raiseRanking < 0.0)
 					raiseRanking = 0.0;
@@ -927,7 +926,7 @@ namespace IxdeTo.PokerEngine.Core
 			PokerTurnObject pokerTurnObject = this.turnObj;
 			PlayerAction playerAction = this.playerAction;
 			// Any bluff already chosen as probe or steal, or a slow play, stops further bluff
-			// raises for the rest of this bot's life.
+			// raises until the street or hand changes.
 			if (playerAction.bluff == "probe" || playerAction.bluff == "steal")
 				return 0L;
 			if (playerAction.slowPlay)
