@@ -78,6 +78,7 @@ namespace IxdeTo.PokerWorld.Slots.Reels
             this.UpdateReelIndexes();
 
             this.ResetNormalizedPosition();
+            this.m_Initialized = true;
         }
 
         /// <summary>
