@@ -363,7 +363,7 @@ namespace Game.Tests
                 Assert.Equal(3 * 1000, user.totalBetted); // the first spin is free
                 Assert.Equal(5000 - user.totalBetted + user.totalWon, user.chips);
             }
-            double rtp = simulation.simulationUsersDone.Sum(u => u.GetRTP());
+            double rtp = simulation.simulationUsersDone.Sum(u => u.GetRTP()) / simulation.simulationUsersDone.Count;
             Assert.Contains("<b>RTP:</b>\n" + rtp, log);
         }
 

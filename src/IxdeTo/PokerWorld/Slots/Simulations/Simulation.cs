@@ -46,8 +46,8 @@ namespace IxdeTo.PokerWorld.Slots.Simulations
             long highestChips = 0;
             // Starts at the maximum so the first user always sets the lowest value.
             long lowestChips = long.MaxValue;
-            // Sums each user's percentage. It is not divided by the user count, so the logged
-            // value grows with the number of users.
+            // Sums each user's percentage. It is divided by the user count when logged, so the
+            // logged value is the average per user.
             double RTP = 0;
 
             long totalPositive = 0;
@@ -84,7 +84,7 @@ namespace IxdeTo.PokerWorld.Slots.Simulations
             // Reads the first user, so the simulation must have at least one user.
             Debug.Log("<b>User Starting Chips Amount:</b>\n" + UITools.StringFormatCurrency(this.simulationUsersDone[0].startingChips));
             Debug.Log("<b>User Bet Amount:</b>\n" + UITools.StringFormatCurrency(this.simulationUsersDone[0].betValue));
-            Debug.Log("<b>RTP:</b>\n" + RTP);
+            Debug.Log("<b>RTP:</b>\n" + (RTP / this.simulationUsersDone.Count));
             Debug.Log("<b>Lowest Chips:</b>\n" + UITools.StringFormatCurrency(lowestChips));
             Debug.Log("<b>Highest Chips:</b>\n" + UITools.StringFormatCurrency(highestChips));
             Debug.Log("<b>Total Users in Plus:</b>\n" + totalPositive + " | Percentage: " + (100d / this.simulationUsersDone.Count) * totalPositive + "%");
