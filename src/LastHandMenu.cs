@@ -76,9 +76,11 @@ public class LastHandMenu : BaseMenu
             // Card images
             for (int i = 0; i < _cardsOnTable.Length; i++)
             {
-                // Indexed by the image slots, so cardsOnTable needs at least as many entries as
-                // _cardsOnTable.
-                _cardsOnTable[i].SetCardInfo(_data.lastHandResultData.cardsOnTable[i].Suit, _data.lastHandResultData.cardsOnTable[i].Value);
+                // Slots without a dealt card are hidden.
+                bool hasCard = i < _data.lastHandResultData.cardsOnTable.Count;
+                _cardsOnTable[i].gameObject.SetActive(hasCard);
+                if (hasCard)
+                    _cardsOnTable[i].SetCardInfo(_data.lastHandResultData.cardsOnTable[i].Suit, _data.lastHandResultData.cardsOnTable[i].Value);
             }
 
             // Results
