@@ -75,9 +75,9 @@ public class LeaderboardManager : MonoBehaviour {
     /// User didnt make it to the first places and bust
     /// </summary>
     void OnTournamentLost(MatchInfo matchInfo, int placeNumber) {
-        // Resetting the streak is not saved here; it is written to storage only the next time Save
-        // runs.
+        // Resetting the streak is written to storage right away.
         data.tournamentsWonInARow = 0;
+        Save();
     }
 
     /// <summary>
@@ -86,11 +86,11 @@ public class LeaderboardManager : MonoBehaviour {
     void OnBustedPlayer(int amount) {
         for (int i = 0; i < leaderboardInfo.Count; i++) {
             if (leaderboardInfo[i].type == LeaderboardType.BustedPlayers) {
-                // Busted counts are sent right away but are saved only together with the next
-                // completed tournament.
+                // Busted counts are sent right away and saved after the loop.
                 SetLeaderboardProgress(leaderboardInfo[i], leaderboardInfo[i].progress + amount);
             }
         }
+        Save();
     }
 
     /// <summary>
