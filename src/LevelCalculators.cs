@@ -30,7 +30,7 @@ public class LevelCalculators {
             if (level <= 1)
             {
                 // Check the starting point
-                return levelReputations[0] - reputation;
+                return levelReputations[1] - reputation;
             }
 
             // Index level is the threshold of level+1. Example: level 2 with 350 reputation needs
@@ -70,7 +70,7 @@ public class LevelCalculators {
         {
             return GetCalculatedReputationProgress(
                 reputation,
-                levelReputations[LevelManager.Instance.GetUserLevel() - 1],
+                levelReputations[LevelManager.Instance.GetUserLevel() - 2],
                 levelReputations[LevelManager.Instance.GetUserLevel() - 1],
                 0,
                 1);
