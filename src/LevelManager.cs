@@ -142,7 +142,7 @@ public class LevelManager : Singleton<LevelManager>
     }
     int CalculateLevelBackwards(int level, float reputation)
     {
-        for (int i = 1; i < m_ReputationPerLevel.Count; i++)
+        for (int i = m_ReputationPerLevel.Count - 1; i >= 1; i--)
         {
             // Drops one level for each threshold above the new reputation. Example: level 4
             // falling to 400 gives 2.
