@@ -468,10 +468,12 @@ public class LevelUI : MonoBehaviour
 
         m_IsAnimatingLevelUp = false;
 
-        // Tweens are completed before being killed so their end values apply.
+        // Fill tweens are killed without completing, so their callbacks start no level-up, and the
+        // animation fill is reset by hand. Level-up tweens are completed so their end values apply.
         // m_AlreadyAnimatingProgressFill and m_IsAnimatingLevelUp are cleared first, and they are
         // cleared again here because level-up completion callbacks may set them.
-        DOTween.Kill(m_ProgressFillTweenID, true);
+        DOTween.Kill(m_ProgressFillTweenID);
+        m_ProgressFillForAnimation.fillAmount = 0;
         DOTween.Kill(m_LevelUpTweenID, true);
 
         ListenToForcedStateChanges(true);
