@@ -182,8 +182,9 @@ public class MatchWinPercentages
             }
         }
 
-        // Beyond 120 players this returns 50 for every place from 1 to 3.
-        return 50f;
+        // Beyond 120 players the last row of the cluster is used.
+        int last = clusterToCount.GetLength(0) - 1;
+        return _placementPercentagesTemplate[placement - 1] * (clusterToCount[last, 1] / _placementPercentagesTemplate[0]);
     }
 
     /// <summary>
