@@ -13,8 +13,8 @@ public class MaterialLibrary : MonoBehaviour
     {
         for (int i = 0; i < list.Count; i++)
         {
-            // Add throws on a duplicate name, including a name already added by another instance.
-            dict.Add(list[i].name, list[i]);
+            // A duplicate name replaces the earlier entry, including a name already added by another instance.
+            dict[list[i].name] = list[i];
         }
 
         // Cleared so that only the dictionary is used after Awake.
