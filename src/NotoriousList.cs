@@ -319,9 +319,9 @@ public class NotoriousList : MonoBehaviour
 	{
 		NotoriousPlayer notPlayer = null;
 		
-		// Requires a position above 1, so at position 1 this returns null even though index 0
-		// exists, and IsChallengeAvailable reports false there.
-		if(UserNotoriousPosition > 1)
+		// Returns null at position 0, where the user has reached the top and no rival remains
+		// above, so IsChallengeAvailable reports false there.
+		if(UserNotoriousPosition > 0)
 		{			
 			notPlayer = GetPlayer(UserNotoriousPosition - 1);
 		}
