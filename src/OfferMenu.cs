@@ -77,8 +77,13 @@ public class OfferMenu : BaseMenu
         OfferPanel.OnPurchaseCompleted -= OnPurchaseCompleted;
         // Panel and flash tweens are killed so a disable mid-flight cannot later run a completion
         // that calls Hide on a closed menu.
-        DOTween.Kill(_offerPanel);
+        DOTween.Kill(_offerPanel.transform);
+        DOTween.Kill(_offerPanel.GetComponent<CanvasGroup>());
         DOTween.Kill(_flashBackground);
+        DOTween.Kill(_flashBackground.transform);
+        // The endless rays and glow loops stop too; otherwise only the fly-to-HUD path stops them.
+        _rays.transform.DOKill();
+        _glow.DOKill();
         ResetOfferPanel();
     }
 
