@@ -63,6 +63,7 @@ public class OfferPanel : MonoBehaviour
 	private GameObject _bottomLine;
 
 	private static Sprite _loadedRemoteImage;
+	private static string _loadedRemoteImageUrl;
 
 	public static System.Action OnParticlesReachDestination;
 	public static System.Action OnPurchaseCompleted;
@@ -229,7 +230,7 @@ public class OfferPanel : MonoBehaviour
 
 	private void ShowRemoteImage(string imageUrl)
 	{
-		if (_loadedRemoteImage != null)
+		if (_loadedRemoteImage != null && _loadedRemoteImageUrl == imageUrl)
 		{
 			_remoteImage.gameObject.SetActive(true);
 			_remoteImage.sprite = _loadedRemoteImage;
@@ -240,11 +241,12 @@ public class OfferPanel : MonoBehaviour
 			return;
 		}
 
-		// The sprite is cached in a static field, so the first download is reused by every panel
-		// afterwards, whatever URL it is given.
+		// The sprite is cached in a static field together with its URL, so a download is reused by
+		// every panel afterwards that is given the same URL.
 		Singleton<LoadFileFromURL>.Instance.Load(imageUrl, delegate (WWW www)
 		{
 			_loadedRemoteImage = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+			_loadedRemoteImageUrl = imageUrl;
 			_remoteImage.gameObject.SetActive(true);
 			_remoteImage.sprite = _loadedRemoteImage;
 			_remoteImage.SetNativeSize();
