@@ -54,6 +54,7 @@ public class PersonalMessageManager : Singleton<PersonalMessageManager>
         GameEvents.OnTournamentLost += OnTournamentLost;
         MapEvents.OnClickedTrophy += OnClickedTrophy;
         MapEvents.OnStartedClusterUnlockAnimation += OnStartedClusterUnlockAnimation;
+        GameEvents.OnClusterAnimationCompleted += OnClusterAnimationCompleted;
         GameEvents.OnTournamentFinished += OnTournamentFinished;
         BaseMenu.OnMenuOpened += OnMenuOpened;
         BaseMenu.OnMenuClosed += OnMenuClosed;
@@ -118,7 +119,7 @@ public class PersonalMessageManager : Singleton<PersonalMessageManager>
         GameEvents.OnTournamentLost -= OnTournamentLost;
         MapEvents.OnClickedTrophy -= OnClickedTrophy;
         MapEvents.OnStartedClusterUnlockAnimation -= OnStartedClusterUnlockAnimation;
-        // OnClusterAnimationCompleted is never subscribed in Init, so this removal has no matching
+        // OnClusterAnimationCompleted is subscribed in Init, so this removal has a matching
         // add.
         GameEvents.OnClusterAnimationCompleted -= OnClusterAnimationCompleted;
         GameEvents.OnTournamentFinished -= OnTournamentFinished;
