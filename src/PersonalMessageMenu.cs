@@ -332,7 +332,7 @@ public class PersonalMessageMenu : BaseMenu
         SetTypewriterActive(!m_ForcedFinished);
 
         // Only resize if we need to.
-        if (!m_ForcedFinished && m_NumberOfLines > 2)
+        if (m_NumberOfLines > 2)
         {
             // Two lines fit the base height; each extra line adds 50, so 5 lines target 223 + 3 *
             // 50 = 373.
