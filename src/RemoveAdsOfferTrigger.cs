@@ -97,9 +97,9 @@ public class RemoveAdsOfferTrigger : MonoBehaviour
             return;
         }
 
-        // With interval N, fires on ad counts 1, N+1, 2N+1 and so on; an interval of 1 never gives
-        // a remainder of 1, and 0 throws.
-        if (AdManager.Instance.InterstitialShownCount % _remoteSetting.intervalShowAds == 1)
+        // With interval N, fires on ad counts 1, N+1, 2N+1 and so on; an interval of 0 keeps the
+        // trigger off.
+        if (_remoteSetting.intervalShowAds != 0 && (AdManager.Instance.InterstitialShownCount - 1) % _remoteSetting.intervalShowAds == 0)
         {
             CreateOfferAndAddToShop();
         }
