@@ -276,6 +276,8 @@ public class ShopMenu : BaseMenu
 	/// </summary>
 	private int GetOfferIndexPlacement(List<ShopProduct> _productList, int activeOfferIndex)
     {
+		if (_productList == null)
+			return 0;
 		List<ShopProduct> list = new List<ShopProduct>(_productList);
 		list.Reverse();
 		for (int i = 0; i < list.Count; i++)
