@@ -181,6 +181,7 @@ public class Spinner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
     }
 
     public void OnClick() {
+        if(!m_CanSpin) return;
         if(m_IsSpinning) return;
         SetWinner();
         SpinWheel(SpinDirection.Up);
@@ -189,6 +190,7 @@ public class Spinner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
     void SpinWheel(SpinDirection direction) {
         if(m_IsSpinning) return;
         m_IsSpinning = true;
+        var animationIndex = GetAnimationIndex(GetCalculatedScrollVelocity());
         DisableScrolling();
         m_CanSpin = false;
         StartCoroutine(PlayFakeSound());
@@ -199,7 +201,7 @@ public class Spinner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
         // First tweens to a point past the target, chosen in SetWinner. The ease curve depends on
         // how fast the player flicked. Index 0 is Up and index 1 is Down, matching the m_ScrollTo
         // arrays.
-        m_Content.DOAnchorPosY(m_ScrollToOffset[(int)direction], m_SpinTime).SetEase(m_AnimationCurves[GetAnimationIndex(GetCalculatedScrollVelocity())]).OnComplete(() => {
+        m_Content.DOAnchorPosY(m_ScrollToOffset[(int)direction], m_SpinTime).SetEase(m_AnimationCurves[animationIndex]).OnComplete(() => {
             ScrollToRealPosition(m_ScrollTo[(int)direction], m_ScrollToOffset[(int)direction]);
             m_FirstSpinCompleted = true;
         }).SetId("SpinnerTween");
