@@ -108,6 +108,8 @@ public class SponsorNotificationMenu : NotificationMenu
         sponsorBonusText.DOFade(0f, 0f);
         reasonText.DOFade(0f, 0f);
         glow.transform.DOScale(0f, 0f);
+        rays1.transform.DOKill();
+        rays2.transform.DOKill();
         rays1.transform.DOScale(0f, 0f);
         rays2.transform.DOScale(0f, 0f);
         
@@ -133,7 +135,7 @@ public class SponsorNotificationMenu : NotificationMenu
         rays1.transform.DOScale(1f, 0.25f).SetEase(Ease.OutSine);
         rays2.transform.DOScale(1f, 0.25f).SetEase(Ease.OutSine);
         // Infinite incremental loops turn the rays 1° every 0.1 s, clockwise and counter-clockwise
-        // in turn, until the transforms are killed or disabled.
+        // in turn, until the next reward's reset kills them.
         rays1.transform.DORotate(rays1.transform.localRotation.eulerAngles + new Vector3(0f, 0f, 1f), 0.1f, RotateMode.Fast).SetLoops(-1, LoopType.Incremental);
         rays2.transform.DORotate(rays2.transform.localRotation.eulerAngles + new Vector3(0f, 0f, -1f), 0.1f, RotateMode.Fast).SetLoops(-1, LoopType.Incremental);
 
