@@ -30,12 +30,14 @@ public class StartMainPokerPopup : BaseMenu {
 	[SerializeField] private UIRewards bronzeRewards;
 	[SerializeField] private GameObject bronzeTrophy;
 	[SerializeField] private GameObject lineHolder;
+	private bool isHiding;
 
 	public StartMainPokerPopup() {
 	}
 
 	public override void Show(params object[] args) {
 		base.Show(args);
+		isHiding = false;
 		StartCoroutine(ShowRoutine());
 	}
 
@@ -159,6 +161,10 @@ public class StartMainPokerPopup : BaseMenu {
 	}
 
 	public override void Hide() {
+		if (isHiding) {
+			return;
+		}
+		isHiding = true;
 		StartCoroutine(HideRoutine());
 	}
 
