@@ -28,12 +28,12 @@ public class SteamRequest : MonoBehaviour
 		byte_Array = Encoding.UTF8.GetBytes(s);
 		webRequest.ContentType = "application/x-www-form-urlencoded";
 		webRequest.ContentLength = byte_Array.Length;
-		Stream stream = webRequest.GetRequestStream();
-		stream.Write(byte_Array, 0, byte_Array.Length);
-		stream.Close();
-
 		try
 		{
+			Stream stream = webRequest.GetRequestStream();
+			stream.Write(byte_Array, 0, byte_Array.Length);
+			stream.Close();
+
 			WebResponse webResponse = webRequest.GetResponse();
 			// A response other than 200 reports an empty string instead of the body.
 			if(((HttpWebResponse)webResponse).StatusCode != HttpStatusCode.OK)
