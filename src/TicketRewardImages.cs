@@ -115,9 +115,9 @@ public class TicketRewardImages : MonoBehaviour
             return;
 
         // Only active tickets with particles attached move them. A ticket whose particles are null
-        // would throw here.
+        // is skipped.
         for (int i = 0; i < tickets.Count; i++)
-            if (tickets[i].gameObject.activeSelf)
+            if (tickets[i].gameObject.activeSelf && tickets[i].particles != null)
                 tickets[i].particles.MoveParticles(target, totalAmount);
     }
 
