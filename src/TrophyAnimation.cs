@@ -256,7 +256,7 @@ public class TrophyAnimation : MonoBehaviour
         // updated.
         if (gameObject.activeInHierarchy)
         {
-            _fireworkSequence = StartCoroutine(FireworkSequence(amount, color, true, overrideBurstDelayMin, overrideBurstDelayMax, overrideIdleDelayMin, overrideIdleDelayMax));
+            _fireworkSequence = StartCoroutine(FireworkSequence(amount, color, loop, overrideBurstDelayMin, overrideBurstDelayMax, overrideIdleDelayMin, overrideIdleDelayMax));
         }
     }
 
@@ -385,7 +385,7 @@ public class TrophyAnimation : MonoBehaviour
             //set it's fade-out color to the fireworks main color, fade it out by assuming how far it is away
             systemToPlay.startColor = new Color(fireworkColor.Value.r, fireworkColor.Value.g, fireworkColor.Value.b, fireworkColor.Value.a / (hit.distance - 0.25f));
             //then scaling the particle back as well in the same way
-            systemToPlay.startSize = systemToPlay.startSize * (1f / (hit.distance / 3f));
+            systemToPlay.startSize = _fireworkLightPrefab.GetComponent<ParticleSystem>().startSize * (1f / (hit.distance / 3f));
 
             systemToPlay.Play();
         }
@@ -436,9 +436,8 @@ public class TrophyAnimation : MonoBehaviour
             default:
                 return null;
         }
-        newObject.SetActive(false);
-        // New objects start inactive but are still returned to the caller and despawned after the
-        // delay.
+        newObject.SetActive(true);
+        // New objects are returned active to the caller and despawned after the delay.
         StartCoroutine(ObjectDespawnWithDelay(newObject, timeToDisable));
 
         return newObject;
