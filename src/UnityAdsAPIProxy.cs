@@ -75,6 +75,10 @@ public class UnityAdsAPIProxy : IAPIProxy
 			};
 			Advertisement.Show( "rewardedVideo", options );
 		}
+		else
+		{
+			HandleShowResult(ShowResult.Failed);
+		}
 	}
 
 	void HandleShowResult (ShowResult result)
