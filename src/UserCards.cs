@@ -153,6 +153,7 @@ public class UserCards : MonoBehaviour
     public void Hide()
     {
         gameObject.SetActive(false);
+        _animating = false;
         cards[0].Hide();
         cards[1].Hide();
         closedCards[0].SetActive(false);
@@ -171,8 +172,8 @@ public class UserCards : MonoBehaviour
 
     /// <summary>
     /// Animates the pair back to the folded pose. Calls made while a fold is still running are
-    /// dropped. The guard is cleared after the total time `time`, by a coroutine; if this object is
-    /// deactivated before then, the coroutine stops and the flag stays set.
+    /// dropped. The guard is cleared after the total time `time`, by a coroutine, or at once by Hide;
+    /// if this object is deactivated otherwise before then, the coroutine stops and the flag stays set.
     /// </summary>
     public void FoldCards(bool hide = true)
     {
