@@ -195,6 +195,23 @@ namespace Game.Tests
             Assert.Equal(1000000 + bet, PlayerManager.Instance.UserChips);
         }
 
+        [Fact]
+        public void BlackjackBetAfterTheEngineIsResetIsTakenOnce()
+        {
+            ToBlackjack(1000000);
+            WaitForBetting();
+
+            // R resets the running engine; the next bet is charged once, not once per subscription.
+            Input.keysDown.Add(KeyCode.R);
+            EngineLoop.Frame();
+            WaitForBetting();
+            long bet = BetPanel.totalBetStack.chipAmount;
+            Deal(10, 9, 10, 7);
+            BetPanel.ClickedBet();
+            EngineLoop.Run(1);
+            Assert.Equal(1000000 - bet, PlayerManager.Instance.UserChips);
+        }
+
         // ---- Slots (issue 8) ----
 
         private static readonly List<SpinResponseModel> s_spins = new List<SpinResponseModel>();
