@@ -197,9 +197,8 @@ public class EndMainPokerLostPopup : BaseMenu
         unlock.transform.DOScale(0, 0.5f).SetEase(Ease.InBack);
         yield return new WaitForSeconds(0.5f);
         HUD.Instance.EnableProfileButton(true);
+        HUD.Instance.EnableShopButtons(true);
         Singleton<NotificationManager>.Instance.RemoveLock(name);
-        // The profile button comes back here, but the shop buttons disabled in ShowMatchLost are
-        // not re-enabled in this class.
         Singleton<MatchManager>.Instance.ExitMatch();
 
         yield return new WaitForSeconds(0.6f);
