@@ -220,7 +220,7 @@ public class EndNotoriousPokerPopup : BaseMenu
 			per = 1;
 		}
 
-		long result = (long)Mathf.Lerp(0, targetAmount, per);
+		long result = per >= 1 ? targetAmount : (long)Mathf.Lerp(0, targetAmount, per);
 		chipsWonText.text = UITools.ShortFormatNumber(result, true, 10000, 3) + " " + LanguageManager.GetText("CHIPS");
 
 
