@@ -70,7 +70,7 @@ public class UIChipReward : MonoBehaviour
             p = 1;
 
         // Truncating the lerp means the text reaches the target only when p is exactly 1.
-        long diff = (long)Mathf.Lerp(0, targetAmount, p);
+        long diff = p >= 1 ? targetAmount : (long)Mathf.Lerp(0, targetAmount, p);
         value.text = _prefix + UITools.ShortFormatNumber(diff);
 
         if (diff == targetAmount)
