@@ -448,7 +448,8 @@ public class SocialManager : Singleton<SocialManager>
 
         if (string.IsNullOrEmpty(request.error))
         {
-            Sprite temp = Sprite.Create(request.texture, new Rect(0.0f, 0.0f, request.texture.width, request.texture.height), new Vector2(0, 0));
+            Texture2D fetchedTexture = request.texture;
+            Sprite temp = Sprite.Create(fetchedTexture, new Rect(0.0f, 0.0f, fetchedTexture.width, fetchedTexture.height), new Vector2(0, 0));
             SetAvatar(temp, setUserAvatar);
             byte[] thumbnailBytes = temp.texture.EncodeToPNG();
             string profileImage = Convert.ToBase64String(thumbnailBytes);
