@@ -297,7 +297,8 @@ public class FriendRequestManager : Singleton<FriendRequestManager> {
         WWW www = new WWW(url);
         yield return www;
         if (string.IsNullOrEmpty(www.error)) {
-            Sprite tempSprite = Sprite.Create(www.texture, new Rect(0.0f, 0.0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+            Texture2D fetchedTexture = www.texture;
+            Sprite tempSprite = Sprite.Create(fetchedTexture, new Rect(0.0f, 0.0f, fetchedTexture.width, fetchedTexture.height), new Vector2(0.5f, 0.5f));
             playerItem.facebookAvatar = tempSprite;
             byte[] pngBytes = playerItem.facebookAvatar.texture.EncodeToPNG();
             string encodedAvatar = System.Convert.ToBase64String(pngBytes);
