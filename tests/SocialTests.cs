@@ -99,6 +99,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LoggingInAgainAfterABackendErrorAuthenticatesTheBackend()
+        {
+            Start();
+            FreeChipsFBLogin login = InMenu<FreeChipsFBLogin>(MenuManager.Instance.GetMenu<FreeChipsMenu>());
+            GS.QueueError("NOTAUTHORIZED");
+            login.OnClick();
+            EngineLoop.Run(1);
+            Assert.False(SocialManager.Instance.HasAuthentication());
+
+            // Facebook still holds a valid token: the second login answers with it.
+            login.OnClick();
+            EngineLoop.Run(1);
+
+            Assert.True(SocialManager.Instance.HasAuthentication());
+        }
+
+        [Fact]
         public void AFriendCodeIsSentToTheBackendAndAnEmptyCodeSendsNothing()
         {
             BootAndLogin();
