@@ -353,6 +353,39 @@ namespace Game.Tests
             Assert.Equal(chipsBoard.progress, GooglePlayGames.PlayGamesPlatform.Instance.ReportedScores[chipsBoard.GPGS_id]);
         }
 
+        [Fact]
+        public void ALostTournamentEndsTheWinStreakAlsoAfterARestart()
+        {
+            string dataPath = Boot.NewDataPath();
+            Boot.ToWorldWithMap(dataPath);
+            WinAndClickTrophy("MIAMI");
+            Assert.Equal(1, WinStreakBoard().progress);
+
+            // A lost daily challenge ends the streak; the program is closed and started again.
+            DailyChallengeManager.Instance.GetDailyChallengeData().cooldownEndTime = TimeManager.Instance.RealTime - 1;
+            PlayDailyChallenge(5);
+            Boot.ToWorldWithMap(dataPath);
+
+            // The next win starts a new streak of one.
+            WinAndClickTrophy("DALLAS");
+            Assert.Equal(1, WinStreakBoard().progress);
+        }
+
+        private static LeaderboardInfo WinStreakBoard()
+        {
+            return LeaderboardManager.instance.leaderboardInfo.Find(l => l.type == LeaderboardType.WinStreak);
+        }
+
+        /// <summary>Returns to the World as a won match at the spot leaves it and clicks the trophy.</summary>
+        private static void WinAndClickTrophy(string spotId)
+        {
+            MatchManager.Instance.LastResult = new MatchResult(1) { spotId = spotId };
+            Boot.ReturnToWorld();
+            EngineLoop.Run(2);
+            Object.FindObjectOfType<TrophyAnimationOverlay>().Clicked();
+            EngineLoop.Run(5);
+        }
+
         /// <summary>Boots a new player into the World and lets the intro end; the errors are kept from after it.</summary>
         private void ToWorldPastTheIntro()
         {
