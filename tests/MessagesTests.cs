@@ -81,6 +81,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMessageQueuedDuringTheClusterUnlockShowsWhenTheUnlockEnds()
+        {
+            Boot.ToWorldWithTwoClusters();
+            MatchManager.Instance.LastResult = new MatchResult(1) { spotId = "ATLANTICCITY" };
+            Boot.ReturnToWorld();
+            PersonalMessageMenu menu = MenuManager.Instance.GetMenu<PersonalMessageMenu>();
+            // The rival's challenge message that greets the won match is closed first.
+            menu.LeftButtonClicked();
+            Assert.True(EngineLoop.RunUntil(() => !menu.gameObject.activeSelf, 10), "the rival's message did not close");
+
+            UnityEngine.Object.FindObjectOfType<TrophyAnimationOverlay>().Clicked();
+            EngineLoop.Run(1);
+            PersonalMessageManager messages = PersonalMessageManager.Instance;
+            messages.EnqueueMessage(new PersonalMessageParams(PersonalMessageType.Buddy, "NOT_ENOUGH_CHIPS_MESSAGE", null,
+                "OK", messages.ButtonActions[PersonalMessageButtonAction.CloseMessage]));
+            EngineLoop.Run(1);
+            Assert.False(menu.gameObject.activeSelf);
+
+            Assert.True(EngineLoop.RunUntil(() => menu.gameObject.activeSelf, 30), "the queued message did not show after the unlock");
+            menu.ForceFinishTypewriter();
+            Assert.Contains(LanguageManager.GetText("NOT_ENOUGH_CHIPS_MESSAGE"), string.Join("|", menu.GetComponentsInChildren<Text>(true).Select(t => t.text)));
+        }
+
+        [Fact]
         public void WheelCooldownSchedulesItsNotificationOnTheAndroidProxy()
         {
             Boot.ToWorld();
