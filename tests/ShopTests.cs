@@ -189,6 +189,30 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void ARemoveAdsSettingWithoutAnIntervalLetsTheInterstitialFinishWithoutError()
+        {
+            Boot.ToWorldWithMap();
+            try
+            {
+                RemoteSettings.Set("REMOVE_ADS", "{\"minShopProductIndex\":1,\"increasePercentage\":50}");
+                RemoteSettings.ForceUpdate();
+                Statistics.Instance.data.totalMatchesPlayed = 11; // old enough for an ad when blackjack starts
+                using var errors = new LoggedErrors();
+
+                Boot.Scene("Blackjack");
+                Boot.Scene(SceneNames.WORLD_SCENE);
+                EngineLoop.Run(1);
+
+                Assert.Equal(1, AdManager.Instance.InterstitialShownCount);
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                RemoteSettings.Set("REMOVE_ADS", null);
+            }
+        }
+
         /// <summary>
         /// The HUD's timer badge shown at the next tick of TimeManager, which follows the device clock (whole seconds).
         /// </summary>
