@@ -338,6 +338,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OneBelowTheTopTheLadderOffersTheChallengeOfTheTopRival()
+        {
+            // The HUD shows the notorious button from the first match won.
+            Boot.ToWorldWithMap();
+            Statistics.Instance.data.totalMatchesWon = 1;
+            Boot.ReturnToWorld();
+            // The rivals' spots, as the World scene holds them.
+            for (int i = 1; i <= 10; i++)
+            {
+                Spot spot = ((GameObject)Object.Instantiate(Resources.Load("World/Spot"), WorldManager.Instance.clusters[0].transform)).GetComponent<Spot>();
+                spot.spotId = "NOTORIOUS_" + i;
+                spot.spotType = SpotType.NotoriousSpot;
+                spot.matchInfo = new MatchInfo(spot.spotId, PokerType.TEXAS_HOLDEM, 0, 1000, 0, 2, 0, false, TableSize.FIVE, 2, 100, 5000);
+                spot.data = new SpotData();
+                WorldManager.Instance.notoriousSpots.Add(spot);
+                spot.gameObject.SetActive(true);
+            }
+            NotoriousList.Instance.UserNotoriousPosition = 1;
+            // The top rival wants four yachts.
+            foreach (StatusSymbolInfo yacht in StatusSymbolManager.Instance.GetStatusSymbolListByType(StatusSymbolType.YACHT))
+                Singleton<SaveAndLoadProxy>.Instance.SaveInt("StatusSymbolOwned_" + yacht.id, 1);
+
+            Object.FindObjectOfType<NotoriousButton>().Clicked();
+            EngineLoop.Run(1);
+
+            NotoriousBar bar = Object.FindObjectOfType<NotoriousMenu>().GetComponentsInChildren<NotoriousBar>().Single(b => b.notoriousIndex == 0);
+            Assert.True(bar.challengeButton.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void AWonTournamentUnlocksItsAchievementAndSubmitsTheLeaderboardScore()
         {
             Boot.ToWorld();
