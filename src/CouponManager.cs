@@ -126,13 +126,14 @@ public class CouponManager : Singleton<CouponManager> {
 		webRequest.ContentType = "application/x-www-form-urlencoded";
 		webRequest.ContentLength = byteArray.Length;
 
-		Stream dataStream = webRequest.GetRequestStream ();
-		dataStream.Write (byteArray, 0, byteArray.Length);
-		dataStream.Close ();
-
+		Stream dataStream;
 		WebResponse response;
 
 		try {
+			dataStream = webRequest.GetRequestStream ();
+			dataStream.Write (byteArray, 0, byteArray.Length);
+			dataStream.Close ();
+
 			response = webRequest.GetResponse ();
 		} catch (WebException e) {
 			response = e.Response;
