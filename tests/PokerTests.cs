@@ -395,6 +395,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OkClickedAsSoonAsATicketPrizeShowsGoesBackToTheWorld()
+        {
+            Boot.ToWorldWithMap();
+            DailyChallengeData data = DailyChallengeManager.Instance.GetDailyChallengeData();
+            data.challengeIndex = 6; // the seventh match's prize is a ticket alone
+            data.cooldownEndTime = TimeManager.Instance.RealTime - 1;
+            using (var errors = new LoggedErrors())
+            {
+                HUD.Instance.freeChipsButton.GetComponent<FreeChipsButton>().OnClick();
+                EngineLoop.Run(1);
+                UnityEngine.Object.FindObjectOfType<FreeChipsDailyChallenge>().challenges[6].OnClick();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == "Poker" && PokerController.Instance.GetPlayers().Count > 0, 30), "the daily challenge did not start its match");
+                PokerController.Instance.useTestDeck = true;
+                Assert.Equal(1, PlayToEnd(AllInWithTheAce).First(p => p.IsHuman).Rank);
+
+                // OK is clicked once its button has grown in, while the tickets still slide in.
+                EndPokerPopup popup = null;
+                Assert.True(EngineLoop.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<EndPokerPopup>()) != null && popup.continueButton.transform.localScale.x >= 1f, 10));
+                popup.OkClicked();
+                Assert.True(EngineLoop.RunUntil(() => Boot.Active == SceneNames.WORLD_SCENE, 30), "OK did not go back to the World");
+                Assert.Empty(errors);
+            }
+        }
+
+        [Fact]
         public void BotsDecideEveryTurnAndOneWinnerRemainsWhenTheUserOnlyFolds()
         {
             StartSpotMatch();
