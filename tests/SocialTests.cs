@@ -239,7 +239,6 @@ namespace Game.Tests
         [Fact]
         public void AReferralSendsItsLinkAndPaysTheInvitersRewardOncePerInviteeAlsoAfterARestartAndOnAFreshSave()
         {
-            Environment.SetEnvironmentVariable("DYNAMIC_LINKS_URL", LocalServer.Url);
             FirebaseDatabase.DefaultInstance.GetReference("referralCodes").RunTransaction(d => // this device has no code yet
             {
                 d.Value = null;
@@ -247,6 +246,7 @@ namespace Game.Tests
             });
             string data = Boot.NewDataPath();
             Start(data);
+            Environment.SetEnvironmentVariable("DYNAMIC_LINKS_URL", LocalServer.Url);
             LocalServer.Answer("/v1/shortLinks", body => "{\"shortLink\":\"https://short.example/abc\"}");
             Statistics.Instance.data.totalMatchesWon = 3; // the section shows from three won matches on
             FreeChipsReferFriend refer = InMenu<FreeChipsReferFriend>(MenuManager.Instance.Show<FreeChipsMenu>());
