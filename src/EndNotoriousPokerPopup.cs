@@ -220,7 +220,7 @@ public class EndNotoriousPokerPopup : BaseMenu
 			per = 1;
 		}
 
-		long result = (long)Mathf.Lerp(0, targetAmount, per);
+		long result = per >= 1 ? targetAmount : (long)Mathf.Lerp(0, targetAmount, per);
 		chipsWonText.text = UITools.ShortFormatNumber(result, true, 10000, 3) + " " + LanguageManager.GetText("CHIPS");
 
 
@@ -306,6 +306,7 @@ public class EndNotoriousPokerPopup : BaseMenu
 
 		yield return new WaitForSeconds(0.3f);
 
+		HUD.Instance.EnableShopButtons(true);
 		HUD.Instance.EnableProfileButton(true);
 
 		if(MatchManager.Instance.CurrentSpot.spotType == SpotType.NotoriousSpot && _matchWon)

@@ -338,6 +338,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OneBelowTheTopTheLadderOffersTheChallengeOfTheTopRival()
+        {
+            // The HUD shows the notorious button from the first match won.
+            Boot.ToWorldWithMap();
+            Statistics.Instance.data.totalMatchesWon = 1;
+            Boot.ReturnToWorld();
+            // The rivals' spots, as the World scene holds them.
+            for (int i = 1; i <= 10; i++)
+            {
+                Spot spot = ((GameObject)Object.Instantiate(Resources.Load("World/Spot"), WorldManager.Instance.clusters[0].transform)).GetComponent<Spot>();
+                spot.spotId = "NOTORIOUS_" + i;
+                spot.spotType = SpotType.NotoriousSpot;
+                spot.matchInfo = new MatchInfo(spot.spotId, PokerType.TEXAS_HOLDEM, 0, 1000, 0, 2, 0, false, TableSize.FIVE, 2, 100, 5000);
+                spot.data = new SpotData();
+                WorldManager.Instance.notoriousSpots.Add(spot);
+                spot.gameObject.SetActive(true);
+            }
+            NotoriousList.Instance.UserNotoriousPosition = 1;
+            // The top rival wants four yachts.
+            foreach (StatusSymbolInfo yacht in StatusSymbolManager.Instance.GetStatusSymbolListByType(StatusSymbolType.YACHT))
+                Singleton<SaveAndLoadProxy>.Instance.SaveInt("StatusSymbolOwned_" + yacht.id, 1);
+
+            Object.FindObjectOfType<NotoriousButton>().Clicked();
+            EngineLoop.Run(1);
+
+            NotoriousBar bar = Object.FindObjectOfType<NotoriousMenu>().GetComponentsInChildren<NotoriousBar>().Single(b => b.notoriousIndex == 0);
+            Assert.True(bar.challengeButton.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void AWonTournamentUnlocksItsAchievementAndSubmitsTheLeaderboardScore()
         {
             Boot.ToWorld();
@@ -351,6 +381,39 @@ namespace Game.Tests
             LeaderboardInfo chipsBoard = LeaderboardManager.instance.leaderboardInfo.Find(l => l.type == LeaderboardType.Chips);
             Assert.True(chipsBoard.progress >= PlayerManager.Instance.UserChips);
             Assert.Equal(chipsBoard.progress, GooglePlayGames.PlayGamesPlatform.Instance.ReportedScores[chipsBoard.GPGS_id]);
+        }
+
+        [Fact]
+        public void ALostTournamentEndsTheWinStreakAlsoAfterARestart()
+        {
+            string dataPath = Boot.NewDataPath();
+            Boot.ToWorldWithMap(dataPath);
+            WinAndClickTrophy("MIAMI");
+            Assert.Equal(1, WinStreakBoard().progress);
+
+            // A lost daily challenge ends the streak; the program is closed and started again.
+            DailyChallengeManager.Instance.GetDailyChallengeData().cooldownEndTime = TimeManager.Instance.RealTime - 1;
+            PlayDailyChallenge(5);
+            Boot.ToWorldWithMap(dataPath);
+
+            // The next win starts a new streak of one.
+            WinAndClickTrophy("DALLAS");
+            Assert.Equal(1, WinStreakBoard().progress);
+        }
+
+        private static LeaderboardInfo WinStreakBoard()
+        {
+            return LeaderboardManager.instance.leaderboardInfo.Find(l => l.type == LeaderboardType.WinStreak);
+        }
+
+        /// <summary>Returns to the World as a won match at the spot leaves it and clicks the trophy.</summary>
+        private static void WinAndClickTrophy(string spotId)
+        {
+            MatchManager.Instance.LastResult = new MatchResult(1) { spotId = spotId };
+            Boot.ReturnToWorld();
+            EngineLoop.Run(2);
+            Object.FindObjectOfType<TrophyAnimationOverlay>().Clicked();
+            EngineLoop.Run(5);
         }
 
         /// <summary>Boots a new player into the World and lets the intro end; the errors are kept from after it.</summary>

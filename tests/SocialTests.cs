@@ -99,6 +99,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LoggingInAgainAfterABackendErrorAuthenticatesTheBackend()
+        {
+            Start();
+            FreeChipsFBLogin login = InMenu<FreeChipsFBLogin>(MenuManager.Instance.GetMenu<FreeChipsMenu>());
+            GS.QueueError("NOTAUTHORIZED");
+            login.OnClick();
+            EngineLoop.Run(1);
+            Assert.False(SocialManager.Instance.HasAuthentication());
+
+            // Facebook still holds a valid token: the second login answers with it.
+            login.OnClick();
+            EngineLoop.Run(1);
+
+            Assert.True(SocialManager.Instance.HasAuthentication());
+        }
+
+        [Fact]
         public void AFriendCodeIsSentToTheBackendAndAnEmptyCodeSendsNothing()
         {
             BootAndLogin();
@@ -222,7 +239,6 @@ namespace Game.Tests
         [Fact]
         public void AReferralSendsItsLinkAndPaysTheInvitersRewardOncePerInviteeAlsoAfterARestartAndOnAFreshSave()
         {
-            Environment.SetEnvironmentVariable("DYNAMIC_LINKS_URL", LocalServer.Url);
             FirebaseDatabase.DefaultInstance.GetReference("referralCodes").RunTransaction(d => // this device has no code yet
             {
                 d.Value = null;
@@ -230,6 +246,7 @@ namespace Game.Tests
             });
             string data = Boot.NewDataPath();
             Start(data);
+            Environment.SetEnvironmentVariable("DYNAMIC_LINKS_URL", LocalServer.Url);
             LocalServer.Answer("/v1/shortLinks", body => "{\"shortLink\":\"https://short.example/abc\"}");
             Statistics.Instance.data.totalMatchesWon = 3; // the section shows from three won matches on
             FreeChipsReferFriend refer = InMenu<FreeChipsReferFriend>(MenuManager.Instance.Show<FreeChipsMenu>());
