@@ -1,128 +1,163 @@
 using System.Collections;
-using System.Collections.Generic;
-using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine;
+using UnityEngine.UI;
 
-public class ButtonTipData
+/// <summary>
+/// Tooltip that grows from a thin strip to full width, shows its content, and destroys itself after
+/// six seconds or when clicked.
+/// </summary>
+public class ButtonTip : MonoBehaviour
 {
-    public bool shownNotorious;
-    public bool shownStatus;
-}
+    public Text title;
+    public Text message;
+    public GameObject ticketImages;
+    public GameObject reputationImages;
 
-public class ButtonTips : Singleton<ButtonTips>
-{
-    private ButtonTipData data;
-    public void Init()
-    {
-        Load();
-    }
-    public void Reset()
-    {
-        Load();
-    }
-    void Start()
-    {
+    public ChipRewardImages chipStackHolder;
 
-    }
-    public override void OnDestroy()
-    {
-        base.OnDestroy();
-    }
-    public void RemoveTips()
-    {
-        StopAllCoroutines();
-        ButtonTip[] tips = FindObjectsOfType<ButtonTip>();
-        foreach (ButtonTip tip in tips)
-        {
-            tip.Hide(false);
-        }
-    }
+    private ButtonTipType _type;
     /// <summary>
-    /// Each tip type is shown at most once, tracked in saved data; Init or Reset must have run
-    /// first, or data is null.
+    /// Full width in UI units; narrowed to 970 on a 4:3 UI camera.
     /// </summary>
-    public void ShowTip(ButtonTipType tipType, float delay = 1)
+    int tipWidth = 1055;
+
+    private Camera _camera;
+
+    public GameObject content;
+
+    private RectTransform rectTransform;
+
+    private void Update()
     {
-        if (tipType == ButtonTipType.Notorious && data.shownNotorious)
-        {
-            return;
-        }
-        if (tipType == ButtonTipType.StatusSymbol && data.shownStatus)
-        {
-            return;
-        }
-
-        GameObject obj = Instantiate(Resources.Load("ButtonTip")) as GameObject;
-        ButtonTip tip = obj.GetComponent<ButtonTip>();
-
-        if (tipType == ButtonTipType.Notorious)
-        {
-            // GameObject.Find returns null when no active object has this name, so that case
-            // is checked. The instantiated tip is destroyed if the button is missing or inactive.
-            GameObject rank = GameObject.Find("NotoriousButton");
-            if (rank == null || !rank.activeInHierarchy)
-            {
-                Destroy(obj);
-                return;
-            }
-            obj.transform.SetParent(rank.transform, false);
-            tip.ShowTexts(LanguageManager.GetText("TIP_TITLE_NOTORIOUS").ToUpper(), LanguageManager.GetText("TIP_CONTENT_NOTORIOUS"));
-            // The tip is marked shown before its delayed display, so if the object is destroyed
-            // during the delay it will not show again.
-            data.shownNotorious = true;
-        }
-        else if (tipType == ButtonTipType.StatusSymbol)
-        {
-            GameObject buddy = GameObject.Find("StatusSymbolsButton");
-            if (buddy == null || !buddy.activeInHierarchy)
-            {
-                Destroy(obj);
-                return;
-            }
-            obj.transform.SetParent(buddy.transform, false);
-            tip.ShowTexts(LanguageManager.GetText("TIP_TITLE_STATUS").ToUpper(), LanguageManager.GetText("TIP_CONTENT_STATUS"));
-            data.shownStatus = true;
-        }
-
-        tip.ShowImage(tipType);
-        // Kept hidden until the delay passes, so it does not flash at its default position.
-        tip.gameObject.SetActive(false);
-        StartCoroutine(ShowTipDelayed(tip, delay));
-
-        Save();
-    }
-    IEnumerator ShowTipDelayed(ButtonTip tip, float delay)
-    {
-        if (tip == null)
-        {
-            yield break;
-        }
-        yield return new WaitForSeconds(delay);
-        tip.gameObject.SetActive(true);
-        tip.Show();
     }
 
-    private void Save()
+    public void ShowTexts(string titleText, string messageText)
     {
-        Singleton<SaveAndLoadProxy>.Instance.Save("ButtonTipData", JsonUtility.ToJson(data));
+        title.text = titleText;
+        message.text = messageText;
     }
 
-    /// <summary>
-    /// No save, or an empty one, starts with every tip unshown.
-    /// </summary>
-    private void Load()
+    public void ShowImage(ButtonTipType type)
     {
-        string save = Singleton<SaveAndLoadProxy>.Instance.Load("ButtonTipData");
-
-        if (string.IsNullOrEmpty(save))
+        _type = type;
+        switch (type)
         {
-            data = new ButtonTipData();
+            case ButtonTipType.Ticket:
+                ticketImages.SetActive(true);
+                reputationImages.SetActive(false);
+                chipStackHolder.gameObject.SetActive(false);
+                break;
+
+            case ButtonTipType.StatusSymbol:
+                ticketImages.SetActive(false);
+                reputationImages.SetActive(true);
+                chipStackHolder.gameObject.SetActive(false);
+                break;
+        }
+    }
+
+    public void OnClick()
+    {
+        Hide(false);
+
+        switch (_type)
+        {
+            case ButtonTipType.Ticket:
+                MenuManager.Instance.Show<NotoriousMenu>();
+                break;
+
+            case ButtonTipType.StatusSymbol:
+                MenuManager.Instance.Show<StatusSymbolMenu>();
+                break;
+        }
+    }
+
+    public void Show()
+    {
+        // Showing is skipped while inactive, because the show coroutine cannot start on an
+        // inactive object.
+        if (!gameObject.activeInHierarchy) return;
+        _camera = GameObject.FindGameObjectWithTag("UICam").GetComponent<Camera>();
+        // Exact float comparison, so only an aspect that computes to exactly 4/3 gets the narrow
+        // width.
+        if (_camera.aspect == 4F / 3F)
+        {
+            tipWidth = 970;
         }
         else
         {
-            data = JsonUtility.FromJson<ButtonTipData>(save);
+            tipWidth = 1055;
         }
+
+        gameObject.SetActive(true);
+        content.SetActive(false);
+
+        rectTransform = GetComponent<RectTransform>();
+        rectTransform.sizeDelta = new Vector2(247, 0);
+
+        // Stops any running show or hide sequence and its tweens so a repeated Show restarts the
+        // animation from the collapsed size.
+        StopAllCoroutines();
+        GetComponent<RectTransform>().DOKill();
+
+        StartCoroutine("AnimateShow");
+
+        SoundManager.Instance.PlaySound("SponsorshipNotification");
     }
 
+    /// <summary>
+    /// Opens vertically to 247x275 over 0.22s, then widens to tipWidth over 0.33s; content appears
+    /// only once fully open, so text never sits in a half-sized box.
+    /// </summary>
+    private IEnumerator AnimateShow()
+    {
+        float duration = 0.22f;
+        rectTransform.DOSizeDelta(new Vector2(247, 275), duration);
+        yield return new WaitForSeconds(duration);
+        duration = 0.33f;
+        rectTransform.DOSizeDelta(new Vector2(tipWidth, 275), duration);
+
+        yield return new WaitForSeconds(duration);
+
+        content.SetActive(true);
+
+        yield return new WaitForSeconds(6f);
+
+        Hide();
+    }
+
+    /// <summary>
+    /// Either way the object ends up destroyed, so a tip is never reused after hiding.
+    /// </summary>
+    public void Hide(bool animate = true)
+    {
+        StopAllCoroutines();
+        GetComponent<RectTransform>().DOKill();
+
+        if (animate)
+        {
+            StartCoroutine("AnimateHide");
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
+    }
+    
+    private IEnumerator AnimateHide()
+    {
+        // Content is hidden first so it does not overflow the shrinking box; the steps reverse
+        // AnimateShow.
+        content.SetActive(false);
+
+        float duration = 0.33f;
+        rectTransform.DOSizeDelta(new Vector2(247, 275), duration);
+        yield return new WaitForSeconds(duration);
+        duration = 0.22f;
+        rectTransform.DOSizeDelta(new Vector2(247, 0), duration);
+        yield return new WaitForSeconds(duration);
+            
+        Destroy(gameObject);
+    }
 }
