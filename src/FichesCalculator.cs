@@ -280,18 +280,18 @@ public class FichesCalculator
         List<List<Sprite>> ficheStackResult = new List<List<Sprite>>();
         foreach (var fiche in fichesStackData)
         {
-            var fichesInMinisium = fiche.Value;
-            while (fichesInMinisium > 0)
+            var fichesLeft = fiche.Value;
+            while (fichesLeft > 0)
             {
-                if (fichesInMinisium > maxRowHeight)
+                if (fichesLeft > maxRowHeight)
                 {
                     ficheStackResult.Insert(0, CreateSingleRow(maxRowHeight, fiche.Key));
-                    fichesInMinisium -= maxRowHeight;
+                    fichesLeft -= maxRowHeight;
                 }
                 else
                 {
-                    ficheStackResult.Insert(0, CreateSingleRow(fichesInMinisium, fiche.Key));
-                    fichesInMinisium = 0;
+                    ficheStackResult.Insert(0, CreateSingleRow(fichesLeft, fiche.Key));
+                    fichesLeft = 0;
                 }
             }
         }
@@ -380,7 +380,7 @@ public class FichesCalculator
     private static List<Sprite> CreateSingleRow(int amount, int chipsValueIndex)
     {
         List<Sprite> chipsRow = new List<Sprite>();
-        for (int indexInMinisium = 0; indexInMinisium < amount; indexInMinisium++)
+        for (int indexInRow = 0; indexInRow < amount; indexInRow++)
         {
             chipsRow.Add(GetSprite(chipsValueIndex));
         }
