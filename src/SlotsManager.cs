@@ -222,8 +222,8 @@ public class SlotsManager : Singleton<SlotsManager>, ITournamentManager
         // Largest premium bet for this region. Premium applies only when the player holds at least
         // twice that; for region index 0 that means at least 40000 chips, else the player table is
         // used.
-        int prem0 = _bettingAmountsByRegion[1][regionIndex][_bettingAmountsByRegion[1][regionIndex].Count - 1];
-        if (prem0 > PlayerManager.Instance.UserChips / 2d)
+        int maxPremiumBet = _bettingAmountsByRegion[1][regionIndex][_bettingAmountsByRegion[1][regionIndex].Count - 1];
+        if (maxPremiumBet > PlayerManager.Instance.UserChips / 2d)
         {
             _currentMatch.bettingAmounts = _bettingAmountsByRegion[0][regionIndex];
         }
