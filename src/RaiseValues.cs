@@ -40,27 +40,27 @@ public class RaiseValues
 		// neighbouring step.
 		long maxStep = GetMaxStep(value, BB);
 		int stepFactor = (int)GetStepFactor(value, maxStep);
-		int num = 0;
-		long num2 = startValue;
+		int totalAdds = 0;
+		long nextValue = startValue;
 		sliderValues.Clear();
-		sliderValues.Add(num2);
-		int num3 = 0;
+		sliderValues.Add(nextValue);
+		int adds = 0;
 		for (int j = 0; j < steps.Count; j++)
 		{
 			if (steps[j] <= maxStep)
 			{
 				// Example: stepFactor 6 gives 7 adds of 1 BB, 4 of 2 BB, 3 of 5 BB.
-				num3 = (int)Mathf.Ceil((float)stepFactor / (float)(j + 1)) + 1;
-				num += num3;
-				for (int k = 1; k <= num3; k++)
+				adds = (int)Mathf.Ceil((float)stepFactor / (float)(j + 1)) + 1;
+				totalAdds += adds;
+				for (int k = 1; k <= adds; k++)
 				{
-					num2 = sliderValues[sliderValues.Count - 1] + steps[j];
-					if (num2 >= endValue)
+					nextValue = sliderValues[sliderValues.Count - 1] + steps[j];
+					if (nextValue >= endValue)
 					{
 						sliderValues.Add(endValue);
 						break;
 					}
-					sliderValues.Add(num2);
+					sliderValues.Add(nextValue);
 				}
 			}
 			else
@@ -116,13 +116,13 @@ public class RaiseValues
 	{
 		float maxBB = 100f / BB * bankroll;
 		float maxStepfloat = 30f / Mathf.Pow(maxBB, 0.125f);
-		float num = maxBB / maxStepfloat / (100f / BB);
+		float idealStep = maxBB / maxStepfloat / (100f / BB);
 		long result = steps[0];
 		for (int i = 0; i < steps.Count; i++)
 		{
-			if (num < (float)steps[i] && i > 0)
+			if (idealStep < (float)steps[i] && i > 0)
 			{
-				if ((float)steps[i] - num < num - (float)steps[i - 1])
+				if ((float)steps[i] - idealStep < idealStep - (float)steps[i - 1])
 				{
 					result = steps[i];
 				}
@@ -138,24 +138,23 @@ public class RaiseValues
 
 	private float GetStepFactor(long BR, long maxStep)
 	{
-		float num = 0f;
+		float weightedStepSum = 0f;
 		for (int i = 0; i < steps.Count; i++)
 		{
 			if (steps[i] <= maxStep)
 			{
-				// Sum of step/(j+1) so that BR/num spreads the range over the allowed steps.
-				num += (float)((float)steps[i] / (float)(i + 1));
+				// Sum of step/(j+1) so that BR/weightedStepSum spreads the range over the allowed steps.
+				weightedStepSum += (float)steps[i] / (i + 1);
 				continue;
 			}
 			break;
 		}
-		return (float)BR / num;
+		return (float)BR / weightedStepSum;
 	}
 
 	private long SetRaiseBarStep(float _multiplier)
 	{
 		int index = Mathf.RoundToInt(_multiplier * (float)(sliderValues.Count - 1));
-		long num = sliderValues[index];
-		return num;
+		return sliderValues[index];
 	}
 }
