@@ -331,20 +331,20 @@ public class DeltaDNAAPIProxy : IAPIProxy
         GameEvent gameEvent = new GameEvent("appsFlyerAttribution");
         // A missing media_source or campaign becomes an empty string. Both values feed the
         // acquisitionChannel rule below, so they have to be strings and never null.
-        string text = (!jsonobject.HasField("media_source")) ? string.Empty : jsonobject["media_source"].str;
-        string text2 = (!jsonobject.HasField("campaign")) ? string.Empty : jsonobject["campaign"].str;
-        gameEvent.AddParam("afAttrMediaSource", text);
-        gameEvent.AddParam("afAttrCampaign", text2);
+        string mediaSource = (!jsonobject.HasField("media_source")) ? string.Empty : jsonobject["media_source"].str;
+        string campaign = (!jsonobject.HasField("campaign")) ? string.Empty : jsonobject["campaign"].str;
+        gameEvent.AddParam("afAttrMediaSource", mediaSource);
+        gameEvent.AddParam("afAttrCampaign", campaign);
         // The install counts as "Organic" only when both source and campaign are empty. Otherwise
         // they are joined with "::". For example, source "fb" and campaign "spring" give
         // "fb::spring". Source "fb" with no campaign gives "fb::".
-        if (text == string.Empty && text2 == string.Empty)
+        if (mediaSource == string.Empty && campaign == string.Empty)
         {
             gameEvent.AddParam("acquisitionChannel", "Organic");
         }
         else
         {
-            gameEvent.AddParam("acquisitionChannel", text + "::" + text2);
+            gameEvent.AddParam("acquisitionChannel", mediaSource + "::" + campaign);
         }
         // The status is upper-cased. A present af_status whose value is not a string would need
         // its .str to be non-null here.
@@ -386,7 +386,7 @@ public class DeltaDNAAPIProxy : IAPIProxy
     /// </summary>
     private void OnMatchEnded(MatchInfo matchInfo, int amountOfMatchesFinished, int finished)
     {
-        int num = Singleton<SaveAndLoadProxy>.Instance.LoadInt("tournamentAttempts_" + matchInfo.spotId, 0);
+        int attempts = Singleton<SaveAndLoadProxy>.Instance.LoadInt("tournamentAttempts_" + matchInfo.spotId, 0);
         string name = string.Concat(new object[]
         {
             "R",
@@ -400,7 +400,7 @@ public class DeltaDNAAPIProxy : IAPIProxy
         {
             return;
         }
-        GameEvent gameEvent = new GameEvent("tournamentEnded").AddParam("tournamentName", name).AddParam("tournamentType", "POKER").AddParam("tournamentAttempts", num).AddParam("tournamentPlacement", finished);
+        GameEvent gameEvent = new GameEvent("tournamentEnded").AddParam("tournamentName", name).AddParam("tournamentType", "POKER").AddParam("tournamentAttempts", attempts).AddParam("tournamentPlacement", finished);
         this.AddDefaultParameters(gameEvent);
         DDNA.Instance.RecordEvent(gameEvent);
     }
@@ -411,9 +411,9 @@ public class DeltaDNAAPIProxy : IAPIProxy
     /// </summary>
     private void OnMatchStarted(MatchInfo matchInfo)
     {
-        int num = Singleton<SaveAndLoadProxy>.Instance.LoadInt("tournamentAttempts_" + matchInfo.spotId, 0);
-        num++;
-        Singleton<SaveAndLoadProxy>.Instance.SaveInt("tournamentAttempts_" + matchInfo.spotId, num);
+        int attempts = Singleton<SaveAndLoadProxy>.Instance.LoadInt("tournamentAttempts_" + matchInfo.spotId, 0);
+        attempts++;
+        Singleton<SaveAndLoadProxy>.Instance.SaveInt("tournamentAttempts_" + matchInfo.spotId, attempts);
         // The tournament name has the form "R<clusterId>_<spotId>". For example, cluster 3 and
         // spot 7 give "R3_7".
         string name = string.Concat(new object[]
@@ -423,7 +423,7 @@ public class DeltaDNAAPIProxy : IAPIProxy
             "_",
             matchInfo.spotId
         });
-        GameEvent gameEvent = new GameEvent("tournamentStarted").AddParam("tournamentName", name).AddParam("tournamentType", "POKER").AddParam("tournamentAttempts", num);
+        GameEvent gameEvent = new GameEvent("tournamentStarted").AddParam("tournamentName", name).AddParam("tournamentType", "POKER").AddParam("tournamentAttempts", attempts);
         this.AddDefaultParameters(gameEvent);
         DDNA.Instance.RecordEvent(gameEvent);
     }
@@ -487,11 +487,11 @@ public class DeltaDNAAPIProxy : IAPIProxy
     /// </summary>
     private void OnBlackjackEndRound(List<int> results)
     {
-        int num = results.Sum();
-        int num2 = results.Count((int n) => n == 1);
-        int num3 = results.Count((int n) => n == 0);
-        int num4 = results.Count((int n) => n == -1);
-        GameEvent gameEvent = new GameEvent("blackjackEndRound").AddParam("blackjackHandWinCount", num2).AddParam("blackjackHandPushCount", num3).AddParam("blackjackHandLoseCount", num4).AddParam("blackjackResultSum", num).AddParam("blackjackResultCount", results.Count);
+        int resultSum = results.Sum();
+        int winCount = results.Count((int n) => n == 1);
+        int pushCount = results.Count((int n) => n == 0);
+        int loseCount = results.Count((int n) => n == -1);
+        GameEvent gameEvent = new GameEvent("blackjackEndRound").AddParam("blackjackHandWinCount", winCount).AddParam("blackjackHandPushCount", pushCount).AddParam("blackjackHandLoseCount", loseCount).AddParam("blackjackResultSum", resultSum).AddParam("blackjackResultCount", results.Count);
         this.AddDefaultParameters(gameEvent);
         DDNA.Instance.RecordEvent(gameEvent);
     }
@@ -669,12 +669,12 @@ public class DeltaDNAAPIProxy : IAPIProxy
     public string GetDeltaTimeStampFromUnixTime(int unixTime)
     {
         DateTime dateTime = UITools.UnixTimeStampToDateTime(unixTime);
-        string text = dateTime.ToString(Settings.EVENT_TIMESTAMP_FORMAT, CultureInfo.InvariantCulture);
-        if (text.EndsWith(".1000"))
+        string timestamp = dateTime.ToString(Settings.EVENT_TIMESTAMP_FORMAT, CultureInfo.InvariantCulture);
+        if (timestamp.EndsWith(".1000"))
         {
-            text.Replace(".1000", ".999");
+            timestamp.Replace(".1000", ".999");
         }
-        return text;
+        return timestamp;
     }
 
     /// <summary>
@@ -741,14 +741,14 @@ public class DeltaDNAAPIProxy : IAPIProxy
     /// </summary>
     private void ObjectiveEvent(string objectiveState, string objectiveId)
     {
-        string text = Singleton<SaveAndLoadProxy>.Instance.Load("SentObjectiveState");
+        string lastSentState = Singleton<SaveAndLoadProxy>.Instance.Load("SentObjectiveState");
         // The key for OutOfObjectives is "OutOfObjectives_", since its objective id is empty.
-        string text2 = objectiveState + "_" + objectiveId;
-        if (text != text2)
+        string stateKey = objectiveState + "_" + objectiveId;
+        if (lastSentState != stateKey)
         {
             // The key is saved before the event is recorded, so a failure while recording still
             // marks this state as sent.
-            Singleton<SaveAndLoadProxy>.Instance.Save("SentObjectiveState", text2);
+            Singleton<SaveAndLoadProxy>.Instance.Save("SentObjectiveState", stateKey);
             GameEvent gameEvent = new GameEvent("objectives").AddParam("objectiveState", objectiveState).AddParam("objectiveId", objectiveId).AddParam("objectivesStarted", Singleton<Statistics>.Instance.data.objectivesStarted).AddParam("objectivesCompleted", Singleton<Statistics>.Instance.data.objectivesCompleted).AddParam("objectivesFailed", Singleton<Statistics>.Instance.data.objectivesFailed);
             this.AddDefaultParameters(gameEvent);
             DDNA.Instance.RecordEvent(gameEvent);
