@@ -189,7 +189,7 @@ public class ChipStack : MonoBehaviour {
 		
 		// Walks backwards because MergeChipInRow removes merged chips from _chipsToMerge.
 		for(int i = _chipsToMerge.Count - 1; i >= 0; i--) { //backwards order 
-			if(_chipsToMerge[i].transform.parent == cRow.transform && _chipsToMerge[i].GetComponent<RectTransform>().anchoredPosition == (Vector2)_chipsToMerge[i].TargetPosition) {
+			if(_chipsToMerge[i].transform.parent == cRow.transform && _chipsToMerge[i].GetComponent<RectTransform>().anchoredPosition == _chipsToMerge[i].TargetPosition) {
 				MergeChipInRow(cRow, _chipsToMerge[i]);
 			}
 		}
