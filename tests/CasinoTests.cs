@@ -12,7 +12,7 @@ namespace Game.Tests
 {
     public class CasinoTests
     {
-        // ---- Blackjack (issue 7) ----
+        // ---- Blackjack ----
 
         private static BlackjackGameData Table => UnityEngine.Object.FindObjectOfType<BlackjackEngine>().mGameData;
         private static BlackjackBetInterface BetPanel => UnityEngine.Object.FindObjectOfType<BlackjackView>().betInterface;
@@ -61,7 +61,7 @@ namespace Game.Tests
         /// <summary>Stacks the shoe: player's two cards, dealer's two, then the cards drawn (values 1 = ace .. 13 = king).</summary>
         private static void Deal(params int[] values)
         {
-            s_shoe.Deck.InsertRange(0, values.Select(v => new CardInfo { Suit = 0, Value = v }));
+            s_shoe.Deck.InsertRange(0, values.Select(v => new CardInfo { Suit = CardType.CLUBS, Value = v }));
         }
 
         private static void Click<T>(Action<T> click, int hand) where T : Component
@@ -71,7 +71,7 @@ namespace Game.Tests
             click(button);
         }
 
-        private static long Fiche(int button)
+        private static long FicheValue(int button)
         {
             return FicheManager.Instance.GetFicheValue(BlackJackManager.Instance.CurrentBlackjackInfo.bettingAmounts[button]);
         }
@@ -83,7 +83,7 @@ namespace Game.Tests
             WaitForBetting();
 
             // The panel opens with the second chip on the stack; Bet hands the stack to the engine, which takes it.
-            long bet = Fiche(1) + Fiche(2);
+            long bet = FicheValue(1) + FicheValue(2);
             BetPanel.ClickedChip(2);
             Assert.Equal(bet, BetPanel.totalBetStack.chipAmount);
 
@@ -142,7 +142,7 @@ namespace Game.Tests
             ToBlackjack(1000000);
             WaitForBetting();
             long max = BlackJackManager.Instance.GetMaxBetAmount();
-            Assert.Equal(10 * Fiche(3), max);
+            Assert.Equal(10 * FicheValue(3), max);
 
             // Up to the table maximum and no further.
             BetPanel.RemoveChip();
@@ -155,7 +155,7 @@ namespace Game.Tests
             // Not past the player's chips: the chip and Max are refused with the not-enough-chips menu.
             for (int i = 0; i < 10; i++) BetPanel.RemoveChip();
             Assert.Equal(0, BetPanel.totalBetStack.chipAmount);
-            PlayerManager.Instance.UserChips = Fiche(3) - 1;
+            PlayerManager.Instance.UserChips = FicheValue(3) - 1;
             BetPanel.ClickedChip(3);
             BetPanel.ClickedMax();
             Assert.Equal(0, BetPanel.totalBetStack.chipAmount);
@@ -165,7 +165,7 @@ namespace Game.Tests
             BetPanel.ClickedBet();
             EngineLoop.Run(1);
             Assert.Equal(BlackjackState.Betting, Table.State);
-            Assert.Equal(Fiche(3) - 1, PlayerManager.Instance.UserChips);
+            Assert.Equal(FicheValue(3) - 1, PlayerManager.Instance.UserChips);
         }
 
         [Fact]
@@ -212,7 +212,7 @@ namespace Game.Tests
             Assert.Equal(1000000 - bet, PlayerManager.Instance.UserChips);
         }
 
-        // ---- Slots (issue 8) ----
+        // ---- Slots ----
 
         private static readonly List<SpinResponseModel> s_spins = new List<SpinResponseModel>();
         private static long s_shownBet;
@@ -221,8 +221,8 @@ namespace Game.Tests
         private static void ToSlots(long chips)
         {
             // A fresh process starts with an empty hub; managers of earlier boots in this one never unsubscribe.
-            foreach (var hub in typeof(Events).GetFields().Where(f => f.IsStatic && typeof(Delegate).IsAssignableFrom(f.FieldType)))
-                hub.SetValue(null, null);
+            foreach (var handlerField in typeof(Events).GetFields().Where(f => f.IsStatic && typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                handlerField.SetValue(null, null);
             Boot.ToWorldWithMap();
             PlayerManager.Instance.UserChips = chips;
             s_spins.Clear();
@@ -384,7 +384,7 @@ namespace Game.Tests
             Assert.Contains("<b>RTP:</b>\n" + rtp, log);
         }
 
-        // ---- The HUD's leave button, help, auto-spin after a win (issue 19) ----
+        // ---- The HUD's leave button, help, auto-spin after a win ----
 
         [Fact]
         public void HelpButtonListsTheBuddyTipsSeenSoFar()

@@ -498,11 +498,11 @@ namespace Game.Tests
             Action<PokerPlayerInfo, List<CardInfo>, int> deal = (p, cards, n) =>
             {
                 cards.Clear();
-                cards.AddRange(p.PlayerId == 1 ? new[] { Card(14, 0), Card(14, 1) } : p.PlayerId == 2 ? new[] { Card(13, 0), Card(13, 1) } : new[] { Card(12, 0), Card(12, 1) });
+                cards.AddRange(p.PlayerId == 1 ? new[] { Card(14, CardType.CLUBS), Card(14, CardType.DIAMONDS) } : p.PlayerId == 2 ? new[] { Card(13, CardType.CLUBS), Card(13, CardType.DIAMONDS) } : new[] { Card(12, CardType.CLUBS), Card(12, CardType.DIAMONDS) });
             };
             Action<PokerPlayerInfo, float, PokerGameData, bool> ask = (p, t, d, s) =>
             {
-                if (d.TableCards.Count == 0) d.CardData.Deck = new List<CardInfo> { Card(2, 2), Card(7, 3), Card(9, 2), Card(3, 3), Card(5, 1) };
+                if (d.TableCards.Count == 0) d.CardData.Deck = new List<CardInfo> { Card(2, CardType.HEARTS), Card(7, CardType.SPADES), Card(9, CardType.HEARTS), Card(3, CardType.SPADES), Card(5, CardType.DIAMONDS) };
                 // The short stack goes all-in; after the flop the big stack bets 100 into the side pot and the third calls.
                 PokerAction action = p.PlayerId == 1 ? PokerAction.ALLIN : p.PlayerId == 2 && d.TableCards.Count == 3 && d.CurrentRoundHighestBet == 0 ? PokerAction.BET : PokerAction.CALL;
                 PokerEventHandler.PokerDecision(p.PlayerId, action, 100L);
@@ -554,10 +554,10 @@ namespace Game.Tests
         public void ChanceCalculatorRanksTheStrongerHandAboveTheWeakerOnTheSameBoard()
         {
             UnityEngine.Random.InitState(7);
-            var board = new List<CardInfo> { Card(14, 2), Card(9, 3), Card(4, 0) };
+            var board = new List<CardInfo> { Card(14, CardType.HEARTS), Card(9, CardType.SPADES), Card(4, CardType.CLUBS) };
             var excluded = new List<CardInfo>();
-            double strong = ChanceCalculator.Instance.getInfo(0, 4, "FLOP", new List<CardInfo> { Card(14, 0), Card(14, 1) }, board, excluded)[0].ownRanking;
-            double weak = ChanceCalculator.Instance.getInfo(0, 4, "FLOP", new List<CardInfo> { Card(7, 0), Card(2, 1) }, board, excluded)[0].ownRanking;
+            double strong = ChanceCalculator.Instance.getInfo(0, 4, "FLOP", new List<CardInfo> { Card(14, CardType.CLUBS), Card(14, CardType.DIAMONDS) }, board, excluded)[0].ownRanking;
+            double weak = ChanceCalculator.Instance.getInfo(0, 4, "FLOP", new List<CardInfo> { Card(7, CardType.CLUBS), Card(2, CardType.DIAMONDS) }, board, excluded)[0].ownRanking;
             Assert.True(strong > weak, strong + " <= " + weak);
         }
     }

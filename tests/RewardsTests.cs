@@ -50,7 +50,7 @@ namespace Game.Tests
             Assert.Equal(1, GameProgressInfo.Instance.Region);
             var shown = new SortedSet<long>();
             foreach (SpinnerItem item in menu.transform.Find("Spinner/Content").GetComponentsInChildren<SpinnerItem>())
-                shown.Add((long)item.data.amount);
+                shown.Add(item.data.amount);
             Assert.Equal(new long[] { 1, 100, 200, 300, 400, 500, 600, 800, 1100, 2000 }, shown);
             menu.GetComponentInChildren<Spinner>().OnClick();
             EngineLoop.Run(12);
@@ -153,8 +153,7 @@ namespace Game.Tests
         [Fact]
         public void DailyBonusPaysOncePerPeriod()
         {
-            string data = Boot.NewDataPath();
-            Boot.ToWorld(data);
+            Boot.ToWorld(Boot.NewDataPath());
             // A bonus window that started a day ago has filled up.
             int now = TimeManager.Instance.RealTime;
             SaveAndLoadProxy.Instance.SaveInt("DailyBonusStartTime", now - 86400);
