@@ -70,8 +70,6 @@ public class DecisionInterface : MonoBehaviour
 
     private RaiseValues _raiseValues;
 
-    private Camera m_MainCamera;
-
     ////////////////////////////////////////////////////////////////////////////////////////////
     //
     // use this for initialization
@@ -99,11 +97,6 @@ public class DecisionInterface : MonoBehaviour
                 maxSliderY = maxSliderYFixed;
             }
         }
-    }
-
-    private void OnEnable()
-    {
-        m_MainCamera = Camera.main;
     }
 
     ////////////////////////////////////////////////////////////////////////////////////////////
@@ -295,11 +288,6 @@ public class DecisionInterface : MonoBehaviour
         if (!_active)
         {
             return;
-        }
-
-        if (m_MainCamera == null)
-        {
-            m_MainCamera = Camera.main;
         }
 
         // Real touches are handled first. The mouse is used only when no finger is down, with a
