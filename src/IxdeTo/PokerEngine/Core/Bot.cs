@@ -73,10 +73,10 @@ namespace IxdeTo.PokerEngine.Core
 			}
 			// 20% of bots start nervous, 20% start steamy, and 60% are unchanged. The change is
 			// made on the shared config object.
-			double num = PokerMath.RandomDouble(0.0, 100.0);
-			if (num < 20.0)
+			double alterationRoll = PokerMath.RandomDouble(0.0, 100.0);
+			if (alterationRoll < 20.0)
 				this.makeCharacterAlteration("nervous");
-			else if (num < 40.0)
+			else if (alterationRoll < 40.0)
 				this.makeCharacterAlteration("steamy");
 
 			this.pokerPlayerInfo = _initObj;
@@ -108,26 +108,26 @@ namespace IxdeTo.PokerEngine.Core
 
 		private string GetRoundStateToString(RoundState roundState)
 		{
-			string empty = string.Empty;
+			string stateKind = string.Empty;
 			switch (roundState)
 			{
 				case RoundState.Flop:
-					empty = "flop";
+					stateKind = "flop";
 					break;
 				case RoundState.PreFlop:
-					empty = "preflop";
+					stateKind = "preflop";
 					break;
 				case RoundState.River:
-					empty = "river";
+					stateKind = "river";
 					break;
 				case RoundState.Turn:
-					empty = "turn";
+					stateKind = "turn";
 					break;
 				default:
 					Debug.LogError((object)("ERROR GetRoundStateToString -> roundState = " + (object)roundState));
 					break;
 			}
-			return empty;
+			return stateKind;
 		}
 
 		private List<InfoRO> GetChanceArray()
@@ -142,8 +142,8 @@ namespace IxdeTo.PokerEngine.Core
 
 			pokerGameData = gameData;
 			bool __forceCalculation = false;
-			bool flag = false;
-			bool flag2 = false;
+			bool willCall = false;
+			bool willRaise = false;
 			// This is the amount still needed to match the highest total bet, capped at the stack,
 			// so an all-in call is never more than the chips held.
 			long toCall = this.pokerGameData.CurrentHighestTotalBet - this.pokerPlayerInfo.TotalBet;
@@ -189,29 +189,29 @@ namespace IxdeTo.PokerEngine.Core
 				this.chanceCat = this.processWinFeel(feelObj.winFeelPerc, __stateKind);
 				this.cat = this.combineFeelAndPossibility(this.chanceCat, processRankObject.possCat, __stateKind);
 			}
-			long num = toCall;
-			if (num > this.pokerPlayerInfo.Stack)
-				num = this.pokerPlayerInfo.Stack;
+			long callAmount = toCall;
+			if (callAmount > this.pokerPlayerInfo.Stack)
+				callAmount = this.pokerPlayerInfo.Stack;
 			PokerAction action = PokerAction.CHECK;
 			long betAmount = 0L;
 			if (toCall != 0L)
 			{
-				flag = this.decideToCall(infoObj, __stateKind);
-				if (flag)
+				willCall = this.decideToCall(infoObj, __stateKind);
+				if (willCall)
 				{
 					action = PokerAction.CALL;
-					betAmount = num;
+					betAmount = callAmount;
 					// Chips committed by the call are removed from the spendable amount before the
 					// raise decision reads it.
-					infoObj.toSpend -= num;
+					infoObj.toSpend -= callAmount;
 				}
 				else
 					action = PokerAction.FOLD;
 			}
 			if (action != PokerAction.FOLD)
 			{
-				flag2 = this.decideToRaise(infoObj, __stateKind, false);
-				if (flag2)
+				willRaise = this.decideToRaise(infoObj, __stateKind, false);
+				if (willRaise)
 				{
 					int raiseAmount = this.getRaiseAmount(infoObj, __stateKind);
 					if (raiseAmount > 0)
@@ -225,18 +225,18 @@ namespace IxdeTo.PokerEngine.Core
 			// bet amount, and it counts only if it is more than the amount needed to call.
 			if (action != PokerAction.RAISE)
 			{
-				long num2 = this.decideToBluffRaise(infoObj, __stateKind, infoObj.raiseRankingBase);
-				if (num2 > toCall)
+				long bluffBetAmount = this.decideToBluffRaise(infoObj, __stateKind, infoObj.raiseRankingBase);
+				if (bluffBetAmount > toCall)
 				{
 					action = PokerAction.RAISE;
-					betAmount = num2;
+					betAmount = bluffBetAmount;
 				}
 			}
 			long stack = pokerPlayerInfo.Stack;
 			// A bet of more than 95% of the stack is pushed to a full all-in. With a stack of
 			// 1000, a bet of 960 becomes 1000.
-			double num3 = betAmount * 100.0 / stack;
-			if (num3 > 95.0)
+			double betPercOfStack = betAmount * 100.0 / stack;
+			if (betPercOfStack > 95.0)
 				betAmount = stack;
 			if (action == PokerAction.RAISE && betAmount < stack)
 			{
@@ -395,22 +395,22 @@ namespace IxdeTo.PokerEngine.Core
 
 		private int getAmountPlayersAhead(int playerIndex)
 		{
-			int num1 = 0;
-			int num2 = 0;
-			bool flag = false;
+			int playersAhead = 0;
+			int seatsVisited = 0;
+			bool wrapped = false;
 			string action = string.Empty;
 			// This walks the seats clockwise from the one after this bot and wraps once to seat 0.
 			// The 20-step cap guards against an endless loop, for example when the player index is
 			// -1.
 			for (int index = playerIndex + 1; index != playerIndex; ++index)
 			{
-				++num2;
+				++seatsVisited;
 				if (index >= this.pokerGameData.Players.Count)
 				{
-					if (!flag && playerIndex != 0)
+					if (!wrapped && playerIndex != 0)
 					{
 						index = 0;
-						flag = true;
+						wrapped = true;
 					}
 					else
 						break;
@@ -418,11 +418,11 @@ namespace IxdeTo.PokerEngine.Core
 				PokerPlayerInfo player = this.pokerGameData.Players[index];
 				action = this.checkIfPlayerShouldBeAsked(player);
 				if (action == "ask")
-					++num1;
-				if (num2 > 20)
+					++playersAhead;
+				if (seatsVisited > 20)
 					break;
 			}
-			return num1;
+			return playersAhead;
 		}
 
 		/// <summary>
@@ -472,24 +472,24 @@ namespace IxdeTo.PokerEngine.Core
 
 		private int GetPlayerPlayingAmount()
 		{
-			int num = 0;
+			int playingCount = 0;
 			for (int index = 0; index < this.pokerGameData.Players.Count; ++index)
 			{
 				if (this.pokerGameData.Players[index].LastAction != PokerAction.FOLD)
-					++num;
+					++playingCount;
 			}
-			return num;
+			return playingCount;
 		}
 
 		private int GetPlayersAllinAmount()
 		{
-			int num = 0;
+			int allInCount = 0;
 			for (int index = 0; index < this.pokerGameData.Players.Count; ++index)
 			{
 				if (this.pokerGameData.Players[index].LastAction == PokerAction.ALLIN)
-					++num;
+					++allInCount;
 			}
-			return num;
+			return allInCount;
 		}
 
 		private int GetPlayerIndex(PokerPlayerInfo pokerPlayerInfo)
@@ -499,13 +499,13 @@ namespace IxdeTo.PokerEngine.Core
 
 		private int GetPlayerRaisedInRound()
 		{
-			int num = 0;
+			int raisesInRound = 0;
 			for (int index = 0; index < this.pokerGameData.Players.Count; ++index)
 			{
 				PokerPlayerInfo player = this.pokerGameData.Players[index];
-				num += player.RoundTimesRaised;
+				raisesInRound += player.RoundTimesRaised;
 			}
-			return num;
+			return raisesInRound;
 		}
 
 		/// <summary>
@@ -518,39 +518,39 @@ namespace IxdeTo.PokerEngine.Core
 			if (__lookup_array == null || __lookup_array.Length == 0)
 				return 0;
 			int length = __lookup_array.Length;
-			int num = 0;
+			int rankIndex = 0;
 			for (int index = 0; index < length; ++index)
 			{
 				if (__value > __lookup_array[index])
-					num = index;
+					rankIndex = index;
 				else
 					break;
 			}
-			return num;
+			return rankIndex;
 		}
 
 		private double rankBaToCall(long __blindAmountToCall, string __stateKind)
 		{
 			if (__stateKind == string.Empty || __stateKind == "winner" || this.conf == null)
 				return 0.0;
-			double[] array = this.conf.GetRank_State(__stateKind).ranking_baToCall_array;
-			return (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - (double)this.lookupRankingInArray((double)__blindAmountToCall, array);
+			double[] baToCallThresholds = this.conf.GetRank_State(__stateKind).ranking_baToCall_array;
+			return (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - (double)this.lookupRankingInArray((double)__blindAmountToCall, baToCallThresholds);
 		}
 
 		private double rankPosition(int __playersHead, int __playersTotal)
 		{
 			// The result is 10 minus a scaled share of the players acting after this bot. If no
 			// opponents remain, the division gives infinity or NaN.
-			double num1 = (double)__playersHead * (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE / (double)__playersTotal;
-			double num2 = (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - num1;
-			return num2;
+			double aheadShare = (double)__playersHead * (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE / (double)__playersTotal;
+			double positionRank = (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - aheadShare;
+			return positionRank;
 		}
 
 		private double rankStillPlaying(int __stillPlaying, int __playersTotal)
 		{
-			double num1 = (double)__stillPlaying * (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE / (double)__playersTotal;
-			double num2 = (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - num1;
-			return num2;
+			double stillPlayingShare = (double)__stillPlaying * (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE / (double)__playersTotal;
+			double stillPlayingRank = (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - stillPlayingShare;
+			return stillPlayingRank;
 		}
 
 		private double rankState(string __state)
@@ -569,11 +569,11 @@ namespace IxdeTo.PokerEngine.Core
 				return 0.0;
 			// Both raise counts are averaged per remaining opponent. A zero count short-circuits,
 			// so zero opponents causes no division.
-			double __value1 = amountRaisedInfo.timesRaisedInTurn != 0 ? (double)amountRaisedInfo.timesRaisedInTurn / (double)__stillPlaying : 0.0;
-			double __value2 = amountRaisedInfo.timesRaised != 0 ? (double)amountRaisedInfo.timesRaised / (double)__stillPlaying : 0.0;
-			int num3 = Bot.CONSIDERED_BIG_IRRITATION_INCREASE - this.lookupRankingInArray(__value1, this.conf.GetRank_State(__state).hist_raiseTurn_array);
-			int num4 = Bot.CONSIDERED_BIG_IRRITATION_INCREASE - this.lookupRankingInArray(__value2, this.conf.GetRank_State(__state).hist_raiseRound_array);
-			return ((double)num3 + (double)num4) / 2.0;
+			double raisesInTurnPerOpponent = amountRaisedInfo.timesRaisedInTurn != 0 ? (double)amountRaisedInfo.timesRaisedInTurn / (double)__stillPlaying : 0.0;
+			double raisesInRoundPerOpponent = amountRaisedInfo.timesRaised != 0 ? (double)amountRaisedInfo.timesRaised / (double)__stillPlaying : 0.0;
+			int turnRaiseRank = Bot.CONSIDERED_BIG_IRRITATION_INCREASE - this.lookupRankingInArray(raisesInTurnPerOpponent, this.conf.GetRank_State(__state).hist_raiseTurn_array);
+			int roundRaiseRank = Bot.CONSIDERED_BIG_IRRITATION_INCREASE - this.lookupRankingInArray(raisesInRoundPerOpponent, this.conf.GetRank_State(__state).hist_raiseRound_array);
+			return ((double)turnRaiseRank + (double)roundRaiseRank) / 2.0;
 		}
 
 		private double rankAlreadyEnoughIn(double __baInAfterCall, string __stateKind)
@@ -589,17 +589,17 @@ namespace IxdeTo.PokerEngine.Core
 				return 0.0;
 			// The share of raises per player is clamped to 100% and rounded to an index from 0 to
 			// 10 in the negation table.
-			double num1 = PokerMath.Round((double)__amountRaisedThisTurn * 100.0 / (double)__playersLeft);
-			if (num1 > 100.0)
-				num1 = 100.0;
-			long index = PokerMath.RoundToLong(num1 / 10.0);
+			double raisedSharePerc = PokerMath.Round((double)__amountRaisedThisTurn * 100.0 / (double)__playersLeft);
+			if (raisedSharePerc > 100.0)
+				raisedSharePerc = 100.0;
+			long index = PokerMath.RoundToLong(raisedSharePerc / 10.0);
 			double negation = this.conf.GetNegRatingAlreadyRaised_State(__stateKind)[index];
 			if (__blindAmountToCall <= 1L)
 				return 0.0;
 			// The negation grows linearly up to 7 blind amounts to call and is full from there.
 			// Calls of one blind amount or less give 0.
-			double num2 = (double)__blindAmountToCall * 100.0 / 7.0;
-			return negation * (num2 <= 100.0 ? num2 : 100.0) / 100.0;
+			double baToCallPerc = (double)__blindAmountToCall * 100.0 / 7.0;
+			return negation * (baToCallPerc <= 100.0 ? baToCallPerc : 100.0) / 100.0;
 		}
 
 		private ProcessRankObject processRanking(List<InfoRO> __ranking_array)
@@ -607,19 +607,19 @@ namespace IxdeTo.PokerEngine.Core
 			// The first entry gives the feel and the last gives the possibility. If the list is
 			// empty, this throws.
 			PlayerFeelObject feelObj = this.processRankingToFeel(__ranking_array[0]);
-			int num1 = this.processRankingToPossibility(__ranking_array[__ranking_array.Count - 1]);
-			int num2 = this.processRankingToPossibility(__ranking_array[__ranking_array.Count - 1], true);
+			int ownPossCat = this.processRankingToPossibility(__ranking_array[__ranking_array.Count - 1]);
+			int otherPossCat = this.processRankingToPossibility(__ranking_array[__ranking_array.Count - 1], true);
 			// The own possibility is lowered by 2 when the opponents' category is more than 3
 			// higher, lowered by 1 when it is 2 or 3 higher, and raised by 1 when it is more than
 			// 3 lower.
-			int num3 = num1 - num2;
-			if (num3 < -3)
-				num1 -= 2;
-			else if (num3 < -1)
-				--num1;
-			else if (num3 > 3)
-				++num1;
-			return new ProcessRankObject(feelObj, num1);
+			int possCatDiff = ownPossCat - otherPossCat;
+			if (possCatDiff < -3)
+				ownPossCat -= 2;
+			else if (possCatDiff < -1)
+				--ownPossCat;
+			else if (possCatDiff > 3)
+				++ownPossCat;
+			return new ProcessRankObject(feelObj, ownPossCat);
 		}
 
 		private PlayerFeelObject processRankingToFeel(InfoRO __rankingObj)
@@ -666,31 +666,31 @@ namespace IxdeTo.PokerEngine.Core
 					break;
 			}
 			int length = ranking_feel_array.Length;
-			int num = 0;
+			int feelCat = 0;
 			for (int index = 0; index < length; ++index)
 			{
 				if (__winFeel > ranking_feel_array[index])
-					num = index;
+					feelCat = index;
 				else
 					break;
 			}
-			return num;
+			return feelCat;
 		}
 
 		private int processRankingToPossibility(InfoRO __rankingObj, bool _other = false)
 		{
-			double num = _other ? (double)__rankingObj.otherRanking : (double)__rankingObj.ownRanking;
+			double ranking = _other ? (double)__rankingObj.otherRanking : (double)__rankingObj.ownRanking;
 			int[] possibilityArray = this.conf.rankingToPossibility_array;
 			int length = possibilityArray.Length;
-			int num2 = 0;
+			int possibilityCat = 0;
 			for (int index = 0; index < length; ++index)
 			{
-				if (num > (double)possibilityArray[index])
-					num2 = index;
+				if (ranking > (double)possibilityArray[index])
+					possibilityCat = index;
 				else
 					break;
 			}
-			return num2;
+			return possibilityCat;
 		}
 
 		private int combineFeelAndPossibility(int __feelCat, int __possCat, string __stateKind)
@@ -699,22 +699,22 @@ namespace IxdeTo.PokerEngine.Core
 			if (__stateKind == string.Empty || __stateKind == "winner")
 				return 0;
 			possibilityWeightArray = this.conf.GetFeelAndPosArray_State(__stateKind);
-			int __value1 = 0;
-			int __value2 = 0;
-			int num1 = 0;
+			int initialWeightTotal = 0;
+			int initialWeightedTotal = 0;
+			int feelWeight = 0;
 			if (possibilityWeightArray != null)
-				num1 = possibilityWeightArray[0];
-			int num2 = __value1 + num1;
-			int num3 = __value2 + num1 * __feelCat;
-			int num4 = 0;
+				feelWeight = possibilityWeightArray[0];
+			int weightTotalAfterFeel = initialWeightTotal + feelWeight;
+			int weightedTotalAfterFeel = initialWeightedTotal + feelWeight * __feelCat;
+			int possWeight = 0;
 			if (possibilityWeightArray != null)
-				num4 = possibilityWeightArray[1];
-			int num5 = num2 + num4;
-			int num6 = num3 + num4 * __possCat;
+				possWeight = possibilityWeightArray[1];
+			int weightTotal = weightTotalAfterFeel + possWeight;
+			int weightedTotal = weightedTotalAfterFeel + possWeight * __possCat;
 			// This is a weighted ceiling mean of the feel and possibility categories. For example,
 			// weights 2 and 1 with feel 5 and possibility 8 give ceil(18 / 3) = 6. Zero weights
 			// make it NaN. It also stores the result in cat.
-			return this.cat = PokerMath.CeilToInt((double)num6 / (double)num5);
+			return this.cat = PokerMath.CeilToInt((double)weightedTotal / (double)weightTotal);
 		}
 
 		private bool decideToCall(GeneralInfoObject __infoObj, string __stateKind)
@@ -727,29 +727,29 @@ namespace IxdeTo.PokerEngine.Core
 				return true;
 			if (__infoObj.ownTotalRoundBet > 0L && pokerPlayerInfo.Stack < __infoObj.bigBlindBet)
 				return true;
-			double __to = this.decideToCall_aim(__infoObj, __stateKind);
+			double callAim = this.decideToCall_aim(__infoObj, __stateKind);
 			double decisionAverage = this.decideBalanceAverage(__infoObj, this.conf.decideConf["decision_balance_" + __stateKind + "_obj"], "toCall");
 			if (__infoObj.ranking_alreadyRaised > 0.0)
 			{
-				double num = this.decideBalanceAverage(__infoObj, this.conf.decideConf["decision_balance__raise_" + __stateKind + "_obj"], "toRaise");
+				double raiseAverage = this.decideBalanceAverage(__infoObj, this.conf.decideConf["decision_balance__raise_" + __stateKind + "_obj"], "toRaise");
 				// When others have raised, the call score is lowered in proportion to how weak the
 				// raise score is.
-				decisionAverage -= (10.0 - num) * (__infoObj.ranking_alreadyRaised / 100.0);
+				decisionAverage -= (10.0 - raiseAverage) * (__infoObj.ranking_alreadyRaised / 100.0);
 				if (decisionAverage < 0.0)
 					decisionAverage = 0.0;
 			}
-			this.checkNervousChanges(__infoObj, decisionAverage, __to);
-			return decisionAverage >= __to || this.decideToBluffCall(__infoObj, __stateKind, decisionAverage);
+			this.checkNervousChanges(__infoObj, decisionAverage, callAim);
+			return decisionAverage >= callAim || this.decideToBluffCall(__infoObj, __stateKind, decisionAverage);
 		}
 
 		private double decideToCall_aim(GeneralInfoObject __infoObj, string __stateKind)
 		{
 			// The call threshold starts at callLimit, shifted by ±influence/2 across 0 to 12 blind
 			// amounts to call.
-			double num1 = (double)__infoObj.blindAmountToCall * 100.0 / 12.0;
-			double num2 = this.conf.callLimitInfluence * this.conf.callLimit / 100.0;
-			double num3 = num1 * num2 / 100.0;
-			double num4 = this.conf.callLimit - num2 / 2.0 + num3;
+			double baToCallPerc = (double)__infoObj.blindAmountToCall * 100.0 / 12.0;
+			double influenceRange = this.conf.callLimitInfluence * this.conf.callLimit / 100.0;
+			double influenceShift = baToCallPerc * influenceRange / 100.0;
+			double callAim = this.conf.callLimit - influenceRange / 2.0 + influenceShift;
 			if (__infoObj.blindAmountToCall > 1L)
 			{
 				PlayerToManyCalledObject toManyCalledObject = (PlayerToManyCalledObject)null;
@@ -770,19 +770,19 @@ namespace IxdeTo.PokerEngine.Core
 				}
 				// Table lookup for callers is only set for the four street names. Any other value
 				// leaves it null and throws here.
-				double num5 = (double)__infoObj.playersAmountBeforeMe * 100.0 / toManyCalledObject.called;
-				double __value = num5 <= 100.0 ? num5 : 100.0;
-				double num6 = __value * toManyCalledObject.infl / 100.0;
-				double num7 = (double)__infoObj.blindAmountToCall * 100.0 / toManyCalledObject.ba;
-				double num8 = (num7 <= 100.0 ? num7 : 100.0) * num6 / 100.0;
-				num4 += num4 * num8;
+				double beforeMePerc = (double)__infoObj.playersAmountBeforeMe * 100.0 / toManyCalledObject.called;
+				double beforeMePercCapped = beforeMePerc <= 100.0 ? beforeMePerc : 100.0;
+				double manyCalledInfluence = beforeMePercCapped * toManyCalledObject.infl / 100.0;
+				double baPercOfCalledLimit = (double)__infoObj.blindAmountToCall * 100.0 / toManyCalledObject.ba;
+				double manyCalledFactor = (baPercOfCalledLimit <= 100.0 ? baPercOfCalledLimit : 100.0) * manyCalledInfluence / 100.0;
+				callAim += callAim * manyCalledFactor;
 			}
 			// The threshold is capped at 8 both before and after the memory adjustment, and
 			// floored at 0.
-			if (num4 > (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - 2.0)
-				num4 = (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - 2.0;
+			if (callAim > (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - 2.0)
+				callAim = (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - 2.0;
 			if ((double)__infoObj.steamyInflPerc > 0.0)
-				num4 -= (double)__infoObj.steamyInflPerc * this.conf.steamyObj.InflMax_call / 100.0;
+				callAim -= (double)__infoObj.steamyInflPerc * this.conf.steamyObj.InflMax_call / 100.0;
 			if (__infoObj.playersRaisedInTurn > 0 && __infoObj.blindAmountToCall > 1L || __stateKind == "preflop")
 			{
 				MemoryInfo memoryInfo = this.pokerMemory.getMemoryInfo(this.pokerPlayerInfo.PlayerId, this.pokerGameData);
@@ -802,34 +802,34 @@ namespace IxdeTo.PokerEngine.Core
 						__mem_reli = this.conf.mem_reli_noRaise;
 						__maxMem = this.conf.maxMem_noRaise;
 					}
-					double num5 = (double)averageAsked * 100.0 / __mem_reli;
-					double __value1 = num5 > 100.0 ? 100.0 : num5;
-					double num6 = __value1 * __maxMem / 100.0;
+					double askedPerc = (double)averageAsked * 100.0 / __mem_reli;
+					double askedPercCapped = askedPerc > 100.0 ? 100.0 : askedPerc;
+					double memInfluence = askedPercCapped * __maxMem / 100.0;
 					// An opponent memory average under 20 lowers the threshold (looser calls). An
 					// average over 20 raises it by half as much, and only after a raise. The full
 					// effect is reached at a difference of 30.
-					double num7 = System.Math.Round((double)(20f - average));
-					if (num7 > 0.0)
+					double averageDiff = System.Math.Round((double)(20f - average));
+					if (averageDiff > 0.0)
 					{
-						double num8 = num7 * 100.0 / 30.0;
-						double __value1_1 = num8 > 100.0 ? 100.0 : num8;
-						num4 -= __value1_1 * num6 / 100.0;
+						double averageDiffPerc = averageDiff * 100.0 / 30.0;
+						double averageDiffPercCapped = averageDiffPerc > 100.0 ? 100.0 : averageDiffPerc;
+						callAim -= averageDiffPercCapped * memInfluence / 100.0;
 					}
 					else if (__infoObj.playersRaisedInTurn > 0)
 					{
-						num7 *= -1.0;
-						num6 /= 2.0;
-						double num8 = num7 * 100.0 / 30.0;
-						double __value1_1 = num8 > 100.0 ? 100.0 : num8;
-						num4 += __value1_1 * num6 / 100.0;
+						averageDiff *= -1.0;
+						memInfluence /= 2.0;
+						double averageDiffPerc = averageDiff * 100.0 / 30.0;
+						double averageDiffPercCapped = averageDiffPerc > 100.0 ? 100.0 : averageDiffPerc;
+						callAim += averageDiffPercCapped * memInfluence / 100.0;
 					}
 				}
 			}
-			if (num4 > (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - 2.0)
-				num4 = (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - 2.0;
-			else if (num4 < 0.0)
-				num4 = 0.0;
-			return num4;
+			if (callAim > (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - 2.0)
+				callAim = (double)Bot.CONSIDERED_BIG_IRRITATION_INCREASE - 2.0;
+			else if (callAim < 0.0)
+				callAim = 0.0;
+			return callAim;
 		}
 
 		private bool decideToBluffCall(GeneralInfoObject __infoObj, string __stateKind, double __toCallRanking)
@@ -838,26 +838,26 @@ namespace IxdeTo.PokerEngine.Core
 			// the call score is under 3.5.
 			if (__stateKind == string.Empty || __stateKind == "winner" || ((double)__infoObj.investPerc < 110.0 && (double)__infoObj.percToCall >= 300.0) || __toCallRanking < 3.5)
 				return false;
-			double num1 = this.conf.bluffCallLimit;
+			double bluffCallBar = this.conf.bluffCallLimit;
 			// The bar rises by 1/12 of itself for each active player beyond 3. Good pot odds raise
 			// it, and a call under 20% of the stack lowers it.
 			if (__infoObj.playersStillPlaying > 3)
-				num1 += num1 / 12.0 * (double)(__infoObj.playersStillPlaying - 3);
+				bluffCallBar += bluffCallBar / 12.0 * (double)(__infoObj.playersStillPlaying - 3);
 			if ((double)__infoObj.investPerc >= 140.0)
 			{
-				double num2 = 1.7;
-				double num3 = (double)__infoObj.percToCall * 100.0 / 350.0;
-				num1 += num3 * num2 / 100.0;
+				double potOddsWeight = 1.7;
+				double potOddsPerc = (double)__infoObj.percToCall * 100.0 / 350.0;
+				bluffCallBar += potOddsPerc * potOddsWeight / 100.0;
 			}
-			long num4 = PokerMath.RoundToLong((double)__infoObj.toCall * 100.0 / (double)pokerPlayerInfo.Stack);
-			if (num4 <= 20L)
+			long toCallPercOfStack = PokerMath.RoundToLong((double)__infoObj.toCall * 100.0 / (double)pokerPlayerInfo.Stack);
+			if (toCallPercOfStack <= 20L)
 			{
-				double num2 = 1.4;
-				double num3 = 100.0 - (double)num4 * 100.0 / 20.0;
-				num1 -= num3 * num2 / 100.0;
+				double smallCallWeight = 1.4;
+				double smallCallPerc = 100.0 - (double)toCallPercOfStack * 100.0 / 20.0;
+				bluffCallBar -= smallCallPerc * smallCallWeight / 100.0;
 			}
 			// This state holds in playerAction and is reset when the street or hand changes.
-			return (double)this.cat > num1 || (__stateKind == "river" && this.possCat > 6);
+			return (double)this.cat > bluffCallBar || (__stateKind == "river" && this.possCat > 6);
 		}
 
 		private bool decideToRaise(GeneralInfoObject __infoObj, string __stateKind, bool __force)
@@ -866,13 +866,13 @@ namespace IxdeTo.PokerEngine.Core
 				|| this.conf == null || this.conf.decideConf == null)
 				return false;
 			double raiseRanking = this.decideBalanceAverage(__infoObj, this.conf.decideConf["decision_balance__raise_" + __stateKind + "_obj"], "toRaise");
-			double doRaise = this.conf.decideConf["decision_balance__raise_" + __stateKind + "_obj"]["decideToRaiseAim"];
+			double raiseAim = this.conf.decideConf["decision_balance__raise_" + __stateKind + "_obj"]["decideToRaiseAim"];
 			if (this.conf != null)
-				doRaise *= this.conf.raiseModifier;
+				raiseAim *= this.conf.raiseModifier;
 			// Slow play subtracts a random amount from the ranking. When it happens it also sets
 			// playerAction.slowPlay, which then blocks bluff raises until the street or hand changes.
-			double num1 = calculateSlowPlay(raiseRanking, doRaise, __stateKind, __infoObj);
-			raiseRanking -= num1;
+			double slowPlayAmount = calculateSlowPlay(raiseRanking, raiseAim, __stateKind, __infoObj);
+			raiseRanking -= slowPlayAmount;
 			if (raiseRanking <= 0.0)
 				raiseRanking = 0.0;
 			// The ranking is stored before the multi-raise cut and the steamy boost, so
@@ -883,8 +883,8 @@ namespace IxdeTo.PokerEngine.Core
 			{
 				// Each raise made this turn cuts a tenth of the ranking, so ten or more raises
 				// remove the whole ranking.
-				double num2 = raiseRanking * ((double)raisedThisTurn / Bot.CONSIDERED_BIG_IRRITATION_INCREASE);
-				raiseRanking -= num2;
+				double multiRaiseCut = raiseRanking * ((double)raisedThisTurn / Bot.CONSIDERED_BIG_IRRITATION_INCREASE);
+				raiseRanking -= multiRaiseCut;
 				if (raiseRanking < 0.0)
 					raiseRanking = 0.0;
 			}
@@ -893,7 +893,7 @@ namespace IxdeTo.PokerEngine.Core
 			// decideToBluffRaise reads this value later. If decideToRaise returned early or was
 			// never called, the field keeps whatever the info object already held.
 			__infoObj.raiseRankingBase = raiseRanking;
-			return raiseRanking >= doRaise;
+			return raiseRanking >= raiseAim;
 		}
 
 		private int getRaiseAmount(GeneralInfoObject __infoObj, string __stateKind)
@@ -902,19 +902,19 @@ namespace IxdeTo.PokerEngine.Core
 				return 0;
 			// decideToRaiseRanking is used as an index into the raise tables, so it must stay
 			// within their length after rounding.
-			long __value = PokerMath.RoundToLong(__infoObj.decideToRaiseRanking);
-			double num1 = this.conf.GetRaiseAmountMin_preflop_array(__stateKind)[__value];
-			double num2 = this.conf.GetRaiseAmountMax_preflop_array(__stateKind)[__value] - num1;
-			double num3 = PokerMath.RandomDouble(0.0, num2);
+			long rankingIndex = PokerMath.RoundToLong(__infoObj.decideToRaiseRanking);
+			double raiseMin = this.conf.GetRaiseAmountMin_preflop_array(__stateKind)[rankingIndex];
+			double raiseSpread = this.conf.GetRaiseAmountMax_preflop_array(__stateKind)[rankingIndex] - raiseMin;
+			double randomExtra = PokerMath.RandomDouble(0.0, raiseSpread);
 			// The ranking picks a min/max pair from the per-state table; a random value between
 			// them is scaled by the relevant big blind and rounded to a multiple of 10. The factor
 			// 1 + (100 - negLevelPerc) * 0.4 / 100 grows with level: level 10 gives negLevelPerc 0
 			// and a factor of 1.4, level 0 gives 100 and a factor of 1.0.
-			double num4 = PokerMath.Round((num1 + num3) * (double)__infoObj.bigBlindBet / 10.0) * 10.0 * (1.0 + (100.0 - (double)this.negLevelPerc) * 0.4 / 100.0);
-			double num5 = PokerMath.Round(num4);
-			if (num5 <= 0.0)
-				num5 = 0.0;
-			return (int)num5;
+			double scaledRaise = PokerMath.Round((raiseMin + randomExtra) * (double)__infoObj.bigBlindBet / 10.0) * 10.0 * (1.0 + (100.0 - (double)this.negLevelPerc) * 0.4 / 100.0);
+			double raiseAmount = PokerMath.Round(scaledRaise);
+			if (raiseAmount <= 0.0)
+				raiseAmount = 0.0;
+			return (int)raiseAmount;
 		}
 
 		private long decideToBluffRaise(GeneralInfoObject __infoObj, string __stateKind, double _raiseRanking)
@@ -922,7 +922,7 @@ namespace IxdeTo.PokerEngine.Core
 			if (__stateKind == string.Empty || __stateKind == "winner")
 				return 0L;
 			long __BetAmount = 0L;
-			double num = 0.0;
+			double bluffRanking = 0.0;
 			PokerTurnObject pokerTurnObject = this.turnObj;
 			PlayerAction playerAction = this.playerAction;
 			// Any bluff already chosen as probe or steal, or a slow play, stops further bluff
@@ -934,75 +934,75 @@ namespace IxdeTo.PokerEngine.Core
 			if (this.chanceCat >= 7 && this.otherChanceFeel > 150.0 && pokerTurnObject.playersRaised == 0)
 			{
 				playerAction.bluff = "probe";
-				num = 1.0;
+				bluffRanking = 1.0;
 			}
 			else if (this.chanceCat >= 6.40 && this.otherChanceFeel < 140.0 && (double)PokerMath.CeilToInt(PokerMath.RandomDouble(10.0)) < this.conf.bluffConfig.smallScareMax)
 			{
 				playerAction.bluff = "probe";
-				num = 2.0;
+				bluffRanking = 2.0;
 			}
 			else if (this.oppDiff < 0.0 && this.chanceCat >= 5 && this.otherChanceFeel < 160.0 && playerAction.bluff != "badFuture" && (double)PokerMath.CeilToInt(PokerMath.RandomDouble(5.0)) > 2.0)
 			{
 				playerAction.bluff = "badFuture";
 				if (this.oppDiff > -8.0)
-					num = 1.0 + PokerMath.Round(PokerMath.RandomDouble(2.0));
+					bluffRanking = 1.0 + PokerMath.Round(PokerMath.RandomDouble(2.0));
 				else
-					num = 3.0 + PokerMath.Round(PokerMath.RandomDouble(3.0));
+					bluffRanking = 3.0 + PokerMath.Round(PokerMath.RandomDouble(3.0));
 			}
 			else if (this.possCat > 8 && this.chanceCat <= 6)
 			{
 				playerAction.bluff = "goodFuture";
-				num = 2.0 + PokerMath.Round(PokerMath.RandomDouble(2.0));
+				bluffRanking = 2.0 + PokerMath.Round(PokerMath.RandomDouble(2.0));
 			}
 			else if (pokerTurnObject.playersRaised == 0 && this.cat >= 5 && (double)__infoObj.playersAmount_aHead <= (double)(-1 + PokerMath.CeilToInt(PokerMath.RandomDouble(3.0))))
 			{
-				double __value = PokerMath.Round(PokerMath.RandomDouble(10.0));
-				if (__value <= this.conf.bluffConfig.stealMax)
+				double stealRoll = PokerMath.Round(PokerMath.RandomDouble(10.0));
+				if (stealRoll <= this.conf.bluffConfig.stealMax)
 				{
 					playerAction.bluff = "steal";
-					num = 1.0 + PokerMath.Round(PokerMath.RandomDouble(3.0));
+					bluffRanking = 1.0 + PokerMath.Round(PokerMath.RandomDouble(3.0));
 				}
 				else if ((double)__infoObj.investPerc >= 240.0)
 				{
 					playerAction.bluff = "steal";
-					num = 2.0 + PokerMath.Round(PokerMath.RandomDouble(3.0));
+					bluffRanking = 2.0 + PokerMath.Round(PokerMath.RandomDouble(3.0));
 				}
 			}
 			else if (pokerTurnObject.playersRaised == 0 && this.cat >= 3 && (__infoObj.playersAmount_aHead < 2 && (double)PokerMath.CeilToInt(PokerMath.RandomDouble(10.0)) < this.conf.bluffConfig.riskyStealMax))
 			{
 				playerAction.bluff = "steal";
-				num = 1.0 + PokerMath.Round(PokerMath.RandomDouble(1.0));
+				bluffRanking = 1.0 + PokerMath.Round(PokerMath.RandomDouble(1.0));
 			}
 			else if (this.oppDiffPerc > 44.0 && this.otherChanceFeel < 500.0 && (this.otherChanceFeel >= 180.0 && pokerTurnObject.playersRaised < 2))
 			{
-				double __value = PokerMath.Round(PokerMath.RandomDouble(10.0));
-				double num2 = this.conf.bluffConfig.fakeMax;
+				double fakeRoll = PokerMath.Round(PokerMath.RandomDouble(10.0));
+				double fakeMax = this.conf.bluffConfig.fakeMax;
 				if (__infoObj.steamyInflPerc >= 80f)
-					num2 += 1.0;
+					fakeMax += 1.0;
 				if (__infoObj.steamyInflPerc == 100f)
-					num2 += 1.0;
-				if (__value <= num2)
+					fakeMax += 1.0;
+				if (fakeRoll <= fakeMax)
 				{
 					playerAction.bluff = "faking higher card";
-					num = 2.0 + PokerMath.Round(PokerMath.RandomDouble(4.0));
+					bluffRanking = 2.0 + PokerMath.Round(PokerMath.RandomDouble(4.0));
 				}
 			}
 			// A weak raise ranking and more than two players acting behind each cut the bluff size
 			// by one step, but never below zero.
 			if (_raiseRanking < 2.0)
 			{
-				--num;
-				if (num < 0.0)
-					num = 0.0;
+				--bluffRanking;
+				if (bluffRanking < 0.0)
+					bluffRanking = 0.0;
 			}
 			if (__infoObj.playersAmount_aHead > 2)
 			{
-				--num;
-				if (num < 0.0)
-					num = 0.0;
+				--bluffRanking;
+				if (bluffRanking < 0.0)
+					bluffRanking = 0.0;
 			}
-			if (num > 0.0)
-				__BetAmount = this.getBluffRaiseAmount(__infoObj, __stateKind, num);
+			if (bluffRanking > 0.0)
+				__BetAmount = this.getBluffRaiseAmount(__infoObj, __stateKind, bluffRanking);
 			return __BetAmount;
 		}
 
@@ -1010,16 +1010,16 @@ namespace IxdeTo.PokerEngine.Core
 		{
 			if (__stateKind == string.Empty || __stateKind == "winner")
 				return 0L;
-			long num1 = PokerMath.RoundToLong(__bluffRanking);
+			long rankingIndex = PokerMath.RoundToLong(__bluffRanking);
 			// The bluff ranking indexes the per-street min/max tables, scaled by the modifier and
 			// the relevant big blind.
-			double num2 = this.conf.bluffConfig.raiseMin[__stateKind][num1] * this.conf.bluffRaiseModifier;
-			double num3 = this.conf.bluffConfig.raiseMax[__stateKind][num1] * this.conf.bluffRaiseModifier - num2;
-			double num4 = PokerMath.RandomDouble(num3);
-			long num5 = PokerMath.RoundToLong((num2 + num4) * (double)__infoObj.bigBlindBet);
-			if (num5 <= 0L)
-				num5 = 0L;
-			return num5;
+			double raiseMin = this.conf.bluffConfig.raiseMin[__stateKind][rankingIndex] * this.conf.bluffRaiseModifier;
+			double raiseSpread = this.conf.bluffConfig.raiseMax[__stateKind][rankingIndex] * this.conf.bluffRaiseModifier - raiseMin;
+			double randomExtra = PokerMath.RandomDouble(raiseSpread);
+			long bluffAmount = PokerMath.RoundToLong((raiseMin + randomExtra) * (double)__infoObj.bigBlindBet);
+			if (bluffAmount <= 0L)
+				bluffAmount = 0L;
+			return bluffAmount;
 		}
 
 		private double decideBalanceAverage(
@@ -1027,36 +1027,36 @@ namespace IxdeTo.PokerEngine.Core
 		  DecideBalanceObject __balanceObj,
 		  string __debugName)
 		{
-			int num1 = Bot.CONSIDERED_BIG_IRRITATION_INCREASE - this.cat;
+			int catGap = Bot.CONSIDERED_BIG_IRRITATION_INCREASE - this.cat;
 			// The spread shrinks as cat rises: (10 - cat) / 2. At cat 10 or more the early return
 			// gives the maximum score of 10.
-			double __value1 = num1 * 5 / 10.0;
-			if (__value1 <= 0.0)
+			double spread = catGap * 5 / 10.0;
+			if (spread <= 0.0)
 				return 10.0;
-			double __value2 = 0.0;
-			double num2 = 0.0;
+			double weightTotal = 0.0;
+			double weightedTotal = 0.0;
 			foreach (KeyValuePair<string, double> keyValuePair in __balanceObj)
 			{
-				double num3 = __infoObj.GetValue(keyValuePair.Key);
-				double num4 = keyValuePair.Value;
-				num2 += num3 * num4;
-				__value2 += num4;
+				double factorValue = __infoObj.GetValue(keyValuePair.Key);
+				double weight = keyValuePair.Value;
+				weightedTotal += factorValue * weight;
+				weightTotal += weight;
 			}
 			// If all the balance weights are zero, the score is just the combined category, with
 			// no table factors.
-			if (__value2 == 0.0)
+			if (weightTotal == 0.0)
 				return (double)this.cat;
-			double num5 = num2 / __value2;
-			double num6 = num5 * 100.0 / 10.0;
+			double weightedAverage = weightedTotal / weightTotal;
+			double averagePerc = weightedAverage * 100.0 / 10.0;
 			// This maps the weighted average (0..10 becomes 0..100 percent) onto a swing of
 			// ±spread/2 around cat. With cat 4, the spread is 3. An average of 10 gives +1.5 and
 			// an average of 0 gives -1.5.
-			double num7 = -1.0 * (__value1 / 2.0) + num6 * __value1 / 100.0;
-			double num8 = PokerMath.Round(num7 * 100.0) / 100.0;
-			double num9 = (double)this.cat + num8;
-			if (num9 < 0.0)
-				num9 = 0.0;
-			return num9;
+			double swing = -1.0 * (spread / 2.0) + averagePerc * spread / 100.0;
+			double roundedSwing = PokerMath.Round(swing * 100.0) / 100.0;
+			double score = (double)this.cat + roundedSwing;
+			if (score < 0.0)
+				score = 0.0;
+			return score;
 		}
 
 		private long calculateSlowPlay(double __raiseRanking, double __aim, string __state, GeneralInfoObject __infoObj)
@@ -1070,24 +1070,24 @@ namespace IxdeTo.PokerEngine.Core
 				if ((int)this.cat < 6 || this.winFeel < this.otherChanceFeel || (int)this.possCat < 5 || this.oppDiffPerc < 100.0)
 					return 0L;
 			}
-			long num = 2L;
+			long baseAmount = 2L;
 			int maxExclusive = this.conf.slowPlayRandomMin;
 			// On the river the fixed base of 2 drops to 0, and the random range uses the max
 			// setting. Slow play is skipped when no one is left to act behind.
 			if (__state == "river")
 			{
-				num = 0L;
+				baseAmount = 0L;
 				maxExclusive = this.conf.slowPlayRandomMax;
 				if (__infoObj.playersAmount_aHead == 0)
 					return 0L;
 			}
 			// The result is zero only when the base is 0 (the river) and the random draw also
 			// rounds to 0.
-			long num1 = num + PokerMath.RoundToLong(PokerMath.RandomDouble((double)maxExclusive));
-			if (num1 == 0L)
+			long slowPlayAmount = baseAmount + PokerMath.RoundToLong(PokerMath.RandomDouble((double)maxExclusive));
+			if (slowPlayAmount == 0L)
 				return 0L;
 			this.playerAction.slowPlay = true;
-			return num1;
+			return slowPlayAmount;
 		}
 
 		public void addSteamy(bool __badBeat = false, bool _closedCards = false, bool defaultLose = false, string _reason = "")
@@ -1095,35 +1095,35 @@ namespace IxdeTo.PokerEngine.Core
 			long __relevantValue = this._relevantBet >= this.pokerGameData.bigBlindAmount ? this._relevantBet : this.pokerGameData.bigBlindAmount;
 			// Irritation grows with the chips lost, measured in blind units against maxBa or
 			// maxBaBadBeat, then split into steps. A zero step count still adds a half step.
-			long num1 = PokerMath.RoundToLong((double)this.pokerPlayerInfo.TotalBet / (double)__relevantValue);
-			double num2 = !__badBeat ? this.conf.steamyObj.maxBa : this.conf.steamyObj.maxBaBadBeat;
-			double num3 = num1 * 100.0 / num2;
-			double num4 = PokerMath.RoundToLong(num3 / this.conf.steamyObj.stepDevider);
-			if (num4 == 0.0)
-				num4 = 0.5;
-			double num5 = 0.0;
-			double num6;
+			long blindUnitsLost = PokerMath.RoundToLong((double)this.pokerPlayerInfo.TotalBet / (double)__relevantValue);
+			double maxBa = !__badBeat ? this.conf.steamyObj.maxBa : this.conf.steamyObj.maxBaBadBeat;
+			double lostPerc = blindUnitsLost * 100.0 / maxBa;
+			double steps = PokerMath.RoundToLong(lostPerc / this.conf.steamyObj.stepDevider);
+			if (steps == 0.0)
+				steps = 0.5;
+			double initialGain = 0.0;
+			double irritationGain;
 			if (__badBeat)
-				num6 = num5 + num4 * this.conf.steamyObj.stepBadBeat;
+				irritationGain = initialGain + steps * this.conf.steamyObj.stepBadBeat;
 			else if (_closedCards)
-				num6 = num5 + num4 * this.conf.steamyObj.stepClosed;
+				irritationGain = initialGain + steps * this.conf.steamyObj.stepClosed;
 			else
-				num6 = num5 + num4 * this.conf.steamyObj.step;
+				irritationGain = initialGain + steps * this.conf.steamyObj.step;
 			// Small normal gains are boosted ×1.6. Default losses are damped ×0.4 and capped at
 			// 13. The total is capped at 100.
 			if (!defaultLose)
 			{
-				if (num6 < 10.0)
-					num6 = PokerMath.Round(num6 * 1.6);
+				if (irritationGain < 10.0)
+					irritationGain = PokerMath.Round(irritationGain * 1.6);
 			}
 			else
 			{
-				num6 = PokerMath.Round(num6 * 0.4);
-				if (num6 > 13.0)
-					num6 = 13.0;
+				irritationGain = PokerMath.Round(irritationGain * 0.4);
+				if (irritationGain > 13.0)
+					irritationGain = 13.0;
 			}
-			this.playerBehavior.irritation += num6;
-			this.playerBehavior.altIrritation = num6;
+			this.playerBehavior.irritation += irritationGain;
+			this.playerBehavior.altIrritation = irritationGain;
 			if (this.playerBehavior.irritation <= 100.0)
 				return;
 			this.playerBehavior.irritation = 100.0;
@@ -1155,26 +1155,26 @@ namespace IxdeTo.PokerEngine.Core
 
 		public void reduceSteamy(bool __goodCall = false, string _reason = "")
 		{
-			double __value = 0.0;
+			double reduction = 0.0;
 			if ((double)this.playerBehavior.irritation == 0.0)
 				return;
 			if (__goodCall)
 			{
 				long __relevantValue = this._relevantBet >= this.pokerGameData.bigBlindAmount ? this._relevantBet : this.pokerGameData.bigBlindAmount;
-				long num = PokerMath.RoundToLong((double)this.pokerPlayerInfo.TotalBet / (double)__relevantValue);
+				long blindUnitsBet = PokerMath.RoundToLong((double)this.pokerPlayerInfo.TotalBet / (double)__relevantValue);
 				// A good call reduces irritation by up to 3 blind units' worth. The reduction is
 				// scaled when the bot is steamed, and irritation is floored at 0.
-				if (num == 0L)
+				if (blindUnitsBet == 0L)
 					return;
-				if (num > 3L)
-					num = 3L;
-				__value = this.conf.steamyObj.reductionGoodCall * (double)num;
+				if (blindUnitsBet > 3L)
+					blindUnitsBet = 3L;
+				reduction = this.conf.steamyObj.reductionGoodCall * (double)blindUnitsBet;
 			}
 			else
-				__value = this.conf.steamyObj.reduction;
+				reduction = this.conf.steamyObj.reduction;
 			if ((double)this.playerBehavior.irritation > (double)this.conf.steamyObj.steamyLevel)
-				__value *= this.conf.steamyObj.reductionRatioWhenSteamed;
-			this.playerBehavior.irritation -= __value;
+				reduction *= this.conf.steamyObj.reductionRatioWhenSteamed;
+			this.playerBehavior.irritation -= reduction;
 			if (this.playerBehavior.irritation < 0.0)
 				this.playerBehavior.irritation = 0.0;
 		}
