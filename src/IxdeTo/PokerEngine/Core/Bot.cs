@@ -903,8 +903,8 @@ namespace IxdeTo.PokerEngine.Core
 			// decideToRaiseRanking is used as an index into the raise tables, so it must stay
 			// within their length after rounding.
 			long rankingIndex = PokerMath.RoundToLong(__infoObj.decideToRaiseRanking);
-			double raiseMin = this.conf.GetRaiseAmountMin_preflop_array(__stateKind)[rankingIndex];
-			double raiseSpread = this.conf.GetRaiseAmountMax_preflop_array(__stateKind)[rankingIndex] - raiseMin;
+			double raiseMin = this.conf.GetRaiseAmountMin_State(__stateKind)[rankingIndex];
+			double raiseSpread = this.conf.GetRaiseAmountMax_State(__stateKind)[rankingIndex] - raiseMin;
 			double randomExtra = PokerMath.RandomDouble(0.0, raiseSpread);
 			// The ranking picks a min/max pair from the per-state table; a random value between
 			// them is scaled by the relevant big blind and rounded to a multiple of 10. The factor

@@ -153,11 +153,7 @@ namespace IxdeTo.PokerEngine.Core
             return null;
         }
 
-        /// <summary>
-        /// Despite the preflop in its name, this returns the minimum raise array for whichever
-        /// stage is asked for.
-        /// </summary>
-        public double[] GetRaiseAmountMin_preflop_array(string __stateKind)
+        public double[] GetRaiseAmountMin_State(string __stateKind)
         {
             switch (__stateKind)
             {
@@ -176,11 +172,7 @@ namespace IxdeTo.PokerEngine.Core
             return null;
         }
 
-        /// <summary>
-        /// Despite the preflop in its name, this returns the maximum raise array for whichever
-        /// stage is asked for.
-        /// </summary>
-        public double[] GetRaiseAmountMax_preflop_array(string __stateKind)
+        public double[] GetRaiseAmountMax_State(string __stateKind)
         {
             switch (__stateKind)
             {
