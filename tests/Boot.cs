@@ -135,6 +135,24 @@ namespace Game.Tests
             return spot;
         }
 
+        /// <summary>Places the ten rivals' spots in the map's first cluster, as the World scene holds them; answers the last.</summary>
+        public static Spot PlaceNotoriousSpots()
+        {
+            Spot spot = null;
+            Transform holder = WorldManager.Instance.clusters[0].transform;
+            for (int i = 1; i <= 10; i++)
+            {
+                spot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("World/Spot"), holder)).GetComponent<Spot>();
+                spot.spotId = "NOTORIOUS_" + i;
+                spot.spotType = SpotType.NotoriousSpot;
+                spot.matchInfo = new MatchInfo(spot.spotId, PokerType.TEXAS_HOLDEM, 0, 1000, 0, 2, 0, false, TableSize.FIVE, 2, 100, 5000);
+                spot.data = new SpotData();
+                WorldManager.Instance.notoriousSpots.Add(spot);
+                spot.gameObject.SetActive(true);
+            }
+            return spot;
+        }
+
         /// <summary>Loads the World through the program's SceneLoader and runs until its new WorldManager has started.</summary>
         public static void ReturnToWorld()
         {

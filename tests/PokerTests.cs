@@ -278,18 +278,7 @@ namespace Game.Tests
             Boot.ToWorldWithMap();
             Singleton<Statistics>.Instance.data.totalMatchesWon = 1;
             Boot.ReturnToWorld();
-            Spot spot = null;
-            Transform holder = WorldManager.Instance.clusters[0].transform;
-            for (int i = 1; i <= 10; i++)
-            {
-                spot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("World/Spot"), holder)).GetComponent<Spot>();
-                spot.spotId = "NOTORIOUS_" + i;
-                spot.spotType = SpotType.NotoriousSpot;
-                spot.matchInfo = new MatchInfo(spot.spotId, PokerType.TEXAS_HOLDEM, 0, 1000, 0, 2, 0, false, TableSize.FIVE, 2, 100, 5000);
-                spot.data = new SpotData();
-                WorldManager.Instance.notoriousSpots.Add(spot);
-                spot.gameObject.SetActive(true);
-            }
+            Spot spot = Boot.PlaceNotoriousSpots();
             PlayerManager.Instance.UserChips += 1000;
             EngineLoop.Run(1);
 

@@ -344,17 +344,7 @@ namespace Game.Tests
             Boot.ToWorldWithMap();
             Statistics.Instance.data.totalMatchesWon = 1;
             Boot.ReturnToWorld();
-            // The rivals' spots, as the World scene holds them.
-            for (int i = 1; i <= 10; i++)
-            {
-                Spot spot = ((GameObject)Object.Instantiate(Resources.Load("World/Spot"), WorldManager.Instance.clusters[0].transform)).GetComponent<Spot>();
-                spot.spotId = "NOTORIOUS_" + i;
-                spot.spotType = SpotType.NotoriousSpot;
-                spot.matchInfo = new MatchInfo(spot.spotId, PokerType.TEXAS_HOLDEM, 0, 1000, 0, 2, 0, false, TableSize.FIVE, 2, 100, 5000);
-                spot.data = new SpotData();
-                WorldManager.Instance.notoriousSpots.Add(spot);
-                spot.gameObject.SetActive(true);
-            }
+            Boot.PlaceNotoriousSpots();
             NotoriousList.Instance.UserNotoriousPosition = 1;
             // The top rival wants four yachts.
             foreach (StatusSymbolInfo yacht in StatusSymbolManager.Instance.GetStatusSymbolListByType(StatusSymbolType.YACHT))

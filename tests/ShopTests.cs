@@ -198,14 +198,15 @@ namespace Game.Tests
                 RemoteSettings.Set("REMOVE_ADS", "{\"minShopProductIndex\":1,\"increasePercentage\":50}");
                 RemoteSettings.ForceUpdate();
                 Statistics.Instance.data.totalMatchesPlayed = 11; // old enough for an ad when blackjack starts
-                using var errors = new LoggedErrors();
+                using (var errors = new LoggedErrors())
+                {
+                    Boot.Scene("Blackjack");
+                    Boot.Scene(SceneNames.WORLD_SCENE);
+                    EngineLoop.Run(1);
 
-                Boot.Scene("Blackjack");
-                Boot.Scene(SceneNames.WORLD_SCENE);
-                EngineLoop.Run(1);
-
-                Assert.Equal(1, AdManager.Instance.InterstitialShownCount);
-                Assert.Empty(errors);
+                    Assert.Equal(1, AdManager.Instance.InterstitialShownCount);
+                    Assert.Empty(errors);
+                }
             }
             finally
             {
