@@ -31,9 +31,8 @@ public class BlackjackCardImage : MonoBehaviour
     public void Init(int suit, int value)
     {
         Color color = red;
-        // Hearts and spades take the black colour and every other suit takes red; which colour
-        // applies follows this mapping, not the field names.
-        if (suit == (int)BlackjackSuit.HEARTS || suit == (int)BlackjackSuit.SPADES)
+        // Clubs and spades take the black colour and every other suit takes red.
+        if (suit == (int)BlackjackSuit.CLUBS || suit == (int)BlackjackSuit.SPADES)
         {
             color = black;
         }

@@ -353,9 +353,7 @@ public class BlackjackEngine : MonoBehaviour
 
         for (int i = 0; i < mGameData.Players.Count; ++i)
         {
-            // Each iteration checks the hand of _playerId, so this loop only checks whether the
-            // betting player's own bet is non-zero.
-            if (mGameData.Players[_playerId].Hands[0].Bet == 0)
+            if (mGameData.Players[i].Hands[0].Bet == 0)
             {
                 allPlayersBetted = false;
                 break;

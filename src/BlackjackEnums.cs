@@ -47,6 +47,6 @@ public enum BlackjackResult
 /// </summary>
 public enum BlackjackSuit
 {
-    HEARTS = 2,
+    CLUBS = 0,
     SPADES = 3
 }

@@ -243,6 +243,7 @@ public class CalendarManager : Singleton<CalendarManager>
 	    if (day.chest == null)
 	    {
 		    Debug.LogError("Calendar day " + day.index + " has no chest reward!");
+		    return;
 	    }
 
 	    Singleton<ChestManager>.Instance.OpenChest(day.chest.level,

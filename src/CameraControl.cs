@@ -22,6 +22,12 @@ public class CameraControl : MonoBehaviour {
 
     public const float DEFAULT_FIELD_OF_VIEW = 27.5f;
 
+    /// <summary>
+    /// Momentum that Lerp decays never reaches exactly zero, so below this (in degrees per frame,
+    /// too slow to see) the globe counts as stopped.
+    /// </summary>
+    private const float MIN_MOMENTUM = 0.001f;
+
     public  Transform world;
     public  Transform cameraContainer;
     private Transform lastCloseUp;
@@ -115,7 +121,7 @@ public class CameraControl : MonoBehaviour {
 
             // Any remaining momentum hides the open popup and cancels a running LookAtFor, so a
             // swipe always wins over an automatic look.
-            if (Mathf.Abs(velocityX) > 0 || Mathf.Abs(velocityY) > 0) {
+            if (Mathf.Abs(velocityX) > MIN_MOMENTUM || Mathf.Abs(velocityY) > MIN_MOMENTUM) {
                 if (MapCanvas._openedPopup != null) {
                     MapCanvas._openedPopup.Hide();
                 }
@@ -134,8 +140,8 @@ public class CameraControl : MonoBehaviour {
             
                 cameraContainer.rotation = Quaternion.Euler(rotationXAxis, rotationYAxis, 0);
             
-                // Momentum decays by smoothTime each frame; it only reaches exactly zero through
-                // the reset below or in DoneScrolling.
+                // Momentum decays by smoothTime each frame until it falls below MIN_MOMENTUM; it
+                // only reaches exactly zero through the reset below or in DoneScrolling.
                 velocityX = Mathf.Lerp(velocityX, 0, Time.deltaTime * smoothTime);
                 velocityY = Mathf.Lerp(velocityY, 0, Time.deltaTime * smoothTime);
             }
@@ -205,12 +211,23 @@ public class CameraControl : MonoBehaviour {
     /// position, rotation and field of view tween together.
     /// </summary>
     public void RevertToDefault(float duration) {
+        if (lastCloseUp != null) {
+            // Undoes the 10-degree tilt that CloseUp subtracts from targetRotation.x.
+            targetRotation.x += 10;
+        }
+
         if (duration == 0) {
             Camera.main.transform.localPosition = startPosition;
             Camera.main.transform.localRotation = startRotation;
 
             Camera.main.fieldOfView = DEFAULT_FIELD_OF_VIEW;
             cameraContainer.DORotate(targetRotation, duration);
+
+            if (lastCloseUp != null) {
+                // The close-up ends at once, as the tweened move back ends it below.
+                lastCloseUp = null;
+                UnlockUserInput();
+            }
 
             LineManager.Instance.FadeAllLines(1, 0);
         } else {
@@ -234,8 +251,6 @@ public class CameraControl : MonoBehaviour {
             }
 
             world.DOLocalRotate(new Vector3(0f, 0f, 0f), duration);
-            // Undoes the 10-degree tilt that CloseUp subtracts from targetRotation.x.
-            targetRotation.x += 10;
             cameraContainer.DORotate(targetRotation, duration);
 
             Zoom(DEFAULT_FIELD_OF_VIEW, duration);
@@ -402,8 +417,8 @@ public class CameraControl : MonoBehaviour {
               .OnUpdate(() => {CameraLookAtTarget(lastCloseUp);});
 
         targetRotation = cameraContainer.localRotation.eulerAngles;
-        // Tilts the container 10 degrees. RevertToDefault adds the same 10 back, so the two calls
-        // must stay paired.
+        // Tilts the container 10 degrees. RevertToDefault adds the same 10 back while this
+        // close-up is the last one.
         targetRotation.x -= 10;
         cameraContainer.DOLocalRotate(targetRotation, duration).SetDelay(0.1f);
     }

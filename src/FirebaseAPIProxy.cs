@@ -43,6 +43,9 @@ public class FirebaseAPIProxy : IAPIProxy {
 	private FirebaseUser _user;
 	private string _referralCode;
 	private Queue<Action> _authCompleteQueue;
+	// The action name of each entry in _authCompleteQueue (null for the invitees listener), so a
+	// failed sign-in fails that action.
+	private Queue<string> _authActionQueue;
 	
 	private bool _depedenciesAvailable;
 	
@@ -113,6 +116,7 @@ public class FirebaseAPIProxy : IAPIProxy {
 	private void DependenciesAvailable(){
 		try{
 			_authCompleteQueue = new Queue<Action>();
+			_authActionQueue = new Queue<string>();
 			
 			FirebaseInvites.InviteReceived += OnInviteReceived;
 			FirebaseInvites.InviteNotReceived += OnInviteNotReceived;
@@ -166,6 +170,7 @@ public class FirebaseAPIProxy : IAPIProxy {
 			_authCompleteQueue.Enqueue( delegate () {
 				AddInviteesListener();
 			});
+			_authActionQueue.Enqueue( null );
 			Authenticate();
 			return;
 		}
@@ -276,9 +281,17 @@ public class FirebaseAPIProxy : IAPIProxy {
 		_authenticated = authenticated;
 		ShowDebugLog("CompleteAuthenticate; authenticated:" + authenticated + ( _user == null ? string.Empty : ", userId:" + _user.UserId ) + ( message != string.Empty ? ", message:" + message : string.Empty ) );
 		if( _authenticated && _authCompleteQueue.Count > 0 ){
+			_authActionQueue.Dequeue();
 			_authCompleteQueue.Dequeue().Invoke();
 		} else if( _authenticated == false ) {
 			Debug.LogError( message );
+			if( _authCompleteQueue.Count > 0 ){
+				_authCompleteQueue.Dequeue();
+				string actionName = _authActionQueue.Dequeue();
+				if( actionName != null ){
+					Singleton<APIManager>.Instance.FailAPIAction( actionName, this, message );
+				}
+			}
 		}
 	}
 	
@@ -289,6 +302,7 @@ public class FirebaseAPIProxy : IAPIProxy {
 			_authCompleteQueue.Enqueue( delegate () {
 				AddInviter( actionName, args );
 			});
+			_authActionQueue.Enqueue( actionName );
 			Authenticate();
 			return;
 		}
@@ -342,6 +356,7 @@ public class FirebaseAPIProxy : IAPIProxy {
 			_authCompleteQueue.Enqueue( delegate () {
 				AddInvitee( actionName, args );
 			});
+			_authActionQueue.Enqueue( actionName );
 			Authenticate();
 			return;
 		}
@@ -436,6 +451,7 @@ public class FirebaseAPIProxy : IAPIProxy {
 			_authCompleteQueue.Enqueue( delegate () {
 				CheckInvite( actionName, args );
 			});
+			_authActionQueue.Enqueue( actionName );
 			Authenticate();
 			return;
 		}
@@ -461,6 +477,7 @@ public class FirebaseAPIProxy : IAPIProxy {
 			_authCompleteQueue.Enqueue( delegate () {
 				GetReferralCode( actionName, args );
 			});
+			_authActionQueue.Enqueue( actionName );
 			Authenticate();
 			return;
 		}

@@ -87,11 +87,19 @@ namespace Game.Tests
             BetPanel.ClickedChip(2);
             Assert.Equal(bet, BetPanel.totalBetStack.chipAmount);
 
-            // Stand on 19 against 18: won, the stake comes back doubled.
+            // Stand on 19 against 18: won, the stake comes back doubled. The first card, a heart, is drawn red, the clubs black.
             Deal(10, 9, 10, 8);
+            s_shoe.Deck[0].Suit = CardType.HEARTS;
             BetPanel.ClickedBet();
             EngineLoop.Run(1);
             Assert.Equal(1000000 - bet, PlayerManager.Instance.UserChips);
+            BlackjackCardImage[] faceUp = UnityEngine.Object.FindObjectsOfType<BlackjackCardImage>().Where(c => c.GetComponent<MeshRenderer>().materials.Length == 3).ToArray();
+            Assert.Equal(3, faceUp.Length);
+            foreach (BlackjackCardImage card in faceUp)
+            {
+                Material[] face = card.GetComponent<MeshRenderer>().materials;
+                Assert.Equal(face[2].mainTexture.name == "Hearts" ? card.red : card.black, face[1].color);
+            }
             Click<StandButton>(b => b.ButtonClicked(), 0);
             WaitForBetting();
             Assert.Equal(1000000 + bet, PlayerManager.Instance.UserChips);
